@@ -1,0 +1,7 @@
+namespace Client
+{
+    /// <summary>
+    /// Called with the current download state to report progress.
+    /// </summary>
+    public delegate void ProgressDelegate(DownloadState ds);
+}
