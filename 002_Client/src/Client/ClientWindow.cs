@@ -224,7 +224,7 @@ namespace Client
             MessageBox.Show("DataManagerCallback is not overridden");
         }
 
-        public Boolean SendServerCommand(ServerCommand cmd, bool bIsFromDataManager)
+        public Boolean SendServerCommand(ServerCommand cmd, bool bIsFromDataManager = false)
         {
             return ServerComms.Instance.ProcessCommand(cmd, bIsFromDataManager);
         }

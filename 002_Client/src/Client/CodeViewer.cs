@@ -8,6 +8,7 @@ using System.Drawing;
 using System.Data;
 using ScintillaNet;
 using Client.Controls;
+using CVCell = Client.Cell;
 
 namespace Client
 {

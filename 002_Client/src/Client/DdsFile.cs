@@ -429,7 +429,7 @@ headerDX10 = new DDSHeaderDX10();
             args.ResultBitmap = GetBitmap(args.ArrayIndex, args.MipLevel, args.Scale, args.Bias, args.StrError, args.FlipY,args.AutoRange);
             e.Result = args;
         }
-        public bool Read(byte[] rawData, string strDXGI_Format, bool isGL, out string errString,BackgroundWorker worker)
+        public bool Read(byte[] rawData, string strDXGI_Format, bool isGL, out string errString,BackgroundWorker worker = null)
         {
             Cleanup();
             try

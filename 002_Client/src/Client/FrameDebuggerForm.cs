@@ -6,7 +6,6 @@ using System.IO;
 using System.ComponentModel;
 using System.Drawing;
 using System.Text.RegularExpressions;
-using ThreadTraceVisualizer;
 using System.Runtime.InteropServices;
 using System.Linq;
 using LANLETRA.GDTControls.TreeDataGridView;
@@ -2315,7 +2314,6 @@ namespace Client
                             {
                                 IDockContent content = this.fdDockPanel.Contents[i];
                                 content.DockHandler.CloseButton = (schemaType == FDDockPanelExtender.FDSchemaType.CustomVS2005);
-                                content.DockHandler.HideButton = false;
                                 if (!content.DockHandler.CloseButton)
                                 {
                                     content.DockHandler.TabPageContextMenu.MenuItems.Clear();
@@ -4736,7 +4734,6 @@ namespace Client
             // fdDockPanel
             // 
             this.fdDockPanel.ActiveAutoHideContent = null;
-            this.fdDockPanel.AllowEndUserTabDocking = false;
             this.fdDockPanel.Dock = DockStyle.Fill;
             this.fdDockPanel.DockBackColor = SystemColors.Control;
             this.fdDockPanel.DocumentStyle = DocumentStyle.DockingWindow;
@@ -4788,7 +4785,7 @@ namespace Client
             toolWindowGradient.InactiveTabGradient = toolWindowInactiveTabGradient;
             dockPaneStripSkin.ToolWindowGradient = toolWindowGradient;
             dockPanelSkin.DockPaneStripSkin = dockPaneStripSkin;
-            this.fdDockPanel.Skin = dockPanelSkin;
+            this.fdDockPanel.Theme = new StubLibraries.DockingTheme.StandInTheme();
             this.fdDockPanel.TabIndex = 0;
             // 
             // drawCallSliderContextMenuStrip

@@ -95,7 +95,7 @@ namespace Client
         /// <param name="del">[in] Delegate of SomeoneDelegate, called when refreshing profiling result.</param>
         /// <param name="displayProfilingDialog">[in] Display profiling dialog or not.</param>
         /// <returns>True when profiling is succeeded.</returns>
-        public bool Profile(out string errorMessage, int numOfRun, ref ProfileDataSet profileDataSet, ref bool stop, ProfileDataSingle.TwoParamDelegate del, bool displayProfilingDialog)
+        public bool Profile(out string errorMessage, int numOfRun, ref ProfileDataSet profileDataSet, ref bool stop, ProfileDataSingle.TwoParamDelegate del, bool displayProfilingDialog = false)
         {
             errorMessage = string.Empty;
             ProfileData pd = null;

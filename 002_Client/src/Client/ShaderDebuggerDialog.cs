@@ -7,13 +7,11 @@ using System.Globalization;
 using System.Diagnostics;
 using System.IO;
 using System.Xml;
-using MathLib;
 using System.Xml.Serialization;
 using ScintillaNet;
 using ScintillaNet.Configuration;
 using System.Xml.Schema;
 using LANLETRA;
-using Common;
 using System.Web;
 using Client.Controls;
 

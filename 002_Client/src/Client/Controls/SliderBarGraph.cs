@@ -4,9 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
-using Client.ApiTrace.ApiCallView;
 using Client.Controls;
-using Client.Utility;
 
 namespace Client.Controls
 {

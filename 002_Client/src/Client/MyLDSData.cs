@@ -1,0 +1,9 @@
+namespace Client
+{
+    /// <summary>
+    /// Row type of the shader analyzer's LDS reminder grid.
+    /// </summary>
+    public class MyLDSData
+    {
+    }
+}
