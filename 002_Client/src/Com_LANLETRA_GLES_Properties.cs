@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.ComponentModel;
+using GPUPerfClient;
 
 #region wrappers
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Xml;
 using System.Xml.XPath;
 using System.ComponentModel;
+using GPUPerfClient;
 
 public class CorePropertyObjectFactory
 {
@@ -648,9 +649,7 @@ public class GR_PHYSICAL_GPU_PROPERTIES : XMLParse
         vendorId = ExtractUInt32(inParentNode, "./*[@name='vendorId']");
         deviceId = ExtractUInt32(inParentNode, "./*[@name='deviceId']");
         gpuType = ExtractString(inParentNode, "./*[@name='gpuType']");
-        // gpuName is read into a single char, so the grid shows one character rather than a whole
-        // string.
-        gpuName = ExtractChar(inParentNode, "./*[@name='gpuName']");
+        gpuName = ExtractString(inParentNode, "./*[@name='gpuName']");
         maxMemRefsPerSubmission = ExtractUInt32(inParentNode, "./*[@name='maxMemRefsPerSubmission']");
         // Sizes, frequencies and reserved words that are 64 bits wide in the structure are read as
         // UInt64, so large values such as heap sizes above 4 GiB are not cut down to 32 bits.
@@ -668,7 +667,7 @@ public class GR_PHYSICAL_GPU_PROPERTIES : XMLParse
     public UInt32 vendorId { get; private set; }
     public UInt32 deviceId { get; private set; }
     public string gpuType { get; private set; }
-    public char gpuName { get; private set; }
+    public string gpuName { get; private set; }
     public UInt32 maxMemRefsPerSubmission { get; private set; }
     public UInt64 reserved { get; private set; }
     public UInt64 maxInlineMemoryUpdateSize { get; private set; }

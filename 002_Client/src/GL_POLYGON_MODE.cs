@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using System.ComponentModel;
 
-using XMLParse = lanletra.GPUPerfClient.GPUPerfClient.XMLParse;
 
 
 /// <summary>

@@ -494,16 +494,16 @@ public class GR_DBG_OP_DATA_CMD_SAVE_ATOMIC_COUNTERS : XMLParse
 }
 
 /// <summary>
-/// Display wrapper for the start of a debug marker; only one character of the marker is kept.
+/// Display wrapper for the start of a debug marker; the marker text is shown as recorded.
 /// </summary>
 [TypeConverter(typeof(ExpandableObjectConverter))]
 public class GR_DBG_OP_DATA_CMD_DBG_MARKER_BEGIN : XMLParse
 {
-    public char marker { get; private set; }
+    public string marker { get; private set; }
     
     public GR_DBG_OP_DATA_CMD_DBG_MARKER_BEGIN(XmlNode inParentNode)
     {
-        marker = this.ExtractChar(inParentNode, "./*[@name='marker']");
+        marker = this.ExtractString(inParentNode, "./*[@name='marker']");
     }
 }
 

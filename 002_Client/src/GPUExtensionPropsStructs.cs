@@ -113,26 +113,27 @@ public class GR_MSAA_QUAD_SAMPLE_PATTERN : XMLParse
         // Every list is created before its loop, so with no matching offsets each corner shows an
         // empty array.
         _topLeft = new List<GR_OFFSET2D>();
-        // Each match is a direct child element named GR_OFFSET2D, added in document order.
-        foreach (XmlNode topLeftNode in inParentNode.SelectNodes("GR_OFFSET2D"))
+        // Each match is a direct child GR_OFFSET2D element whose name attribute is its corner,
+        // added in document order.
+        foreach (XmlNode topLeftNode in inParentNode.SelectNodes("GR_OFFSET2D[@name='topLeft']"))
         {
             _topLeft.Add(new GR_OFFSET2D(topLeftNode));
         }
 
         _topRight = new List<GR_OFFSET2D>();
-        foreach (XmlNode topRightNode in inParentNode.SelectNodes("GR_OFFSET2D"))
+        foreach (XmlNode topRightNode in inParentNode.SelectNodes("GR_OFFSET2D[@name='topRight']"))
         {
             _topRight.Add(new GR_OFFSET2D(topRightNode));
         }
 
         _bottomLeft = new List<GR_OFFSET2D>();
-        foreach (XmlNode bottomLeftNode in inParentNode.SelectNodes("GR_OFFSET2D"))
+        foreach (XmlNode bottomLeftNode in inParentNode.SelectNodes("GR_OFFSET2D[@name='bottomLeft']"))
         {
             _bottomLeft.Add(new GR_OFFSET2D(bottomLeftNode));
         }
 
         _bottomRight = new List<GR_OFFSET2D>();
-        foreach (XmlNode bottomRightNode in inParentNode.SelectNodes("GR_OFFSET2D"))
+        foreach (XmlNode bottomRightNode in inParentNode.SelectNodes("GR_OFFSET2D[@name='bottomRight']"))
         {
             _bottomRight.Add(new GR_OFFSET2D(bottomRightNode));
         }

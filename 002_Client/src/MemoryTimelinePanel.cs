@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
+using GPUPerfClient;
 
 /// <summary>
 /// Every record carries ExpandableObjectConverter so a property grid shows it as a collapsible

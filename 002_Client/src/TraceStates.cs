@@ -456,8 +456,7 @@ using System.ComponentModel;
     }
 
     /// <summary>
-    /// One viewport entry. TopLeftX and TopLeftY are read as integers and then widened to double,
-    /// so a fractional corner in the XML is not carried through as a fraction.
+    /// One viewport entry; every field is read as a double.
     /// </summary>
     [TypeConverter(typeof(ExpandableObjectConverter))]
     public class D3D11_VIEWPORT : XMLParse
@@ -466,8 +465,8 @@ using System.ComponentModel;
         {
             Height = ExtractDouble(parentNode, "Height");
             Width = ExtractDouble(parentNode, "Width");
-            TopLeftX = ExtractInt32(parentNode, "TopLeftX");
-            TopLeftY = ExtractInt32(parentNode, "TopLeftY");
+            TopLeftX = ExtractDouble(parentNode, "TopLeftX");
+            TopLeftY = ExtractDouble(parentNode, "TopLeftY");
             MaxDepth = ExtractDouble(parentNode, "MaxDepth");
             MinDepth = ExtractDouble(parentNode, "MinDepth");
         }

@@ -69,9 +69,7 @@ public class GR_WSI_WIN_DISPLAY_PROPERTIES : XMLParse
 {
     public GR_WSI_WIN_DISPLAY_PROPERTIES(XmlNode inParentNode)
     {
-        // displayName is read as a single Char, so only one character of the captured name is
-        // kept.
-        displayName = ExtractChar(inParentNode, "./*[@name='displayName']");
+        displayName = ExtractString(inParentNode, "./*[@name='displayName']");
         // The rectangle node is passed on even if absent, so GR_RECT receives null when
         // desktopCoordinates is missing from the capture.
         var temp0 = inParentNode.SelectSingleNode("./*[@name='desktopCoordinates']");
@@ -79,7 +77,7 @@ public class GR_WSI_WIN_DISPLAY_PROPERTIES : XMLParse
         rotation = ExtractString(inParentNode, "./*[@name='rotation']");
     }
 
-    public Char displayName { get; private set; }
+    public String displayName { get; private set; }
     public GR_RECT desktopCoordinates { get; private set; }
     public String rotation { get; private set; }
 }

@@ -1,4 +1,5 @@
 using System.Xml;
+using GPUPerfClient;
 
 namespace Client.XMLPropertyObjects.Mantle
 {
