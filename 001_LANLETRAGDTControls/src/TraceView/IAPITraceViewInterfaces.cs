@@ -29,12 +29,16 @@ namespace LANLETRA.GDTControls.TraceView
 
     /// <summary>
     /// This sets how the timeline follows a selection: not at all, by bringing the item into view,
-    /// or by zooming to it.
+    /// or by zooming to it. NoAutoSync and NoSync are other names for None, and SyncOne (follow
+    /// the one selected item) for ShowTimelineItem.
     /// </summary>
     public enum TimelineAutoSyncMode
     {
         None = 0,
         ShowTimelineItem = 1,
         ZoomTimelineItem = 2,
+        NoAutoSync = None,
+        NoSync = None,
+        SyncOne = ShowTimelineItem,
     };
 }
