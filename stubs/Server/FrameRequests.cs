@@ -1,0 +1,250 @@
+// Stand-in server, issue 4 (the program's frame): the process list, the server log, shutdown, time control
+// (/TC, /TC/Settings.xml, /StepFrame), frame capture (/FC..., the streamed FC/Capture?Stream=0) and the feature
+// tree /CommandTree.xml, all answered from the made-up Game.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Security;
+using System.Text;
+using System.Threading;
+
+namespace StandIn
+{
+    public partial class StandInServer
+    {
+        partial void RegisterFrameRoutes()
+        {
+            rootRoutes["/Process.xml"] = r => Reply.Xml(ProcessListXml());
+            rootRoutes["/Log.txt"] = r => Reply.Text(LogText());
+            rootRoutes["/Shutdown"] = r =>
+            {
+                // Stop once this reply is on its way.
+                new Thread(() => { Thread.Sleep(200); Stop(); }) { IsBackground = true }.Start();
+                return Reply.Text("OK");
+            };
+
+            Route("/TC", TimeControl);
+            Route("/TC/Settings.xml", r => Reply.Xml("<TimeControlSettings><Speed>" + (Game.Paused ? 0 : Game.Speed).ToString(CultureInfo.InvariantCulture)
+                + "</Speed><PausedWithFrameCapture>" + (Game.PausedWithFrameCapture ? "True" : "False") + "</PausedWithFrameCapture></TimeControlSettings>"));
+            Route("/StepFrame", StepFrame);
+            Route("/FC", FrameCapture);
+            Route("/FC/Capture", Capture);
+            Route("/FC/Release", r => FrameCapture(new Request { Query = { { "Release", null } } }));
+            Route("/FC/SkipPoint", r => Reply.Text(Game.SkipPoint.ToString(CultureInfo.InvariantCulture)));
+            Route("/FC/*", FrameCaptureOption);
+            Route("/CommandTree.xml", r => Reply.Xml(CommandTreeXml()));
+        }
+
+        private string ProcessListXml()
+        {
+            return "<?xml version=\"1.0\"?><ProcessList><Process><Name>" + Game.Name + "</Name><PID>" + Game.Pid + "</PID><Path>" + SecurityElement.Escape(Game.Path)
+                + "</Path><Platform>" + Game.Platform + "</Platform><API attached=\"true\">" + Game.Api + "</API><API attached=\"true\">DXGI</API>"
+                + "<Args></Args><WDir>" + SecurityElement.Escape(System.IO.Path.GetDirectoryName(Game.Path.Replace('\\', '/')).Replace('/', '\\')) + "</WDir></Process></ProcessList>";
+        }
+
+        private static float ParseSpeed(string text)
+        {
+            float speed;
+            if (float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out speed)
+                || float.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out speed))
+            {
+                return speed;
+            }
+            throw new FormatException("'" + text + "' is not a speed");
+        }
+
+        /// <summary>/TC?realpause=True|False, /TC?Speed=&lt;float&gt;, /TC?PausedWithFrameCapture=False.</summary>
+        private Reply TimeControl(Request r)
+        {
+            if (r.Query.Count == 0)
+            {
+                return Reply.Error("time control needs realpause, Speed or PausedWithFrameCapture");
+            }
+            foreach (KeyValuePair<string, string> pair in r.Query)
+            {
+                switch (pair.Key.ToLowerInvariant())
+                {
+                    case "realpause":
+                        Game.RealPause = bool.Parse(pair.Value);
+                        break;
+                    case "speed":
+                        Game.SetSpeed(ParseSpeed(pair.Value));
+                        break;
+                    case "pausedwithframecapture":
+                        if (!bool.Parse(pair.Value) && Game.PausedWithFrameCapture)
+                        {
+                            Game.Release(0);
+                            Game.SetSpeed(0);
+                        }
+                        break;
+                    default:
+                        return Reply.Error("unknown time control " + pair.Key);
+                }
+            }
+            return Reply.Text("OK");
+        }
+
+        /// <summary>/StepFrame?FrameCount=n&amp;TimeOverrideMode=..: renders n frames, then pauses.</summary>
+        private Reply StepFrame(Request r)
+        {
+            int frames;
+            if (!int.TryParse(r.QueryValue("FrameCount"), out frames) || frames < 0)
+            {
+                return Reply.Error("StepFrame needs a FrameCount of 0 or more");
+            }
+            KeepCaptureSettings(r);
+            Game.RealPause = r.QueryValue("TimeOverrideMode") == "1";
+            Game.Step(frames);
+            return Reply.Text("OK");
+        }
+
+        private void KeepCaptureSettings(Request r)
+        {
+            foreach (KeyValuePair<string, string> pair in r.Query.Where(p => p.Key != "Stream"))
+            {
+                Game.CaptureSettings[pair.Key] = pair.Value;
+            }
+        }
+
+        /// <summary>FC/Capture?Stream=0&amp;...: captures the frame, streaming one progress part per draw call, then "Ok".</summary>
+        private Reply Capture(Request r)
+        {
+            KeepCaptureSettings(r);
+            Game.RealPause = r.QueryValue("TimeOverrideMode") == "1";
+            Game.Capture();
+            LogCapturedCalls();
+            if (r.QueryValue("Stream") == null)
+            {
+                return Reply.Text("OK");
+            }
+            return Reply.Stream(CaptureProgress());
+        }
+
+        private IEnumerable<string> CaptureProgress()
+        {
+            int count = Game.DrawCalls.Count;
+            for (int i = 1; i <= count; i++)
+            {
+                Thread.Sleep(20);
+                yield return "Capturing frame " + Game.Frame + ": draw call " + i + " of " + count;
+            }
+            yield return "Ok";
+        }
+
+        private void LogCapturedCalls()
+        {
+            if (Game.FrameCaptureOptions["LogCallsAsItCaptures"])
+            {
+                foreach (string call in Game.ApiCalls())
+                {
+                    Log("Info", "Captured " + call);
+                }
+            }
+        }
+
+        /// <summary>
+        /// /FC?&lt;name&gt;=True|False, /FC?SkipPoint=n, /FC?Capture, /FC?CaptureLog.txt, /FC?Resources.txt,
+        /// /FC?Release[=speed].
+        /// </summary>
+        private Reply FrameCapture(Request r)
+        {
+            string reply = "OK";
+            foreach (KeyValuePair<string, string> pair in r.Query)
+            {
+                if (Game.FrameCaptureOptions.ContainsKey(pair.Key))
+                {
+                    Game.FrameCaptureOptions[pair.Key] = bool.Parse(pair.Value);
+                }
+                else if (pair.Key.Equals("SkipPoint", StringComparison.OrdinalIgnoreCase))
+                {
+                    Game.SkipPoint = int.Parse(pair.Value, CultureInfo.InvariantCulture);
+                }
+                else if (pair.Key.Equals("Capture", StringComparison.OrdinalIgnoreCase))
+                {
+                    Game.Capture();
+                    LogCapturedCalls();
+                }
+                else if (pair.Key.Equals("Release", StringComparison.OrdinalIgnoreCase))
+                {
+                    if (!Game.PausedWithFrameCapture)
+                    {
+                        return Reply.Error("no frame is captured");
+                    }
+                    Game.Release(pair.Value == null ? 0 : ParseSpeed(pair.Value));
+                }
+                else if (pair.Key.Equals("CaptureLog.txt", StringComparison.OrdinalIgnoreCase) || pair.Key.Equals("Resources.txt", StringComparison.OrdinalIgnoreCase))
+                {
+                    if (!Game.PausedWithFrameCapture)
+                    {
+                        return Reply.Error("no frame is captured");
+                    }
+                    reply = pair.Key.StartsWith("Resources", StringComparison.OrdinalIgnoreCase) ? CapturedResources() : string.Join("\n", Game.ApiCalls());
+                }
+                else
+                {
+                    return Reply.Error("unknown frame capture command " + pair.Key);
+                }
+            }
+            return Reply.Text(reply);
+        }
+
+        /// <summary>The objects the captured frame uses, one a line.</summary>
+        private string CapturedResources()
+        {
+            List<string> lines = new List<string>();
+            foreach (DrawCall d in Game.DrawCalls)
+            {
+                lines.Add("RenderTarget " + d.RenderTarget + " " + Game.Handle(d.RenderTarget));
+                lines.Add("VertexShader " + d.VertexShader + " " + Game.Handle(d.VertexShader));
+                if (d.PixelShader != null)
+                {
+                    lines.Add("PixelShader " + d.PixelShader + " " + Game.Handle(d.PixelShader));
+                }
+                if (d.Texture != null)
+                {
+                    lines.Add("Texture " + d.Texture + " " + Game.Handle(d.Texture));
+                }
+            }
+            return string.Join("\n", lines.Distinct());
+        }
+
+        /// <summary>/FC/&lt;name&gt;: a frame-capture switch as TRUE or FALSE.</summary>
+        private Reply FrameCaptureOption(Request r)
+        {
+            bool value;
+            if (!Game.FrameCaptureOptions.TryGetValue(r.Name.Substring("/FC/".Length), out value))
+            {
+                return Reply.Error("unknown frame capture option " + r.Name);
+            }
+            return Reply.Text(value ? "TRUE" : "FALSE");
+        }
+
+        /// <summary>
+        /// The feature tree: the frame debugger with its pipeline stages. Element names, ids and urls are the ones
+        /// the client's viewers look up.
+        /// </summary>
+        private string CommandTreeXml()
+        {
+            StringBuilder xml = new StringBuilder("<?xml version=\"1.0\"?><CommandTree>");
+            xml.Append("<FrameDebugger name=\"Frame Debugger\" display=\"TRUE\" url=\"/FD\">");
+            xml.Append("<Pipeline name=\"Pipeline\" display=\"FALSE\" url=\"/FD/Pipeline\">");
+            foreach (string stage in Game.Stages)
+            {
+                xml.Append("<" + stage + " name=\"" + stage + "\" id=\"" + stage + "\" display=\"TRUE\" stageinclude=\"STAGE_CONNECTED\" url=\"/FD/Pipeline/" + stage + "\">");
+                xml.Append("</" + stage + ">");
+            }
+            xml.Append("</Pipeline></FrameDebugger></CommandTree>");
+            return xml.ToString();
+        }
+    }
+
+    public partial class Game
+    {
+        /// <summary>The pipeline stage ids, in pipeline order, as the client names its layouts (&lt;API&gt;_&lt;stage&gt;_layout).</summary>
+        public string[] Stages
+        {
+            get { return Api.StartsWith("OpenGL") ? new[] { "VAO", "VS", "FS", "FB" } : new[] { "IA", "VS", "PS", "OM" }; }
+        }
+    }
+}

@@ -1,0 +1,219 @@
+// Stand-in for the game the server runs in: a made-up frame of a few draw calls and the game's state (paused or
+// playing, speed, frame counter, frame capture, breakpoint). No game or renderer is rebuilt; the areas' partial
+// files add what their replies need (shaders, textures, counters, traces).
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+
+namespace StandIn
+{
+    /// <summary>One draw call of the made-up frame: what it draws, where, and with which shaders and textures.</summary>
+    public class DrawCall
+    {
+        public int Index;
+        public string Call;
+        public string Parameters;
+        public string PerfMarker;
+        public int Vertices;
+        public int Instances = 1;
+        /// <summary>Screen rectangle it covers in its render target (x, y, width, height).</summary>
+        public int X, Y, Width, Height;
+        /// <summary>Colour it writes (0xAARRGGBB) and its depth (0..1).</summary>
+        public uint Color;
+        public float Depth;
+        public string RenderTarget;
+        public string VertexShader;
+        public string PixelShader;
+        public string Texture;
+
+        public int Pixels
+        {
+            get { return Width * Height; }
+        }
+    }
+
+    public partial class Game
+    {
+        private readonly Stopwatch clock = Stopwatch.StartNew();
+        private long framesBefore;
+        private double runningSince;
+
+        public Game(string api)
+        {
+            Api = api;
+            Pid = (uint)Process.GetCurrentProcess().Id;
+            DrawCalls = new List<DrawCall>
+            {
+                new DrawCall { Call = "DrawIndexed", Parameters = "36, 0, 0", Vertices = 36, PerfMarker = "Shadow pass", RenderTarget = "ShadowMap", X = 8, Y = 8, Width = 40, Height = 40, Color = 0xFF202020, Depth = 0.3f, VertexShader = "vs_main" },
+                new DrawCall { Call = "DrawIndexed", Parameters = "36, 36, 0", Vertices = 36, PerfMarker = "Shadow pass", RenderTarget = "ShadowMap", X = 28, Y = 20, Width = 32, Height = 36, Color = 0xFF404040, Depth = 0.5f, VertexShader = "vs_main" },
+                new DrawCall { Call = "DrawIndexedInstanced", Parameters = "36, 4, 0, 0, 0", Vertices = 36, Instances = 4, PerfMarker = "Main pass", RenderTarget = "SceneColor", X = 10, Y = 12, Width = 24, Height = 24, Color = 0xFFD04030, Depth = 0.4f, VertexShader = "vs_main", PixelShader = "ps_textured", Texture = "Checker" },
+                new DrawCall { Call = "DrawIndexed", Parameters = "36, 36, 0", Vertices = 36, PerfMarker = "Main pass", RenderTarget = "SceneColor", X = 30, Y = 16, Width = 20, Height = 28, Color = 0xFF30A040, Depth = 0.6f, VertexShader = "vs_main", PixelShader = "ps_textured", Texture = "Gradient" },
+                new DrawCall { Call = "Draw", Parameters = "6, 0", Vertices = 6, PerfMarker = "Main pass", RenderTarget = "SceneColor", X = 0, Y = 44, Width = 64, Height = 20, Color = 0xFF3050C0, Depth = 0.9f, VertexShader = "vs_main", PixelShader = "ps_sky", Texture = "Sky" },
+                new DrawCall { Call = "Draw", Parameters = "3, 0", Vertices = 3, PerfMarker = "Post", RenderTarget = "BackBuffer", X = 0, Y = 0, Width = 64, Height = 64, Color = 0xFFFFFFFF, Depth = 0f, VertexShader = "vs_fullscreen", PixelShader = "ps_post", Texture = "SceneColor" },
+            };
+            for (int i = 0; i < DrawCalls.Count; i++)
+            {
+                DrawCalls[i].Index = i + 1;
+            }
+            FrameCaptureOptions = new Dictionary<string, bool>(StringComparer.OrdinalIgnoreCase)
+            {
+                { "ReplayLoop", false }, { "CaptureBufferLocks", false }, { "ClearInRed", false }, { "CaptureAndPlay", false },
+                { "FlattenCommandLists", false }, { "ReplayFrame", true }, { "EnableSkipPoint", false },
+                { "LogCallsAsItCaptures", false }, { "LogCallsAsItReplays", false },
+            };
+        }
+
+        public string Api { get; private set; }
+        public uint Pid { get; private set; }
+        public string Name { get { return "StandInGame.exe"; } }
+        public string Path { get { return @"C:\StandIn\StandInGame.exe"; } }
+        public string Platform { get { return "Win64"; } }
+
+        /// <summary>The frame's draw calls, numbered from 1.</summary>
+        public List<DrawCall> DrawCalls { get; private set; }
+
+        /// <summary>True while the game is paused (speed 0, a step that ended, or a frame capture).</summary>
+        public bool Paused { get; private set; }
+
+        /// <summary>Game speed when it plays (1 = normal).</summary>
+        public float Speed { get; private set; } = 1;
+
+        /// <summary>Freeze: the game stops rendering while paused (realpause=True); otherwise it renders at time delta 0.</summary>
+        public bool RealPause { get; set; }
+
+        /// <summary>True while a captured frame holds the game (FC/Capture until FC?Release).</summary>
+        public bool PausedWithFrameCapture { get; private set; }
+
+        /// <summary>Settings the last capture or step was made with (TimeOverrideMode, HandleMapsOnCPU, ...).</summary>
+        public Dictionary<string, string> CaptureSettings { get; private set; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The frame-capture switches that /FC/&lt;name&gt; reads and /FC?&lt;name&gt;=True|False sets.</summary>
+        public Dictionary<string, bool> FrameCaptureOptions { get; private set; }
+
+        public int SkipPoint { get; set; }
+
+        /// <summary>The frame-debugger breakpoint (1-based draw call); -1 = none, the whole frame is drawn.</summary>
+        public int BreakPoint { get; set; } = -1;
+
+        /// <summary>The number of the current frame: it counts on at 60 frames a second while the game renders.</summary>
+        public long Frame
+        {
+            get
+            {
+                lock (clock)
+                {
+                    return framesBefore + (Rendering ? (long)((clock.Elapsed.TotalSeconds - runningSince) * 60) : 0);
+                }
+            }
+        }
+
+        /// <summary>The draw calls that run up to the breakpoint (all of them without one).</summary>
+        public IEnumerable<DrawCall> DrawnCalls
+        {
+            get { return DrawCalls.Where(d => BreakPoint < 1 || d.Index <= BreakPoint); }
+        }
+
+        private bool Rendering
+        {
+            get { return !Paused || !RealPause && !PausedWithFrameCapture; }
+        }
+
+        /// <summary>Changes the play state, keeping the frame counter where it was.</summary>
+        private void SetState(bool paused, bool captured)
+        {
+            lock (clock)
+            {
+                framesBefore = Frame;
+                runningSince = clock.Elapsed.TotalSeconds;
+                Paused = paused;
+                PausedWithFrameCapture = captured;
+            }
+        }
+
+        /// <summary>TC?Speed: 0 pauses, any other speed plays at that speed.</summary>
+        public void SetSpeed(float speed)
+        {
+            if (speed > 0)
+            {
+                Speed = speed;
+            }
+            SetState(speed <= 0, PausedWithFrameCapture && speed <= 0);
+        }
+
+        /// <summary>StepFrame: renders the given number of frames and pauses.</summary>
+        public void Step(int frames)
+        {
+            SetState(false, false);
+            lock (clock)
+            {
+                framesBefore += frames;
+            }
+            SetState(true, false);
+        }
+
+        /// <summary>The immediate context's interface pointer in the DX11 call log.</summary>
+        public const string MainContext = "0x0000000012340000";
+
+        /// <summary>A stable made-up handle for a named object (shader, texture, render target): FNV-1a of its name.</summary>
+        public static string Handle(string name)
+        {
+            ulong hash = 14695981039346656037;
+            foreach (char c in name ?? string.Empty)
+            {
+                hash = (hash ^ c) * 1099511628211;
+            }
+            return name == null ? "0x0000000000000000" : "0x" + hash.ToString("X16");
+        }
+
+        /// <summary>
+        /// The frame's API calls in the plain log form "Interface_Function(parameters) = result", with the
+        /// perf markers around each pass and the Present that ends the frame.
+        /// </summary>
+        public List<string> ApiCalls()
+        {
+            List<string> calls = new List<string>();
+            string marker = null;
+            foreach (DrawCall d in DrawCalls)
+            {
+                if (d.PerfMarker != marker)
+                {
+                    if (marker != null)
+                    {
+                        calls.Add("D3DPERF_EndEvent() = 0");
+                    }
+                    marker = d.PerfMarker;
+                    calls.Add("D3DPERF_BeginEvent(0x" + d.Color.ToString("X8") + ", " + marker + ") = 0");
+                    calls.Add("ID3D11DeviceContext_OMSetRenderTargets(" + MainContext + ", 1, +" + Handle(d.RenderTarget) + ", 0x0000000000000000)");
+                }
+                calls.Add("ID3D11DeviceContext_VSSetShader(" + MainContext + ", +" + Handle(d.VertexShader) + ", 0x0000000000000000, 0)");
+                calls.Add("ID3D11DeviceContext_PSSetShader(" + MainContext + ", +" + Handle(d.PixelShader) + ", 0x0000000000000000, 0)");
+                if (d.Texture != null)
+                {
+                    calls.Add("ID3D11DeviceContext_PSSetShaderResources(" + MainContext + ", 0, 1, +" + Handle(d.Texture) + ")");
+                }
+                calls.Add("ID3D11DeviceContext_" + d.Call + "(" + MainContext + ", " + d.Parameters + ")");
+            }
+            calls.Add("D3DPERF_EndEvent() = 0");
+            calls.Add("IDXGISwapChain_Present(0x0000000056780000, 0, 0) = S_OK");
+            return calls;
+        }
+
+        /// <summary>FC/Capture: captures the current frame and holds the game on it.</summary>
+        public void Capture()
+        {
+            BreakPoint = -1;
+            SetState(true, true);
+        }
+
+        /// <summary>FC?Release: lets go of the captured frame and plays at the given speed (or the last one).</summary>
+        public void Release(float speed)
+        {
+            if (speed > 0)
+            {
+                Speed = speed;
+            }
+            SetState(false, false);
+        }
+    }
+}
