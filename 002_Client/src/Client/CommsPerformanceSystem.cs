@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Xml;
 
 namespace Client
@@ -6,31 +7,58 @@ namespace Client
     class CommsPerformanceSystem
     {
         private static CommsPerformanceSystem instance;
+        // The timings of the commands recorded since the last clear, oldest first.
+        private List<CommandTiming> timings = new List<CommandTiming>();
 
         #region Public Functions
 
         public int GetTimingCount()
         {
-            return 0;
+            lock (timings)
+            {
+                return timings.Count;
+            }
         }
 
         public CommandTiming GetTiming(int index)
         {
-            return null;
+            lock (timings)
+            {
+                return (index >= 0 && index < timings.Count) ? timings[index] : null;
+            }
         }
 
+        /// <summary>
+        /// The latest timing whose command URL ends with the given URL, so a server's path-only
+        /// URL matches the full URL the client sent.
+        /// </summary>
         public CommandTiming GetTimingByURL(string strURL)
         {
-            return null;
+            lock (timings)
+            {
+                return timings.FindLast(timing => timing.m_strCommand != null && timing.m_strCommand.EndsWith(strURL));
+            }
         }
 
         public CommandTiming SetServerRoundTrip(string strUrl, double value)
         {
-            return null;
+            CommandTiming timing = GetTimingByURL(strUrl);
+            if (timing != null)
+            {
+                timing.m_fServerRoundTripTime = value;
+            }
+            return timing;
         }
 
         public void SetFound(Boolean value)
         {
+            lock (timings)
+            {
+                foreach (CommandTiming timing in timings)
+                {
+                    timing.m_bFound = value;
+                }
+            }
         }
 
         private CommsPerformanceSystem()
@@ -51,10 +79,18 @@ namespace Client
 
         public void ClearAllTimingCommands()
         {
+            lock (timings)
+            {
+                timings.Clear();
+            }
         }
 
         public void ExtractTimingInformation(ServerCommand cmd)
         {
+            lock (timings)
+            {
+                timings.Add(cmd.CmdTiming);
+            }
         }
 
         /// <summary>

@@ -4,8 +4,6 @@ using System.Windows.Forms;
 
 namespace Client
 {
-	public delegate void OnSelectionChanged( TreeNode node );
-
     /// <summary>
     /// Tree whose node images act as tri-state check boxes. ImageIndex holds the state: 0
     /// unchecked, 1 partial, 2 checked.

@@ -6,8 +6,6 @@ using System.IO;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
-using GPS;
-
 #endregion
 
 namespace Client

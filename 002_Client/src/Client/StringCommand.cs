@@ -17,7 +17,7 @@ namespace Client
         /// <param name="commType">The communication type for this command.</param>
         /// <param name="strSourceWindowName">The source window name to attach to this command.</param>
         /// <param name="toBeCached">True if this command should be cached.</param>
-        public StringCommand( string strCommand, CommType commType, string strSourceWindowName, bool toBeCached )
+        public StringCommand( string strCommand, CommType commType, string strSourceWindowName, bool toBeCached = false )
             : base( strCommand, commType, strSourceWindowName, toBeCached )
         {
             ReturnString = null;

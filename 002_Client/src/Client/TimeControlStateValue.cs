@@ -7,6 +7,9 @@ namespace Client
     {
         Disabled = 0,
         Playing = 1,
-        Paused = 2
+        Paused = 2,
+        Detached = 3,
+        Inactive = 4,
+        Unknown = 5
     }
 }
