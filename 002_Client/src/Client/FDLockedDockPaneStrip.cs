@@ -21,7 +21,7 @@ namespace Client
 			return 0;
 		}
 
-		protected override GraphicsPath GetOutline( int index )
+		public override GraphicsPath GetOutline( int index )
 		{
 			return null;
 		}
@@ -33,6 +33,11 @@ namespace Client
 
 		protected override void EnsureTabVisible( IDockContent content )
 		{
+		}
+
+		protected override Rectangle GetTabBounds( Tab tab )
+		{
+			return Rectangle.Empty;
 		}
 	}
 
@@ -54,6 +59,11 @@ namespace Client
 		protected override IDockContent HitTest( Point ptMouse )
 		{
 			return null;
+		}
+
+		protected override Rectangle GetTabBounds( Tab tab )
+		{
+			return Rectangle.Empty;
 		}
 	}
 
@@ -104,20 +114,18 @@ namespace Client
 		{
             Schema = schema;
 
+			// A new theme brings back the theme's own strips and captions; Locked replaces them below.
+			dockPanel.Theme = new StubLibraries.DockingTheme.StandInTheme();
+
 			if ( schema == FDSchemaType.CustomVS2005 )
 			{
-				// Setting the factories to null brings back the library's default strips and
-				// captions.
-				dockPanel.Extender.AutoHideStripFactory = null;
-				dockPanel.Extender.DockPaneCaptionFactory = null;
-				dockPanel.Extender.DockPaneStripFactory = null;
 				dockPanel.AllowEndUserDocking = true;				
 			}
 			else if ( schema == FDSchemaType.Locked )
 			{
-				dockPanel.Extender.DockPaneCaptionFactory = new FDLockedDockPaneCaptionFactory();
-				dockPanel.Extender.AutoHideStripFactory = new FDLockedAutoHideStripFactory();
-				dockPanel.Extender.DockPaneStripFactory = new FDLockedDockPaneStripFactory();
+				dockPanel.Theme.Extender.DockPaneCaptionFactory = new FDLockedDockPaneCaptionFactory();
+				dockPanel.Theme.Extender.AutoHideStripFactory = new FDLockedAutoHideStripFactory();
+				dockPanel.Theme.Extender.DockPaneStripFactory = new FDLockedDockPaneStripFactory();
 
 				// This turns off user docking on top of hiding the strips, so layout can't be
 				// changed by dragging.
