@@ -165,16 +165,12 @@ namespace Client
                 mipComboBox.Items.Add(mip.ToString());
             }
             sliceComboBox.Items.Clear();
-            if (sliceCount > 1)
-            {
-                sliceComboBox.Items.Add("All");
-            }
             for (int slice = 0; slice < sliceCount; ++slice)
             {
                 sliceComboBox.Items.Add(slice.ToString());
             }
             mipComboBox.SelectedIndex = Math.Min(picture.MipMapLevel, mipComboBox.Items.Count - 1);
-            sliceComboBox.SelectedIndex = Math.Min(picture.ArrayIndex + (sliceCount > 1 ? 1 : 0), sliceComboBox.Items.Count - 1);
+            sliceComboBox.SelectedIndex = Math.Min(picture.ArrayIndex, sliceComboBox.Items.Count - 1);
             RenderDDS();
         }
 
@@ -228,8 +224,8 @@ namespace Client
         }
 
         /// <summary>
-        /// Renders the chosen mip and slice into the picture; slice "All" (-1) puts the slices of
-        /// an array or volume side by side, and a cube always shows its six faces as a cross.
+        /// Renders the chosen mip and slice (array element or volume depth) into the picture; a
+        /// cube always shows its six faces as a cross.
         /// </summary>
         private void RenderDDS()
         {
@@ -238,7 +234,7 @@ namespace Client
                 return;
             }
             picture.MipMapLevel = mipComboBox.SelectedIndex;
-            picture.ArrayIndex = sliceComboBox.SelectedIndex - (sliceComboBox.Items.Count > 1 ? 1 : 0);
+            picture.ArrayIndex = sliceComboBox.SelectedIndex;
             dds.RenderBitmap(picture.ArrayIndex, picture.MipMapLevel, 1.0f, 0.0f, string.Empty, IsGL(), picture, autoRangeCheckBox.Checked);
             pictureUI.Enabled = true;
             flowPanel.Enabled = true;
@@ -261,7 +257,7 @@ namespace Client
             if (dds != null)
             {
                 List<string> values = new List<string>();
-                statusLabel.Text = dds.GetValue(x, y, picture.MipMapLevel, Math.Max(0, picture.ArrayIndex), IsGL(), ref values);
+                statusLabel.Text = dds.GetValue(x, y, picture.MipMapLevel, picture.ArrayIndex, IsGL(), ref values);
             }
             else
             {
