@@ -234,6 +234,14 @@ namespace Client
                             currentCmdBufIndex[vulkanCall.CommandBufferHandle] = branchIndicator;
                         }
                     }
+                    else
+                    {
+                        var mantleCall = call as GPUCallEntryMantle;
+                        compareVal = (ulong)mantleCall.preBeginTime;
+                        queueTypeText = queueTypeText ?? mantleCall.QueueType.ToString();
+                        branchIndicator = currentCmdBufIndex.ContainsKey(mantleCall.CommandBufferHandle) ? currentCmdBufIndex[mantleCall.CommandBufferHandle] + 1 : 0;
+                        currentCmdBufIndex[mantleCall.CommandBufferHandle] = branchIndicator;
+                    }
 
 
                     if (compareVal == 0)

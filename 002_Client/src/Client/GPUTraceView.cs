@@ -8,7 +8,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-using TraceDataBase;
+using static Client.TraceDataBase;
 using Client.Controls;
 using Client.API.Mantle;
 using Client.API.DX12;

@@ -143,6 +143,10 @@ namespace Client
                 for(int idx = 0; idx < traceTypes.Count; idx++)
                 {
                     eTraceType curTraceType = traceTypes[idx];
+                    if (curTraceType == eTraceType.None)
+                    {
+                        continue;
+                    }
                     TraceViewerBase curViewer = null;
                     // Open the viewer if it's not already open.
                     if (!this.ActiveTraces.Contains(curTraceType))
@@ -164,7 +168,11 @@ namespace Client
 
                         this.mTraceTypeToDataInstance[curTraceType].DataLoadedFromFile = inbLoadFromFile;
                         curViewer = this.mParentWindowManager.OpenFeatureViewer(mTraceTypeToInstanceType[curTraceType]) as TraceViewerBase;
-                        this.ActiveTraces.Add(curTraceType);
+                        FeatureViewer openedViewer;
+                        if (this.mParentWindowManager.FindFeatureViewer(mTraceTypeToInstanceType[curTraceType], out openedViewer))
+                        {
+                            this.ActiveTraces.Add(curTraceType);
+                        }
                     }
                     else
                     {
@@ -173,7 +181,7 @@ namespace Client
                         if (this.mParentWindowManager.FindFeatureViewer(mTraceTypeToInstanceType[curTraceType], out outViewer))
                         {
                             curViewer = outViewer as TraceViewerBase;                    
-                            if (bLinkedTrace)
+                            if (bLinkedTrace && !inbLoadFromFile)
                             {
                                 // An already open viewer gets new linked text without Trim, unlike
                                 // newly opened viewers.

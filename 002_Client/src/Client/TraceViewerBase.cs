@@ -182,7 +182,7 @@ namespace Client
 
             // Data read from a file can never be saved again; only files whose name contains
             // ".atr" may be exported.
-            if (this.ViewDataLoadedFromFile)
+            if (this.DatabaseInstance.DataLoadedFromFile)
             {
                 bEnableSave = false;
                 // The test is "greater than 0", so a name that begins with ".atr" is treated as

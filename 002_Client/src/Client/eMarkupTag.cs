@@ -7,6 +7,7 @@ namespace Client
     {
         color = 0,
         a = 1,
-        text = 2
+        text = 2,
+        xml = 3
     }
 }

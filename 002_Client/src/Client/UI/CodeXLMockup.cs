@@ -4,7 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Xml;
 using LANLETRA.GDTControls;
-using ThreadTraceVisualizer;
+using LANLETRAThreadTraceVisualizer;
 
 namespace Client.UI
 {
@@ -402,8 +402,8 @@ namespace Client.UI
             this.label12 = new System.Windows.Forms.Label();
             this.CaptureCountTextBox = new System.Windows.Forms.TextBox();
             this.label13 = new System.Windows.Forms.Label();
-            this.capturedImage = new LANLETRA.GDTControls.Picture();
-            this.FrameBufferImage = new LANLETRA.GDTControls.Picture();
+            this.capturedImage = new Picture();
+            this.FrameBufferImage = new Picture();
             this.groupBox1.SuspendLayout();
             this.groupBox2.SuspendLayout();
             this.SuspendLayout();
