@@ -15,7 +15,6 @@ namespace StubLibraries.DockingTheme
     {
         public StandInTheme()
         {
-            Skin = new DockPanelSkin();
             ColorPalette = new DockPanelColorPalette(new Palette());
             Factories factories = new Factories();
             Extender.DockPaneFactory = factories;
@@ -34,7 +33,8 @@ namespace StubLibraries.DockingTheme
         }
 
         /// <summary>
-        /// System colours for the few palette entries that the panel itself paints with.
+        /// The library's own parts may read the theme's palette: it holds the system colours that
+        /// the parts below paint with.
         /// </summary>
         private class Palette : IPaletteFactory
         {
