@@ -4,6 +4,15 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+#if FRAME_DEBUGGER_JOINED
+using System.Data;
+using System.IO;
+using System.Reflection;
+using Client.Controls;
+using LANLETRA.GDTControls.TreeDataGridView;
+using StandIn;
+using WeifenLuo.WinFormsUI.Docking;
+#endif
 
 namespace Client.Tests
 {
@@ -206,4 +215,410 @@ namespace Client.Tests
             Assert.Null(new APIHighlightFactory().APIHighlight("DX9"));
         }
     }
+#if FRAME_DEBUGGER_JOINED
+    /// <summary>
+    /// The frame debugger's jobs, each run from the program's start against the stand-in server:
+    /// connect, pause, open the frame debugger on the paused frame.
+    /// </summary>
+    public class FrameDebuggerSessionTests : IDisposable
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+        private readonly List<string> messages = new List<string>();
+        private readonly StandInServer server;
+        private readonly MainForm mainForm;
+        private readonly FrameDebuggerForm fd;
+        private readonly string layoutDir;
+
+        public FrameDebuggerSessionTests()
+        {
+            // Keep the tests' settings and layouts out of the user's folders.
+            string folder = Path.Combine(Path.GetTempPath(), "FrameDebuggerTests");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(folder, "config"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(folder, "data"));
+            layoutDir = (string)typeof(FrameDebuggerForm).GetField("layoutDir", Any).GetValue(null);
+            if (Directory.Exists(layoutDir))
+            {
+                Directory.Delete(layoutDir, true);
+            }
+            ((Dictionary<string, string>)Setting("DefaultLayoutNames")).Clear();
+            ((Dictionary<string, List<string>>)Setting("UserLayoutNames")).Clear();
+
+            server = new StandInServer(0);
+            server.Start();
+            mainForm = new MainForm();
+            mainForm.Show();
+            ConnectionManager.Instance.connectionData.sessionType = ConnectionData.SessionType.remote;
+            ConnectionManager.Instance.connectionData.serverHost = "LOCALHOST";
+            ConnectionManager.Instance.connectionData.Resolve(server.Port);
+            FrameDebuggerForm opened = null;
+            WithDialogs(() =>
+            {
+                ConnectionManager.Instance.Connect();
+                TimeControlManager.Instance.Pause();
+                opened = (FrameDebuggerForm)mainForm.GetFeatureViewer(typeof(FrameDebuggerForm), false);
+                WaitFor(() => Get<DockPanel>(opened, "fdDockPanel").Contents.Count > 0);
+            });
+            fd = opened;
+        }
+
+        public void Dispose()
+        {
+            ConnectionManager.Instance.Disconnect();
+            mainForm.Close();
+            server.Stop();
+        }
+
+        [Fact]
+        public void Job1_OpensOnThePausedFrameWithItsDrawCallsMarkersStagesAndDefaultLayout()
+        {
+            Assert.Equal(server.Game.DrawCalls.Count, fd.DrawCallCount());
+            SliderBarGraph slider = Get<SliderBarGraph>(fd, "drawCallSlider");
+            Assert.Equal(fd.DrawCallCount(), slider.Maximum);
+            Assert.Equal(slider.Maximum, slider.Value);
+            Assert.True(slider.SelectedBarValue > 0);
+            Assert.Contains("Drawcall 6 / 6", Get<Label>(fd, "drawCallLabel").Text);
+
+            TreeDataGridView markers = Get<TreeDataGridView>(fd, "perfMarkerTree");
+            List<string> rows = Enumerable.Range(0, markers.RowCount).Select(i => ((PerfMarkerData)markers[0, i].Value).Text).ToList();
+            Assert.Equal(new[] { "Shadow pass", "Main pass", "Post" }, rows.Where(r => server.Game.DrawCalls.Any(d => d.PerfMarker == r)).Distinct());
+
+            GraphicalStageControl stages = Get<GraphicalStageControl>(fd, "graphicalStageControl");
+            Assert.Subset(new HashSet<string>(stages.EntityList.OfType<ButtonEntity>().Select(b => b.Text)), new HashSet<string>(server.Game.Stages));
+            Assert.Equal("PS", stages.SelectedButton.Text);
+            Assert.Equal(new[] { typeof(CodeViewer), typeof(ResourceViewer) }, Dock().Contents.Select(c => c.GetType()).Take(2));
+            Assert.Empty(messages);
+        }
+
+        [Fact]
+        public void Job2_SliderArrowKeysAndJogWheelStepTheDrawCallsAndTheViewersFollow()
+        {
+            WithDialogs(() =>
+            {
+                mainForm.SelectedDrawCall = 2;
+                WaitFor(() => server.Game.BreakPoint == 2);
+                Key(Keys.Right);
+                WaitFor(() => server.Game.BreakPoint == 3);
+                Key(Keys.Left);
+                WaitFor(() => server.Game.BreakPoint == 2);
+                Key(Keys.Right | Keys.Control);                     // next PerfMarker: Main pass
+                WaitFor(() => server.Game.BreakPoint == 3);
+                Key(Keys.Left | Keys.Control);
+                WaitFor(() => server.Game.BreakPoint == 2);
+                Key(Keys.Right | Keys.Shift);                       // next render target: SceneColor
+                WaitFor(() => server.Game.BreakPoint == 3);
+                Call(fd, "SliderJogControl_ValueChanged", null, new JogControlValueEventArgs(1));
+                WaitFor(() => server.Game.BreakPoint == 4);
+            });
+            CodeViewer code = Dock().Contents.OfType<CodeViewer>().Single();
+            WaitFor(() => Get<DataManager>(code, "m_DataManager").CurrentDrawCall == 4);
+            Assert.Equal(4, fd.GetActiveDrawCall());
+            Assert.Empty(messages);
+        }
+
+        [Fact]
+        public void Job3_PerfMarkerGPUTimesAndNamedProfilesOfADrawCallAndAMarker()
+        {
+            TreeDataGridView markers = Get<TreeDataGridView>(fd, "perfMarkerTree");
+            WithDialogs(() => Get<Button>(fd, "getGPUTimeButton").PerformClick());
+            PerfMarkerData shadowPass = Enumerable.Range(0, markers.RowCount).Select(i => (PerfMarkerData)markers[0, i].Value).First(m => m.Text == "Shadow pass");
+            Assert.True(shadowPass.GPUTime > 0);
+            Assert.Equal(3, markers.ColumnCount);
+
+            WithDialogs(() => Call(fd, "ProfileDrawCall", 6, true), NameTheProfile("Mine"));
+            Assert.Equal("Mine", DrawCallList.Instance.ProfileDataList[5].Current.ProfileName);
+            WithDialogs(() => Call(fd, "ProfileDrawCalls", shadowPass.ProfileList, "Shadow pass", true, shadowPass), NameTheProfile("Marker"));
+            Assert.Equal("Marker", shadowPass.ProfileList.Current.ProfileName);
+            Assert.Empty(messages);
+        }
+
+        [Fact]
+        public void Job4_StageLayoutsSaveRevertDefaultCloneRenameExportImport()
+        {
+            ClickStage("VS");
+            Assert.True(File.Exists(Path.Combine(layoutDir, "DX11_PS_layout.lay")));
+            Assert.Contains("VS", Dock().Contents.OfType<CodeViewer>().Single().GetServerFeatureURL());
+
+            Call(fd, "DefaultMenuItem_Click", null, EventArgs.Empty);
+            Assert.Equal("VS", ((Dictionary<string, string>)Setting("DefaultLayoutNames"))["DX11"]);
+
+            string exported = Path.Combine(Path.GetTempPath(), "FrameDebuggerTests.lay");
+            Assert.True((bool)Call(fd, "SaveLayout", exported));
+            Call(fd, "RevertMenuItem_Click", null, EventArgs.Empty);
+            Assert.Equal(Properties(("DX11_VS_layout")), File.ReadAllBytes(Path.Combine(layoutDir, "DX11_VS_layout.lay")));
+
+            ClickStage("User Layout 1");
+            Assert.Empty(Dock().Contents);
+            Call(fd, "CloneStageItem_Click", new ToolStripMenuItem("PS"), EventArgs.Empty);
+            Assert.IsType<CodeViewer>(Dock().Contents.First());
+            List<string> errors = new List<string>();
+            WithDialogs(() => Call(fd, "RenameMenuItem_Click", null, EventArgs.Empty), dialog =>
+            {
+                TextBox name = (TextBox)dialog.Controls["nameTextBox"];
+                if (name.Text == "User Layout 1")
+                {
+                    name.Text = string.Empty;
+                }
+                else if (name.Text == string.Empty)
+                {
+                    errors.Add(dialog.Controls["errorLabel"].Text);
+                    name.Text = "PS";
+                }
+                else if (name.Text == "PS" && errors.Count == 1)
+                {
+                    errors.Add(dialog.Controls["errorLabel"].Text);
+                    name.Text = "Shadows";
+                }
+                ((Button)dialog.Controls["okButton"]).PerformClick();
+            });
+            Assert.Equal(new[] { "A layout name cannot be empty.", "Cannot name a layout an existing pipeline stage name." }, errors);
+            Assert.Equal("Shadows", Get<GraphicalStageControl>(fd, "graphicalStageControl").SelectedButton.Text);
+            Assert.Contains("Shadows", ((Dictionary<string, List<string>>)Setting("UserLayoutNames"))["DX11"]);
+
+            Assert.True((bool)Call(fd, "LoadLayout", exported, FDDockPanelExtender.FDSchemaType.Locked));
+            Assert.Contains("VS", Dock().Contents.OfType<CodeViewer>().Single().GetServerFeatureURL());
+            Assert.Empty(messages);
+        }
+
+        [Fact]
+        public void Job5_ViewersFromThePipelineTreeResourceThumbnailsAndADdsTexture()
+        {
+            List<ServerFeature> features = new List<ServerFeature>();
+            Action<TreeNodeCollection> walk = null;
+            walk = nodes => { foreach (TreeNode node in nodes) { features.Add((ServerFeature)node.Tag); walk(node.Nodes); } };
+            walk(Get<TreeView>(fd, "tree").Nodes);
+            SortedList<string, string> viewers = Get<SortedList<string, string>>(fd, "registeredViewers");
+            WithDialogs(() =>
+            {
+                foreach (ServerFeature feature in features.Where(f => viewers.ContainsKey(f.Name.ToLower()) && f.Name != "Shader"))
+                {
+                    fd.ServerFeatureSelected(feature);
+                    Assert.Contains(Dock().Contents, c => c.GetType().Name == viewers[feature.Name.ToLower()]);
+                }
+            });
+
+            ResourceViewer resources = Dock().Contents.OfType<ResourceViewer>().First();
+            WaitFor(() => Get<ListView>(resources, "thumbnailView").Items.Count > 0);
+
+            ServerFeature texture = features.First(f => f.Name.ToLower() == "texture" || f.Name.ToLower() == "rendertarget");
+            Size? size = null;
+            WithDialogs(() => fd.OpenModalAPV("AdvancedPictureViewerModal", texture, null, "0"), dialog =>
+            {
+                Picture picture = Get<Picture>(dialog, "picture");
+                if (picture.Image != null && Get<DDS>(dialog, "dds") != null)
+                {
+                    size = picture.Image.Size;
+                    dialog.Close();
+                }
+            });
+            Assert.NotNull(size);
+            Assert.Empty(messages);
+        }
+
+        [Fact]
+        public void Job6_ShaderCodeEditRecompileAndTheShaderDebugger()
+        {
+            CodeViewer code = Dock().Contents.OfType<CodeViewer>().Single();
+            ScintillaNet.Scintilla editor = Get<ScintillaNet.Scintilla>(code, "codeBrowser");
+            WaitFor(() => editor.Text.Contains("main"));
+            editor.Text = editor.Text.Replace("main", "main ");
+            WithDialogs(() => code.InsertShader_Click(null, EventArgs.Empty), dialog => ((Button)dialog.AcceptButton).PerformClick());
+            Assert.Empty(messages);
+
+            ServerFeature shader = fd.GetServerFeatureByIDandName("PS", "Shader");
+            WithDialogs(() => fd.OpenShaderDebugger("ShaderDebuggerDialog", shader, code), dialog =>
+            {
+                ShaderDebuggerDialog debugger = (ShaderDebuggerDialog)dialog;
+                if (!debugger.IsDebugging || Get<DataGridView>(debugger, "RegisterTable").RowCount == 0)
+                {
+                    return;
+                }
+                Call(debugger, "SDStep");
+                Call(debugger, "SDSetBreakpoint", 2);
+                Call(debugger, "SDRun");
+                Assert.NotNull(Get<PictureData>(debugger, "drawMaskPicture").picture.Image);
+                string error;
+                Assert.True(debugger.StopDebugger(out error), error);
+                dialog.Close();
+            });
+            Assert.Empty(messages);
+        }
+
+        [Fact]
+        public void Job7_IndexAndVertexBuffersApiHighlightingAndHudSwitches()
+        {
+            ClickStage("IA");
+            IndexAndVertexBufferWindow buffers = Dock().Contents.OfType<IndexAndVertexBufferWindow>().Single();
+            WaitFor(() => Get<DataGridView>(buffers, "IndexBufferDataTable").RowCount > 0 && Get<DataGridView>(buffers, "VertexBufferDataTable").RowCount > 0);
+            Assert.IsType<APIHighlightDX11>(Get<APIHighlight>(fd, "apiHighlight"));
+
+            ServerFeature hud = Get<ServerFeature>(fd, "hudControlsServerFeature");
+            WithDialogs(() => fd.ServerFeatureSelected(hud));
+            HUDControls hudControls = Dock().Contents.OfType<HUDControls>().Single();
+            CheckBox forceClear = Get<FlowLayoutPanel>(hudControls, "switchPanel").Controls.OfType<CheckBox>().First();
+            forceClear.Checked = !forceClear.Checked;
+            Assert.Equal(forceClear.Checked, GlobalSettings.Instance.GetBoolData("HUDForceClear"));
+            Assert.Empty(messages);
+        }
+
+        [Fact]
+        public void Job8_FrameCaptureOptionsCaptureReleaseAndTheCommsPerformanceList()
+        {
+            FrameCapture capture = null;
+            WithDialogs(() => capture = (FrameCapture)mainForm.GetFeatureViewer(typeof(FrameCapture), false));
+            foreach (KeyValuePair<string, bool> option in server.Game.FrameCaptureOptions.ToList())
+            {
+                CheckBox box = capture.Controls.Find(OptionBox(option.Key), true).OfType<CheckBox>().SingleOrDefault();
+                if (box == null)
+                {
+                    continue;
+                }
+                Assert.Equal(option.Value, box.Checked);
+                box.Checked = !box.Checked;
+                Assert.Equal(box.Checked, server.Game.FrameCaptureOptions[option.Key]);
+            }
+            CheckBox captureBox = (CheckBox)capture.Controls.Find("capture", true).Single();
+            captureBox.Checked = true;
+            Assert.True(server.Game.PausedWithFrameCapture);
+            captureBox.Checked = false;
+            Assert.False(server.Game.PausedWithFrameCapture);
+
+            CommsPerformanceViewer comms = (CommsPerformanceViewer)mainForm.GetFeatureViewer(typeof(CommsPerformanceViewer), false);
+            ListView timings = Get<ListView>(comms, "timingList");
+            Assert.Contains(timings.Items.Cast<ListViewItem>(), item => item.Text.Contains("/FC"));
+            Assert.Empty(messages);
+        }
+
+        [Fact]
+        public void DefaultLayoutsLoadAndNameViewersOfTheClient()
+        {
+            foreach (string stage in new[] { "IA", "VS", "PS", "OM" })
+            {
+                ClickStage(stage);
+                Assert.NotEmpty(Dock().Contents);
+                Assert.All(Dock().Contents, c => Assert.IsAssignableFrom<FeatureViewer>(c));
+            }
+            Assert.Empty(messages);
+        }
+
+        // Helpers
+
+        private static string OptionBox(string option)
+        {
+            Dictionary<string, string> names = new Dictionary<string, string>
+            {
+                { "ReplayLoop", "play" }, { "CaptureBufferLocks", "captureLocks" }, { "ClearInRed", "clearInRed" }, { "CaptureAndPlay", "captureAndPlay" },
+                { "FlattenCommandLists", "FlattenCommandLists" }, { "ReplayFrame", "replayFrame" }, { "EnableSkipPoint", "enableSkipPoint" },
+                { "LogCallsAsItCaptures", "logCallsAsItCaptures" }, { "LogCallsAsItReplays", "logCallsAsItReplays" },
+            };
+            return names[option];
+        }
+
+        private Action<Form> NameTheProfile(string name)
+        {
+            return dialog =>
+            {
+                ProfileNameForm nameForm = dialog as ProfileNameForm;
+                if (nameForm != null && nameForm.GetProfileName() != name)
+                {
+                    nameForm.SetTextBoxText(name);
+                    ((Button)nameForm.AcceptButton).PerformClick();
+                }
+                else if (dialog is ProfileDeltaSingleForm && ((ProfileDeltaSingleForm)dialog).ProfileTable.Rows.Cast<DataRow>().Any(r => (string)r[0] == name))
+                {
+                    dialog.Close();
+                }
+            };
+        }
+
+        private DockPanel Dock()
+        {
+            return Get<DockPanel>(fd, "fdDockPanel");
+        }
+
+        private void ClickStage(string text)
+        {
+            GraphicalStageControl stages = Get<GraphicalStageControl>(fd, "graphicalStageControl");
+            ButtonEntity button = stages.EntityList.OfType<ButtonEntity>().Single(b => b.Text == text);
+            stages.SelectedButton = button;
+            WithDialogs(() => Call(fd, "GraphicalStageControl_StageButtonClicked", stages, new ButtonEntityClickedEventArgs(button, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0))));
+        }
+
+        private void Key(Keys keys)
+        {
+            Message message = Message.Create(fd.Handle, 256, IntPtr.Zero, IntPtr.Zero);
+            Call(fd, "ProcessCmdKey", message, keys);
+        }
+
+        private static object Setting(string key)
+        {
+            object value = null;
+            string reason = string.Empty;
+            GlobalSettings.Instance.GetAnyData(key, ref value, ref reason);
+            return value;
+        }
+
+        private static byte[] Properties(string name)
+        {
+            return (byte[])new System.Resources.ResourceManager("Client.Properties.Resources", typeof(MainForm).Assembly).GetObject(name);
+        }
+
+        private static T Get<T>(object target, string name)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, Any);
+                if (field != null)
+                {
+                    return (T)field.GetValue(target);
+                }
+            }
+            throw new MissingFieldException(target.GetType().Name, name);
+        }
+
+        private static object Call(object target, string name, params object[] args)
+        {
+            return target.GetType().GetMethods(Any).Single(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(target, args);
+        }
+
+        /// <summary>
+        /// Runs the action while a timer answers the modal forms it opens: a form the test acts
+        /// on goes to act (called again on every tick until it closes), a message box is noted
+        /// and closed.
+        /// </summary>
+        private void WithDialogs(Action action, Action<Form> act = null)
+        {
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += delegate
+                {
+                    Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+                    if (top == null || top is ProgressDialog)
+                    {
+                        return;
+                    }
+                    if (act != null && !(top.GetType().FullName.StartsWith("System.Windows.Forms")))
+                    {
+                        act(top);
+                        return;
+                    }
+                    messages.Add(mainForm.StatusBarText);
+                    top.BeginInvoke(new MethodInvoker(top.Close));
+                };
+                timer.Start();
+                action();
+            }
+        }
+
+        private static void WaitFor(Func<bool> condition)
+        {
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (!condition())
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+    }
+#endif
 }
