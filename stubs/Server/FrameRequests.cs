@@ -195,15 +195,22 @@ namespace StandIn
             List<string> lines = new List<string>();
             foreach (DrawCall d in Game.DrawCalls)
             {
-                lines.Add("RenderTarget " + d.RenderTarget + " " + Game.Handle(d.RenderTarget));
+                if (d.RenderTarget != null)
+                {
+                    lines.Add("RenderTarget " + d.RenderTarget + " " + Game.Handle(d.RenderTarget));
+                }
+                if (d.DepthTarget != null)
+                {
+                    lines.Add("DepthStencil " + d.DepthTarget + " " + Game.Handle(d.DepthTarget));
+                }
                 lines.Add("VertexShader " + d.VertexShader + " " + Game.Handle(d.VertexShader));
                 if (d.PixelShader != null)
                 {
                     lines.Add("PixelShader " + d.PixelShader + " " + Game.Handle(d.PixelShader));
                 }
-                if (d.Texture != null)
+                foreach (string texture in d.Textures)
                 {
-                    lines.Add("Texture " + d.Texture + " " + Game.Handle(d.Texture));
+                    lines.Add("Texture " + texture + " " + Game.Handle(texture));
                 }
             }
             return string.Join("\n", lines.Distinct());
@@ -231,16 +238,24 @@ namespace StandIn
             xml.Append("<Pipeline name=\"Pipeline\" display=\"FALSE\" url=\"/FD/Pipeline\">");
             foreach (string stage in Game.Stages)
             {
-                xml.Append("<" + stage + " name=\"" + stage + "\" id=\"" + stage + "\" display=\"TRUE\" stageinclude=\"STAGE_CONNECTED\" url=\"/FD/Pipeline/" + stage + "\">");
+                xml.Append("<" + stage + " name=\"" + Game.StageName(stage) + "\" id=\"" + stage + "\" display=\"TRUE\" stageinclude=\"STAGE_CONNECTED\" url=\"/FD/Pipeline/" + stage + "\">");
+                xml.Append(StageFeatures(stage));
                 xml.Append("</" + stage + ">");
             }
-            xml.Append("</Pipeline></FrameDebugger></CommandTree>");
+            xml.Append("</Pipeline><HUDLayouts name=\"HUD Controls\" display=\"TRUE\" url=\"/FD/HUD/Layout.xml\"/>");
+            xml.Append("<TimeControl name=\"Time Control\" display=\"TRUE\" url=\"/TC/Settings.xml\"/></FrameDebugger></CommandTree>");
             return xml.ToString();
         }
     }
 
     public partial class Game
     {
+        public string StageName(string stage)
+        {
+            string[] names = { "Input Assembler", "Vertex Shader", Api.StartsWith("OpenGL") ? "Fragment Shader" : "Pixel Shader", Api.StartsWith("OpenGL") ? "Frame Buffer" : "Output Merger" };
+            return names[Array.IndexOf(Stages, stage)];
+        }
+
         /// <summary>The pipeline stage ids, in pipeline order, as the client names its layouts (&lt;API&gt;_&lt;stage&gt;_layout).</summary>
         public string[] Stages
         {

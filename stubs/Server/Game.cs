@@ -15,22 +15,21 @@ namespace StandIn
         public string Call;
         public string Parameters;
         public string PerfMarker;
-        public int Vertices;
+        /// <summary>The vertex and index data it draws: "Cube" (indexed), "Quad" or "Triangle".</summary>
+        public string Mesh;
         public int Instances = 1;
         /// <summary>Screen rectangle it covers in its render target (x, y, width, height).</summary>
         public int X, Y, Width, Height;
         /// <summary>Colour it writes (0xAARRGGBB) and its depth (0..1).</summary>
         public uint Color;
         public float Depth;
+        /// <summary>Colour and depth targets it writes (null when none is bound).</summary>
         public string RenderTarget;
+        public string DepthTarget;
         public string VertexShader;
         public string PixelShader;
-        public string Texture;
-
-        public int Pixels
-        {
-            get { return Width * Height; }
-        }
+        /// <summary>The textures bound to the pixel shader, by slot.</summary>
+        public string[] Textures = new string[0];
     }
 
     public partial class Game
@@ -45,12 +44,12 @@ namespace StandIn
             Pid = (uint)Process.GetCurrentProcess().Id;
             DrawCalls = new List<DrawCall>
             {
-                new DrawCall { Call = "DrawIndexed", Parameters = "36, 0, 0", Vertices = 36, PerfMarker = "Shadow pass", RenderTarget = "ShadowMap", X = 8, Y = 8, Width = 40, Height = 40, Color = 0xFF202020, Depth = 0.3f, VertexShader = "vs_main" },
-                new DrawCall { Call = "DrawIndexed", Parameters = "36, 36, 0", Vertices = 36, PerfMarker = "Shadow pass", RenderTarget = "ShadowMap", X = 28, Y = 20, Width = 32, Height = 36, Color = 0xFF404040, Depth = 0.5f, VertexShader = "vs_main" },
-                new DrawCall { Call = "DrawIndexedInstanced", Parameters = "36, 4, 0, 0, 0", Vertices = 36, Instances = 4, PerfMarker = "Main pass", RenderTarget = "SceneColor", X = 10, Y = 12, Width = 24, Height = 24, Color = 0xFFD04030, Depth = 0.4f, VertexShader = "vs_main", PixelShader = "ps_textured", Texture = "Checker" },
-                new DrawCall { Call = "DrawIndexed", Parameters = "36, 36, 0", Vertices = 36, PerfMarker = "Main pass", RenderTarget = "SceneColor", X = 30, Y = 16, Width = 20, Height = 28, Color = 0xFF30A040, Depth = 0.6f, VertexShader = "vs_main", PixelShader = "ps_textured", Texture = "Gradient" },
-                new DrawCall { Call = "Draw", Parameters = "6, 0", Vertices = 6, PerfMarker = "Main pass", RenderTarget = "SceneColor", X = 0, Y = 44, Width = 64, Height = 20, Color = 0xFF3050C0, Depth = 0.9f, VertexShader = "vs_main", PixelShader = "ps_sky", Texture = "Sky" },
-                new DrawCall { Call = "Draw", Parameters = "3, 0", Vertices = 3, PerfMarker = "Post", RenderTarget = "BackBuffer", X = 0, Y = 0, Width = 64, Height = 64, Color = 0xFFFFFFFF, Depth = 0f, VertexShader = "vs_fullscreen", PixelShader = "ps_post", Texture = "SceneColor" },
+                new DrawCall { Call = "DrawIndexed", Parameters = "36, 0, 0", Mesh = "Cube", PerfMarker = "Shadow pass", DepthTarget = "ShadowMap", X = 8, Y = 8, Width = 40, Height = 40, Color = 0xFF202020, Depth = 0.3f, VertexShader = "vs_main" },
+                new DrawCall { Call = "DrawIndexed", Parameters = "36, 0, 0", Mesh = "Cube", PerfMarker = "Shadow pass", DepthTarget = "ShadowMap", X = 28, Y = 20, Width = 32, Height = 36, Color = 0xFF404040, Depth = 0.5f, VertexShader = "vs_main" },
+                new DrawCall { Call = "DrawIndexedInstanced", Parameters = "36, 4, 0, 0, 0", Mesh = "Cube", Instances = 4, PerfMarker = "Main pass", RenderTarget = "SceneColor", DepthTarget = "SceneDepth", X = 10, Y = 12, Width = 24, Height = 24, Color = 0xFFD04030, Depth = 0.4f, VertexShader = "vs_main", PixelShader = "ps_textured", Textures = new[] { "Checker", "NoiseArray" } },
+                new DrawCall { Call = "DrawIndexed", Parameters = "36, 0, 0", Mesh = "Cube", PerfMarker = "Main pass", RenderTarget = "SceneColor", DepthTarget = "SceneDepth", X = 22, Y = 16, Width = 28, Height = 28, Color = 0xFF30A040, Depth = 0.6f, VertexShader = "vs_main", PixelShader = "ps_textured", Textures = new[] { "Gradient", "Volume" } },
+                new DrawCall { Call = "Draw", Parameters = "6, 0", Mesh = "Quad", PerfMarker = "Main pass", RenderTarget = "SceneColor", DepthTarget = "SceneDepth", X = 0, Y = 0, Width = 64, Height = 64, Color = 0xFF3050C0, Depth = 0.9f, VertexShader = "vs_main", PixelShader = "ps_sky", Textures = new[] { "Sky" } },
+                new DrawCall { Call = "Draw", Parameters = "3, 0", Mesh = "Triangle", PerfMarker = "Post", RenderTarget = "BackBuffer", X = 0, Y = 0, Width = 64, Height = 64, Color = 0xFFFFE0C0, Depth = 0f, VertexShader = "vs_fullscreen", PixelShader = "ps_post", Textures = new[] { "SceneColor" } },
             };
             for (int i = 0; i < DrawCalls.Count; i++)
             {
@@ -106,12 +105,6 @@ namespace StandIn
                     return framesBefore + (Rendering ? (long)((clock.Elapsed.TotalSeconds - runningSince) * 60) : 0);
                 }
             }
-        }
-
-        /// <summary>The draw calls that run up to the breakpoint (all of them without one).</summary>
-        public IEnumerable<DrawCall> DrawnCalls
-        {
-            get { return DrawCalls.Where(d => BreakPoint < 1 || d.Index <= BreakPoint); }
         }
 
         private bool Rendering
@@ -184,13 +177,13 @@ namespace StandIn
                     }
                     marker = d.PerfMarker;
                     calls.Add("D3DPERF_BeginEvent(0x" + d.Color.ToString("X8") + ", " + marker + ") = 0");
-                    calls.Add("ID3D11DeviceContext_OMSetRenderTargets(" + MainContext + ", 1, +" + Handle(d.RenderTarget) + ", 0x0000000000000000)");
+                    calls.Add("ID3D11DeviceContext_OMSetRenderTargets(" + MainContext + ", 1, +" + Handle(d.RenderTarget) + ", +" + Handle(d.DepthTarget) + ")");
                 }
                 calls.Add("ID3D11DeviceContext_VSSetShader(" + MainContext + ", +" + Handle(d.VertexShader) + ", 0x0000000000000000, 0)");
                 calls.Add("ID3D11DeviceContext_PSSetShader(" + MainContext + ", +" + Handle(d.PixelShader) + ", 0x0000000000000000, 0)");
-                if (d.Texture != null)
+                if (d.Textures.Length > 0)
                 {
-                    calls.Add("ID3D11DeviceContext_PSSetShaderResources(" + MainContext + ", 0, 1, +" + Handle(d.Texture) + ")");
+                    calls.Add("ID3D11DeviceContext_PSSetShaderResources(" + MainContext + ", 0, " + d.Textures.Length + ", +" + string.Join(", +", d.Textures.Select(Handle)) + ")");
                 }
                 calls.Add("ID3D11DeviceContext_" + d.Call + "(" + MainContext + ", " + d.Parameters + ")");
             }
