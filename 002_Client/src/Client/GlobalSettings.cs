@@ -64,6 +64,7 @@ namespace Client
                 { "SAEntryPoint", string.Empty },
                 { "SANumPanels", string.Empty },
                 { "SATempFolder", string.Empty },
+                { "SACompilerPath", Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/ShaderCompiler/bin/Debug/net48/ShaderCompiler.exe")) },
                 { "SAHorizontalSplitMain", 0.0f },
                 { "SAHorizontalSplit2nd", 0.0f },
                 { "SAVerticalSplit", 0.0f }

@@ -5,5 +5,6 @@ namespace Client
     /// </summary>
     public class MyLDSData
     {
+        public string Reminder { get; set; }
     }
 }

@@ -1,3 +1,5 @@
+using System.ComponentModel;
+
 namespace Client
 {
     /// <summary>
@@ -5,5 +7,14 @@ namespace Client
     /// </summary>
     public class MyMemoryData
     {
+        public string Resource { get; set; }
+
+        [DisplayName("Recommended Usage")]
+        public string RecommendedUsage { get; set; }
+
+        public string Usage { get; set; }
+
+        [DisplayName("Performance Impact")]
+        public string PerformanceImpact { get; set; }
     }
 }

@@ -371,16 +371,5 @@ namespace Client
             }
         }
         #endregion
-
-        protected override void Dispose(bool disposing)
-        {
-            // The components container is disposed only on an explicit Dispose, not from the
-            // finalizer path.
-            if (disposing && (components != null))
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
-        }
     }
 }
