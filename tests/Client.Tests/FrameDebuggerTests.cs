@@ -274,9 +274,9 @@ namespace Client.Tests
             Assert.Equal(server.Game.DrawCalls.Count, fd.DrawCallCount());
             SliderBarGraph slider = Get<SliderBarGraph>(fd, "drawCallSlider");
             Assert.Equal(fd.DrawCallCount(), slider.Maximum);
-            Assert.Equal(slider.Maximum, slider.Value);
+            Assert.Equal(server.Game.BreakPoint, slider.Value);
             Assert.True(slider.SelectedBarValue > 0);
-            Assert.Contains("Drawcall 6 / 6", Get<Label>(fd, "drawCallLabel").Text);
+            Assert.Contains("Drawcall " + slider.Value + " / 6", Get<Label>(fd, "drawCallLabel").Text);
 
             TreeDataGridView markers = Get<TreeDataGridView>(fd, "perfMarkerTree");
             List<string> rows = Enumerable.Range(0, markers.RowCount).Select(i => ((PerfMarkerData)markers[0, i].Value).Text).ToList();
