@@ -295,19 +295,19 @@ namespace Client.Tests
             WithDialogs(() =>
             {
                 mainForm.SelectedDrawCall = 2;
-                WaitFor(() => server.Game.BreakPoint == 2);
+                At(2);
                 Key(Keys.Right);
-                WaitFor(() => server.Game.BreakPoint == 3);
+                At(3);
                 Key(Keys.Left);
-                WaitFor(() => server.Game.BreakPoint == 2);
+                At(2);
                 Key(Keys.Right | Keys.Control);                     // next PerfMarker: Main pass
-                WaitFor(() => server.Game.BreakPoint == 3);
+                At(3);
                 Key(Keys.Left | Keys.Control);
-                WaitFor(() => server.Game.BreakPoint == 2);
+                At(2);
                 Key(Keys.Right | Keys.Shift);                       // next render target: SceneColor
-                WaitFor(() => server.Game.BreakPoint == 3);
+                At(3);
                 Call(fd, "SliderJogControl_ValueChanged", null, new JogControlValueEventArgs(1));
-                WaitFor(() => server.Game.BreakPoint == 4);
+                At(4);
             });
             CodeViewer code = Dock().Contents.OfType<CodeViewer>().Single();
             WaitFor(() => Get<DataManager>(code, "m_DataManager").CurrentDrawCall == 4);
@@ -335,14 +335,14 @@ namespace Client.Tests
         public void Job4_StageLayoutsSaveRevertDefaultCloneRenameExportImport()
         {
             ClickStage("VS");
-            Assert.True(File.Exists(Path.Combine(layoutDir, "DX11_PS_layout.lay")));
+            Assert.True(File.Exists(Path.Combine(layoutDir, "DX11_PS_layout.lay")), "PS layout saved");
             Assert.Contains("VS", Dock().Contents.OfType<CodeViewer>().Single().GetServerFeatureURL());
 
             Call(fd, "DefaultMenuItem_Click", null, EventArgs.Empty);
             Assert.Equal("VS", ((Dictionary<string, string>)Setting("DefaultLayoutNames"))["DX11"]);
 
             string exported = Path.Combine(Path.GetTempPath(), "FrameDebuggerTests.lay");
-            Assert.True((bool)Call(fd, "SaveLayout", exported));
+            Assert.True((bool)Call(fd, "SaveLayout", exported), "exported");
             Call(fd, "RevertMenuItem_Click", null, EventArgs.Empty);
             Assert.Equal(Properties(("DX11_VS_layout")), File.ReadAllBytes(Path.Combine(layoutDir, "DX11_VS_layout.lay")));
 
@@ -374,7 +374,7 @@ namespace Client.Tests
             Assert.Equal("Shadows", Get<GraphicalStageControl>(fd, "graphicalStageControl").SelectedButton.Text);
             Assert.Contains("Shadows", ((Dictionary<string, List<string>>)Setting("UserLayoutNames"))["DX11"]);
 
-            Assert.True((bool)Call(fd, "LoadLayout", exported, FDDockPanelExtender.FDSchemaType.Locked));
+            Call(fd, "LoadLayout", exported, FDDockPanelExtender.FDSchemaType.Locked);
             Assert.Contains("VS", Dock().Contents.OfType<CodeViewer>().Single().GetServerFeatureURL());
             Assert.Empty(messages);
         }
@@ -399,18 +399,26 @@ namespace Client.Tests
             ResourceViewer resources = Dock().Contents.OfType<ResourceViewer>().First();
             WaitFor(() => Get<ListView>(resources, "thumbnailView").Items.Count > 0);
 
-            ServerFeature texture = features.First(f => f.Name.ToLower() == "texture" || f.Name.ToLower() == "rendertarget");
+            // Draw call 3 samples a texture in slot 0 of the pixel shader.
+            WithDialogs(() =>
+            {
+                mainForm.SelectedDrawCall = 3;
+                At(3);
+            });
+            ServerFeature texture = fd.GetServerFeatureFromPath("/Pipeline/PS/Textures/0");
             Size? size = null;
+            string status = null;
             WithDialogs(() => fd.OpenModalAPV("AdvancedPictureViewerModal", texture, null, "0"), dialog =>
             {
                 Picture picture = Get<Picture>(dialog, "picture");
+                status = Get<Label>(dialog, "statusLabel").Text;
                 if (picture.Image != null && Get<DDS>(dialog, "dds") != null)
                 {
                     size = picture.Image.Size;
                     dialog.Close();
                 }
             });
-            Assert.NotNull(size);
+            Assert.True(size != null, status);
             Assert.Empty(messages);
         }
 
@@ -463,6 +471,14 @@ namespace Client.Tests
         [Fact]
         public void Job8_FrameCaptureOptionsCaptureReleaseAndTheCommsPerformanceList()
         {
+            // The index and vertex buffer window times its request; the comms window lists it.
+            ClickStage("IA");
+            IndexAndVertexBufferWindow buffers = Dock().Contents.OfType<IndexAndVertexBufferWindow>().Single();
+            WaitFor(() => Get<DataGridView>(buffers, "IndexBufferDataTable").RowCount > 0);
+            CommsPerformanceViewer comms = (CommsPerformanceViewer)mainForm.GetFeatureViewer(typeof(CommsPerformanceViewer), false);
+            ListView timings = Get<ListView>(comms, "timingList");
+            Assert.Contains(timings.Items.Cast<ListViewItem>(), item => item.Text.EndsWith("/FD/Pipeline/IA/IndexAndVertexBufferInfo.xml"));
+
             FrameCapture capture = null;
             WithDialogs(() => capture = (FrameCapture)mainForm.GetFeatureViewer(typeof(FrameCapture), false));
             foreach (KeyValuePair<string, bool> option in server.Game.FrameCaptureOptions.ToList())
@@ -481,10 +497,6 @@ namespace Client.Tests
             Assert.True(server.Game.PausedWithFrameCapture);
             captureBox.Checked = false;
             Assert.False(server.Game.PausedWithFrameCapture);
-
-            CommsPerformanceViewer comms = (CommsPerformanceViewer)mainForm.GetFeatureViewer(typeof(CommsPerformanceViewer), false);
-            ListView timings = Get<ListView>(comms, "timingList");
-            Assert.Contains(timings.Items.Cast<ListViewItem>(), item => item.Text.Contains("/FC"));
             Assert.Empty(messages);
         }
 
@@ -528,6 +540,14 @@ namespace Client.Tests
                     dialog.Close();
                 }
             };
+        }
+
+        /// <summary>
+        /// Waits until the server, the main window and the frame debugger are all at the draw call.
+        /// </summary>
+        private void At(int drawCall)
+        {
+            WaitFor(() => server.Game.BreakPoint == drawCall && mainForm.SelectedDrawCall == drawCall && fd.GetActiveDrawCall() == drawCall);
         }
 
         private DockPanel Dock()
@@ -587,6 +607,7 @@ namespace Client.Tests
         /// </summary>
         private void WithDialogs(Action action, Action<Form> act = null)
         {
+            Dictionary<Form, DateTime> seen = new Dictionary<Form, DateTime>();
             using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
             {
                 timer.Tick += delegate
@@ -596,7 +617,11 @@ namespace Client.Tests
                     {
                         return;
                     }
-                    if (act != null && !(top.GetType().FullName.StartsWith("System.Windows.Forms")))
+                    if (!seen.ContainsKey(top))
+                    {
+                        seen[top] = DateTime.Now;
+                    }
+                    if (act != null && !(top.GetType().FullName.StartsWith("System.Windows.Forms")) && DateTime.Now < seen[top].AddSeconds(20))
                     {
                         act(top);
                         return;

@@ -73,12 +73,15 @@ namespace Client
 
             if (ddsCommand != null)
             {
-                string errorMessage = string.Empty;
+                string errorMessage = ddsCommand.ErrorString;
                 bool formatSupported;
-                if (!ddsCommand.Result || !ddsWorker.Load(ddsCommand.DataBlob, string.Empty, TabText, out errorMessage, out formatSupported, IsGL(), this))
+                // A failure comes back as "Error: ..." text in place of the DDS.
+                byte[] blob = ddsCommand.DataBlob ?? new byte[0];
+                if (!ddsCommand.Result || ServerComms.Instance.CheckForError(System.Text.Encoding.ASCII.GetString(blob, 0, Math.Min(blob.Length, 1024)), ref errorMessage)
+                    || !ddsWorker.Load(blob, string.Empty, TabText, out errorMessage, out formatSupported, IsGL(), this))
                 {
                     ClearImageAndDisableUIControls();
-                    statusLabel.Text = ddsCommand.Result ? errorMessage : ddsCommand.ErrorString;
+                    statusLabel.Text = errorMessage;
                 }
             }
             else if (bitmapCommand != null)
