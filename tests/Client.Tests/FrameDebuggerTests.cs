@@ -263,8 +263,11 @@ namespace Client.Tests
 
         public void Dispose()
         {
-            ConnectionManager.Instance.Disconnect();
-            mainForm.Close();
+            WithDialogs(() =>
+            {
+                ConnectionManager.Instance.Disconnect();
+                mainForm.Close();
+            });
             server.Stop();
         }
 
@@ -425,29 +428,53 @@ namespace Client.Tests
         [Fact]
         public void Job6_ShaderCodeEditRecompileAndTheShaderDebugger()
         {
+            // Draw call 3 runs a pixel shader.
+            WithDialogs(() =>
+            {
+                mainForm.SelectedDrawCall = 3;
+                At(3);
+            });
             CodeViewer code = Dock().Contents.OfType<CodeViewer>().Single();
             ScintillaNet.Scintilla editor = Get<ScintillaNet.Scintilla>(code, "codeBrowser");
             WaitFor(() => editor.Text.Contains("main"));
-            editor.Text = editor.Text.Replace("main", "main ");
+            editor.Text += "\n// edited";
             WithDialogs(() => code.InsertShader_Click(null, EventArgs.Empty), dialog => ((Button)dialog.AcceptButton).PerformClick());
             Assert.Empty(messages);
 
+            Assert.Contains("// edited", server.Game.GetShader("ps_textured").Hlsl);
+
+            // The debugger opens modally and starts at once; the steps run once its registers are
+            // shown, then closing it stops the session.
             ServerFeature shader = fd.GetServerFeatureByIDandName("PS", "Shader");
+            bool stepped = false;
+            int registers = 0;
+            bool drawMask = false;
+            int breakpoints = 0;
             WithDialogs(() => fd.OpenShaderDebugger("ShaderDebuggerDialog", shader, code), dialog =>
             {
                 ShaderDebuggerDialog debugger = (ShaderDebuggerDialog)dialog;
-                if (!debugger.IsDebugging || Get<DataGridView>(debugger, "RegisterTable").RowCount == 0)
+                if (stepped || !debugger.IsDebugging || Get<DataGridView>(debugger, "RegisterTable").RowCount == 0)
                 {
                     return;
                 }
-                Call(debugger, "SDStep");
-                Call(debugger, "SDSetBreakpoint", 2);
-                Call(debugger, "SDRun");
-                Assert.NotNull(Get<PictureData>(debugger, "drawMaskPicture").picture.Image);
-                string error;
-                Assert.True(debugger.StopDebugger(out error), error);
-                dialog.Close();
+                stepped = true;
+                debugger.BeginInvoke(new MethodInvoker(() =>
+                {
+                    Call(debugger, "SDStep");
+                    Call(debugger, "SDSetBreakpoint", 2);
+                    breakpoints = server.Game.Debugging.Breakpoints.Count;
+                    Call(debugger, "SDRun");
+                    WaitFor(() => !debugger.IsBusy() && !Get<DataManager>(debugger, "maskImages").IsBusy());
+                    registers = Get<DataGridView>(debugger, "RegisterTable").RowCount;
+                    drawMask = Get<PictureData>(debugger, "drawMaskPicture").picture.Image != null;
+                    debugger.Close();
+                }));
             });
+            Assert.True(stepped, "started");
+            Assert.Equal(1, breakpoints);
+            Assert.True(registers > 0, "registers");
+            Assert.True(drawMask, "draw mask");
+            Assert.Null(server.Game.Debugging);
             Assert.Empty(messages);
         }
 
