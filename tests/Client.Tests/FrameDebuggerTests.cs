@@ -327,8 +327,10 @@ namespace Client.Tests
             Assert.True(shadowPass.GPUTime > 0);
             Assert.Equal(3, markers.ColumnCount);
 
-            WithDialogs(() => Call(fd, "ProfileDrawCall", 6, true), NameTheProfile("Mine"));
-            Assert.Equal("Mine", DrawCallList.Instance.ProfileDataList[5].Current.ProfileName);
+            // The slider's menu profiles the draw call the slider is on.
+            int drawCall = fd.GetActiveDrawCall();
+            WithDialogs(() => Call(fd, "ProfileDrawCall", drawCall, true), NameTheProfile("Mine"));
+            Assert.Equal("Mine", DrawCallList.Instance.ProfileDataList[drawCall - 1].Current.ProfileName);
             WithDialogs(() => Call(fd, "ProfileDrawCalls", shadowPass.ProfileList, "Shadow pass", true, shadowPass), NameTheProfile("Marker"));
             Assert.Equal("Marker", shadowPass.ProfileList.Current.ProfileName);
             Assert.Empty(messages);

@@ -9,6 +9,8 @@ namespace Client
     /// </summary>
     public class PerfMarkerData : TreeCellValueType
     {
+        private double gpuTime;
+
         public enum PerfMarkerDataType
         {
             None,
@@ -45,7 +47,29 @@ namespace Client
 
         public int DrawCallEndIndex { get; set; }
 
-        public double GPUTime { get; set; }
+        /// <summary>
+        /// The first time set is the marker's base profile, which later named profiles of it are
+        /// listed with.
+        /// </summary>
+        public double GPUTime
+        {
+            get
+            {
+                return gpuTime;
+            }
+            set
+            {
+                gpuTime = value;
+                if (ProfileList.Count == 0)
+                {
+                    DrawCallProfileDataList.DrawCallProfileData baseProfile = new DrawCallProfileDataList.DrawCallProfileData();
+                    baseProfile.ProfileName = DrawCallProfileDataList.BaseProfileString;
+                    baseProfile.GpuTimeValue = value;
+                    baseProfile.NumOfRun = 1;
+                    ProfileList.AddDrawCallProfileData(baseProfile);
+                }
+            }
+        }
 
         public DrawCallProfileDataList ProfileList { get; private set; }
     }
