@@ -240,6 +240,7 @@ namespace Client.Tests
             {
                 Directory.Delete(layoutDir, true);
             }
+            CacheManager.Instance.Clear();
             ((Dictionary<string, string>)Setting("DefaultLayoutNames")).Clear();
             ((Dictionary<string, List<string>>)Setting("UserLayoutNames")).Clear();
 
@@ -508,6 +509,8 @@ namespace Client.Tests
             ListView timings = Get<ListView>(comms, "timingList");
             Assert.Contains(timings.Items.Cast<ListViewItem>(), item => item.Text.EndsWith("/FD/Pipeline/IA/IndexAndVertexBufferInfo.xml"));
 
+            // Release lets the game play again, so the frame debugger's viewers are closed first.
+            WithDialogs(() => fd.Close());
             FrameCapture capture = null;
             WithDialogs(() => capture = (FrameCapture)mainForm.GetFeatureViewer(typeof(FrameCapture), false));
             foreach (KeyValuePair<string, bool> option in server.Game.FrameCaptureOptions.ToList())
@@ -572,11 +575,12 @@ namespace Client.Tests
         }
 
         /// <summary>
-        /// Waits until the server, the main window and the frame debugger are all at the draw call.
+        /// Waits until the server, the main window and the frame debugger are all at the draw call
+        /// and the open viewers have their data for it.
         /// </summary>
         private void At(int drawCall)
         {
-            WaitFor(() => server.Game.BreakPoint == drawCall && mainForm.SelectedDrawCall == drawCall && fd.GetActiveDrawCall() == drawCall);
+            WaitFor(() => server.Game.BreakPoint == drawCall && mainForm.SelectedDrawCall == drawCall && fd.GetActiveDrawCall() == drawCall && fd.GetBusyWindowCount() == 0);
         }
 
         private DockPanel Dock()
