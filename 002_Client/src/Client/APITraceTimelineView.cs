@@ -194,7 +194,7 @@ namespace Client
         {
             ObjectInspectorViewer inspector = GetObjectInspector();
             TraceItemInfo info = e.ItemEntry as TraceItemInfo;
-            if (inspector == null || info == null || DatabaseInstance.DataLoadedFromFile || string.IsNullOrEmpty(info.ParametersWithLinkMarkup))
+            if (inspector == null || inspector.IsDisposed || info == null || DatabaseInstance.DataLoadedFromFile || string.IsNullOrEmpty(info.ParametersWithLinkMarkup))
             {
                 return;
             }

@@ -11,6 +11,7 @@ namespace Client
         {
             apiTraceTabInfo = new List<APITraceTabInfo>();
             dockPanel = new WeifenLuo.WinFormsUI.Docking.DockPanel();
+            dockPanel.Theme = new StubLibraries.DockingTheme.StandInTheme();
             dockPanel.ActiveContentChanged += new EventHandler(DockPanel_ActiveContentChanged);
             dockPanel.DocumentStyle = WeifenLuo.WinFormsUI.Docking.DocumentStyle.DockingWindow;
             // -1 means no tab is selected, and it is the value while the list is empty.

@@ -233,14 +233,14 @@ namespace Client
             {
                 // Call the derived trace view class to update its view
                 bSuccessfulUpdate = this.UpdateUIFromServer(out errorMessage);
-                // The object inspector is opened only for live Mantle or DX12 traces, and only
-                // once, since it is kept in a static shared by all trace viewers.
+                // The object inspector is opened only for live Mantle or DX12 traces, when it is
+                // not open; it is kept in a static shared by all trace viewers.
                 if (!this.DatabaseInstance.DataLoadedFromFile)
                 {
                     if (apiUsedByTrace == "Mantle" || apiUsedByTrace == "DX12")
                     {                        
                         // Update the object inspector with the data found in the trace if it's a Mantle or DX12 trace
-                        if (sObjectInspector == null)
+                        if (sObjectInspector == null || sObjectInspector.IsDisposed)
                         {
                             ClientWindowManager m = sTraceWindowManager.ClientWindowManager;
                             Type t = typeof(ObjectInspectorViewer);
@@ -314,7 +314,7 @@ namespace Client
                         writer.WriteLine(string.Format("//TraceDateTime:{0}", APITraceData.Instance.Time.ToString()));
 
                         // Check if doing a linked trace save
-                        if (TraceViewManager.Instance.IsCurrentDataLinked)
+                        if (fileFormat.EndsWith(".ltr"))
                         {
                             // Write all the API trace data first, then write the GPU trace data with a new line in between
                             writer.Write(APITraceData.Instance.WriteSaveData());

@@ -20,8 +20,11 @@ namespace Client.Controls
         protected override LANLETRA.GDTControls.Timeline.TimelineItem GetSelectedTimelineItemFromDataGridViewSelection(LANLETRA.GDTControls.TraceView.TraceViewDataGridView dgv)
         {
             LANLETRA.GDTControls.Timeline.TimelineItem selectedItem = null;
-            // Assumes at least one selected row; with an empty selection, indexing SelectedRows
-            // throws.
+            // The selection is empty while the grid clears it.
+            if (dgv.SelectedRows.Count == 0)
+            {
+                return null;
+            }
             int rowIndex = dgv.SelectedRows[0].Index;
             int tabIndex = tabImpl.IndexOf(dgv);
 
