@@ -293,6 +293,9 @@ namespace Client.Tests
                 string step = debug.Enabled ? "debug" : "capture";
                 if ((string)dialog.Tag != step)
                 {
+                    // The capture's server gets a port of its own: the old one stops a moment
+                    // after its /Shutdown reply.
+                    GlobalSettings.Instance.SetIntData("LocalServerPort", FreePort());
                     dialog.Tag = step;
                     dialog.BeginInvoke(new MethodInvoker((debug.Enabled ? debug : (Button)dialog.Controls.Find("btnCaptureFrame", true).Single()).PerformClick));
                 }

@@ -201,7 +201,7 @@ namespace Client
                         // exist.
                         bool bHasLinkedItem = curViewer.SupportedSaveFileFormats.Contains("ltr");
                         // We want to make sure that this trace type has a save file format of LTR
-                        if (bLinkedTrace && !inbLoadFromFile)
+                        if (bLinkedTrace)
                         {
                             if (!bHasLinkedItem)
                             {
