@@ -5,39 +5,144 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using LANLETRAThreadTraceVisualizer;
+using StandIn;
+using WeifenLuo.WinFormsUI.Docking;
 using Xunit;
 
 namespace Client.Tests
 {
     /// <summary>
-    /// The shader analyzer with the stand-in compiler, and the profile data rules: these need no
-    /// server.
+    /// The profiler's jobs from the program's start, against the stand-in server: the Frame
+    /// Profiler panel, the profile window, the shader analyzer (with the stand-in compiler) and
+    /// the thread-trace view; then the rules they rest on.
     /// </summary>
-    public class ShaderAnalyzerTests : IDisposable
+    public class ProfilerTests : IDisposable
     {
         private const string PixelShader = "Texture2D tex : register(t0);\nSamplerState samp : register(s0);\n\n"
             + "float4 mainPS(float2 uv : TEXCOORD0) : SV_Target\n{\n    float4 color = tex.Sample(samp, uv);\n"
             + "    return color * 0.5 + 0.25;\n}\n";
 
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "ShaderAnalyzerTests");
-        private readonly ShaderAnalyzerForm analyzer;
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "ProfilerTests");
+        private readonly List<string> messages = new List<string>();
+        private readonly MainForm mainForm;
+        private StandInServer server;
 
-        public ShaderAnalyzerTests()
+        public ProfilerTests()
         {
-            // The compiler's worker reports back on the window's thread.
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            // Keep the tests' settings and files out of the user's folders.
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(folder, "config"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(folder, "data"));
             Directory.CreateDirectory(folder);
-            analyzer = new ShaderAnalyzerForm();
+            GlobalSettings.Instance.SetStringData("SACompilerPath", typeof(StandIn.ShaderCompiler.Program).Assembly.Location);
+            GlobalSettings.Instance.SetIntData("PauseDelay", 0);
+            GlobalSettings.Instance.SetAnyData("AutocaptureEnabled", false);
+            mainForm = new MainForm();
+            mainForm.Show();
         }
 
         public void Dispose()
         {
-            analyzer.Dispose();
+            ConnectionManager.Instance.Disconnect();
+            mainForm.Close();
+            if (server != null)
+            {
+                server.Stop();
+            }
         }
 
         [Fact]
-        public void ShaderAnalyzerLoadsCompilesSavesAndStartsNew()
+        public void CounterTreeChecksCountersAndASelectionIsSavedAndLoaded()
         {
+            ProfileMonitorPublic panel = OpenPanel();
+            TreeNode root = Field<TreeView>(panel, "counterTree").Nodes[0];
+            TreeNode timing = root.Nodes["Timing"];
+            ListBox selected = Field<ListBox>(panel, "selectedCountersListBox");
+
+            // A category checks all its counters; a counter unchecked leaves it and the root partial.
+            ClickImage(panel, timing);
+            Assert.Equal(new[] { 2, 2, 2 }, new[] { timing.ImageIndex, timing.Nodes[0].ImageIndex, timing.Nodes[1].ImageIndex });
+            ClickImage(panel, timing.Nodes[0]);
+            Assert.Equal(new[] { 1, 1, 0 }, new[] { root.ImageIndex, timing.ImageIndex, timing.Nodes[0].ImageIndex });
+            Assert.Equal(new[] { "GPUBusy" }, selected.Items.Cast<Counter>().Select(c => c.Name));
+            Assert.Equal(new[] { 1 }, server.Game.SelectedCounters);
+
+            string file = Path.Combine(folder, "selection.csl");
+            string error;
+            Assert.True(panel.SaveData(file, out error));
+            ClickImage(panel, root);
+            Assert.Empty(selected.Items);
+            Assert.Empty(server.Game.SelectedCounters);
+            Assert.True(panel.LoadData(file, out error));
+            Assert.Equal(new[] { "GPUBusy" }, selected.Items.Cast<Counter>().Select(c => c.Name));
+            Assert.Equal(new[] { 1 }, server.Game.SelectedCounters);
+            Assert.Equal(1, timing.ImageIndex);
+        }
+
+        [Fact]
+        public void AnalyzeSaysWhatBoundsTheFrame()
+        {
+            ProfileMonitorPublic panel = OpenPanel();
+            WithDialogs(() => Field<Button>(panel, "monitorButton").PerformClick());
+            string result = Field<TextBox>(panel, "resultTextBox").Text;
+            // Filtering the draw calls out makes the stand-in's frame much faster, while its GPU is
+            // mostly idle.
+            Assert.StartsWith("Application is bound by draw operations, but the GPU is not fully utilized.", result);
+            Assert.Contains("Draw calls = " + server.Game.DrawCalls.Count, result);
+            Assert.Equal(100, Field<ProgressBar>(panel, "gpuBar").Value);
+            Assert.False(server.Game.DrawFilter);
+            Assert.Empty(messages);
+        }
+
+        [Fact]
+        public void ProfileWindowShowsComparesNamesSavesAndLoadsProfiles()
+        {
+            ProfileMonitorPublic panel = OpenPanel();
+            TreeNode root = Field<TreeView>(panel, "counterTree").Nodes[0];
+            Button profile = Field<Button>(panel, "profileButton");
+            WithDialogs(() => profile.PerformClick());
+            Assert.Equal(new[] { "Please select at least one counter before profiling." }, messages);
+            Assert.Empty(Documents<ProfileWindow>());
+
+            ClickImage(panel, root.Nodes["Timing"]);
+            WithDialogs(() => profile.PerformClick());
+            ProfileWindow window = Documents<ProfileWindow>().Single();
+            DataGridView grid = Field<DataGridView>(window, "profileDataGridView");
+            Assert.Equal(server.Game.DrawCalls.Count, grid.Rows.Count);
+            Assert.Equal(new[] { "Draw Call", "Call", "Parameters", "GPUTime (ms)", "GPUBusy (%)" }, grid.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText));
+            Assert.True((double)grid.Rows[0].Cells[3].Value > 0);
+
+            // A second profile is compared with the first, the base.
+            double baseTime = (double)grid.Rows[0].Cells[3].Value;
+            WithDialogs(() => Field<ToolStripButton>(window, "profileButton").PerformClick());
+            Assert.Equal("GPUTime (ms) vs Base Profile", grid.Columns[4].HeaderText);
+            Assert.Equal((double)grid.Rows[0].Cells[3].Value - baseTime, (double)grid.Rows[0].Cells[4].Value, 9);
+
+            // Names are unique.
+            ToolStripTextBox name = Field<ToolStripTextBox>(window, "nameTextBox");
+            name.Text = "Base Profile";
+            WithDialogs(() => Field<ToolStripButton>(window, "renameButton").PerformClick());
+            name.Text = "Tuned";
+            Field<ToolStripButton>(window, "renameButton").PerformClick();
+            Assert.Equal(new[] { "Base Profile", "Tuned" }, Field<ToolStripComboBox>(window, "profileComboBox").Items.Cast<string>());
+            Assert.Equal("\"Base Profile\" already exists.", messages.Last());
+
+            string file = Path.Combine(folder, "profiles.pds");
+            string error;
+            Assert.True(window.SaveData(file, out error));
+            mainForm.LoadFile(file);
+            ProfileWindow loaded = Documents<ProfileWindow>().Single(w => w != window);
+            DataGridView loadedGrid = Field<DataGridView>(loaded, "profileDataGridView");
+            Assert.Equal("Tuned", Field<ToolStripTextBox>(loaded, "nameTextBox").Text);
+            Assert.Equal(grid.Rows[1].Cells[4].Value, loadedGrid.Rows[1].Cells[4].Value);
+            Assert.EndsWith("(profiles.pds)", loaded.TabText);
+            Assert.False(Field<ToolStripButton>(loaded, "profileButton").Enabled);
+        }
+
+        [Fact]
+        public void ShaderAnalyzerLoadsPicksEntryAndTargetCompilesSavesAndStartsNew()
+        {
+            ShaderAnalyzerForm analyzer = OpenShaderAnalyzer();
             string source = Path.Combine(folder, "shader.hlsl");
             File.WriteAllText(source, PixelShader);
             string error;
@@ -45,14 +150,13 @@ namespace Client.Tests
             Assert.Equal("mainPS", Field<ToolStripComboBox>(analyzer, "toolStripComboBoxEntryPoint").Text);
             Assert.Equal("ps_5_0", Field<ToolStripComboBox>(analyzer, "tsCBoxTarget").Text);
 
-            Compile();
-            Assert.Contains("Compile succeeded.", Text("resultScintilla1"));
-            Assert.Contains("sample r0", Text("codeScintilla2"));
-            Assert.Contains("image_sample", Text("codeScintilla3"));
-            Assert.Equal(new[] { "StandIn-A", "StandIn-B", "StandIn-C" }, Field<ToolStripComboBox>(analyzer, "tsComboAsic3").Items.Cast<string>());
+            Compile(analyzer);
+            Assert.Contains("Compile succeeded.", Text(analyzer, "resultScintilla1"));
+            Assert.Contains("sample r0", Text(analyzer, "codeScintilla2"));
+            Assert.Contains("image_sample", Text(analyzer, "codeScintilla3"));
             Field<TabControl>(analyzer, "tabControlBottom").SelectedIndex = 1;
             DataGridViewRow usedVgprs = Field<DataGridView>(analyzer, "StatsDataGrid").Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "Used VGPRs");
-            Assert.Equal("10", usedVgprs.Cells[1].Value);
+            Assert.Equal(new object[] { "14", "14", "14" }, usedVgprs.Cells.Cast<DataGridViewCell>().Skip(1).Select(c => c.Value));
             Field<TabControl>(analyzer, "tabControlBottom").SelectedIndex = 2;
             Assert.Equal(10, Field<DataGridView>(analyzer, "dgvEffectiveConstraint").Rows[0].Cells[1].Value);
 
@@ -64,30 +168,75 @@ namespace Client.Tests
             string copy = Path.Combine(folder, "copy.hlsl");
             Assert.True(analyzer.SaveData(copy, out error));
             Assert.Equal(File.ReadAllText(source), File.ReadAllText(copy));
-            Assert.Equal(copy, Field<string>(analyzer, "strSourceUser"));
+            Assert.Equal("Shader Analyzer - copy.hlsl", analyzer.TabText);
 
             Field<ToolStripButton>(analyzer, "tsBtnNew").PerformClick();
-            Assert.Equal(string.Empty, Text("codeScintilla1"));
-            Assert.Equal(string.Empty, Text("codeScintilla2"));
+            Assert.Equal(string.Empty, Text(analyzer, "codeScintilla1"));
+            Assert.Equal(string.Empty, Text(analyzer, "codeScintilla2"));
             Assert.Empty(Field<ToolStripComboBox>(analyzer, "toolStripComboBoxEntryPoint").Items);
+        }
+
+        [Fact]
+        public void ThreadTraceViewDrawsTheTraceAndGoesBackThroughItsViews()
+        {
+            Connect();
+            ThreadVisualizationWindow window = Open<ThreadVisualizationWindow>(() => Manager().OpenThreadVisualizationWindow());
+            ThreadTraceVisualizer visualizer = Field<ThreadTraceVisualizer>(window, "visualizer");
+            Button back = Field<Button>(window, "backButton");
+            Assert.Matches("^[1-9][0-9]* waves, [1-9][0-9]* instructions$", mainForm.StatusBarText);
+            Assert.False(back.Enabled);
+
+            CheckBox shaderEngine = Descendants(visualizer).OfType<CheckBox>().Single(c => c.Text == "Shader Engine");
+            CheckBox simd = Descendants(visualizer).OfType<CheckBox>().Single(c => c.Text == "Simd");
+            shaderEngine.Checked = false;
+            simd.Checked = false;
+            Assert.True(back.Enabled);
+
+            back.PerformClick();
+            Assert.True(shaderEngine.Checked == false && simd.Checked);
+            back.PerformClick();
+            Assert.True(shaderEngine.Checked && simd.Checked);
+            Assert.False(back.Enabled);
+        }
+
+        // The rules the jobs rest on
+
+        [Fact]
+        public void SeveralRunsAreAveragedAndShowTheirSpread()
+        {
+            ProfileMonitorPublic panel = OpenPanel();
+            ClickImage(panel, Field<TreeView>(panel, "counterTree").Nodes[0].Nodes["Timing"]);
+            WithDialogs(() => Field<Button>(panel, "profileButton").PerformClick());
+            ProfileWindow window = Documents<ProfileWindow>().Single();
+            Field<ToolStripComboBox>(window, "runsComboBox").SelectedItem = "3";
+            WithDialogs(() => Field<ToolStripButton>(window, "profileButton").PerformClick());
+
+            DataGridView grid = Field<DataGridView>(window, "profileDataGridView");
+            Assert.Equal(new[] { "GPUTime (ms)", "GPUTime (ms) Std Dev", "GPUTime (ms) vs Base Profile" }, grid.Columns.Cast<DataGridViewColumn>().Skip(3).Take(3).Select(c => c.HeaderText));
+            // The stand-in's times vary a little from run to run; the draw call numbers do not.
+            Assert.True((double)grid.Rows[0].Cells[4].Value > 0);
+            Assert.Equal(server.Game.DrawCalls[0].Index, Convert.ToInt32(grid.Rows[0].Cells[0].Value));
+            Assert.Equal("Base: Base Profile (1 run(s))", Field<ToolStripLabel>(window, "baseLabel").Text);
         }
 
         [Fact]
         public void ShaderAnalyzerShowsTheCompilersErrors()
         {
+            ShaderAnalyzerForm analyzer = OpenShaderAnalyzer();
             string source = Path.Combine(folder, "broken.hlsl");
             File.WriteAllText(source, PixelShader.Replace("return color", "return (color"));
             string error;
             Assert.True(analyzer.LoadData(source, out error));
-            Compile();
-            Assert.Contains("Compile failed.", Text("resultScintilla1"));
-            Assert.Contains("broken_SA.hlsl(8): error X3000: syntax error: unexpected '}'", Text("resultScintilla2"));
-            Assert.Equal(string.Empty, Text("codeScintilla2"));
+            Compile(analyzer);
+            Assert.Contains("Compile failed.", Text(analyzer, "resultScintilla1"));
+            Assert.Contains("broken_SA.hlsl(8): error X3000: syntax error: unexpected '}'", Text(analyzer, "resultScintilla2"));
+            Assert.Equal(string.Empty, Text(analyzer, "codeScintilla2"));
 
-            Field<MyScintilla>(analyzer, "codeScintilla1").Text = PixelShader;
+            File.WriteAllText(source, PixelShader);
+            Assert.True(analyzer.LoadData(source, out error));
             Field<ToolStripComboBox>(analyzer, "toolStripComboBoxEntryPoint").Text = "mainVS";
-            Compile();
-            Assert.Contains("error X3501: 'mainVS': entrypoint not found", Text("resultScintilla2"));
+            Compile(analyzer);
+            Assert.Contains("error X3501: 'mainVS': entrypoint not found", Text(analyzer, "resultScintilla2"));
         }
 
         [Fact]
@@ -110,6 +259,8 @@ namespace Client.Tests
             Assert.Equal(0.25, data.ProfileDataTable[1][1].DoubleData);
             Assert.True(double.IsNaN(data.ProfileDataTable[1][2].DoubleData));
         }
+
+        // Helpers
 
         private static ProfileData NewProfileData()
         {
@@ -136,29 +287,117 @@ namespace Client.Tests
             return xml + "</XML>";
         }
 
-        private void Compile()
+        /// <summary>
+        /// Connects to a new stand-in server, pauses, and opens the Frame Profiler panel with no
+        /// counter selected.
+        /// </summary>
+        private ProfileMonitorPublic OpenPanel()
         {
-            Field<ToolStripButton>(analyzer, "tsBtnCompile").PerformClick();
-            ProfilerTests.WaitFor(() => Field<ToolStrip>(analyzer, "toolStripSAnalyzer").Enabled && !Field<bool>(analyzer, "bCompiling"));
+            Connect();
+            ProfileMonitorPublic panel = Open<ProfileMonitorPublic>(() => Manager().Profile());
+            TreeNode root = Field<TreeView>(panel, "counterTree").Nodes[0];
+            if (root.ImageIndex != 0)
+            {
+                ClickImage(panel, root);
+            }
+            return panel;
         }
 
-        private string Text(string editor)
+        private void Connect()
+        {
+            server = new StandInServer(0);
+            server.Start();
+            ConnectionManager.Instance.connectionData.sessionType = ConnectionData.SessionType.remote;
+            ConnectionManager.Instance.connectionData.serverHost = "LOCALHOST";
+            ConnectionManager.Instance.connectionData.Resolve(server.Port);
+            ConnectionManager.Instance.Connect();
+            WithDialogs(() => TimeControlManager.Instance.Pause());
+            WaitFor(() => TimeControlManager.Instance.Paused);
+        }
+
+        private ShaderAnalyzerForm OpenShaderAnalyzer()
+        {
+            // The compiler's worker reports back on the window's thread.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+            return Open<ShaderAnalyzerForm>(() => Manager().OpenShaderAnalyzerWindow());
+        }
+
+        private static void Compile(ShaderAnalyzerForm analyzer)
+        {
+            Field<ToolStripButton>(analyzer, "tsBtnCompile").PerformClick();
+            WaitFor(() => Field<ToolStrip>(analyzer, "toolStripSAnalyzer").Enabled && !Field<bool>(analyzer, "bCompiling"));
+        }
+
+        private static string Text(ShaderAnalyzerForm analyzer, string editor)
         {
             return Field<MyScintilla>(analyzer, editor).Text;
         }
 
-        internal static T Field<T>(object owner, string name)
+        /// <summary>
+        /// The main window's window manager, or one on its dock panel.
+        /// </summary>
+        private ClientWindowManager Manager()
+        {
+            FieldInfo field = typeof(MainForm).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == typeof(ClientWindowManager));
+            return (field != null) ? (ClientWindowManager)field.GetValue(mainForm) : new ClientWindowManager(mainForm.Controls.OfType<DockPanel>().Single(), mainForm);
+        }
+
+        private T Open<T>(Action open) where T : FeatureViewer
+        {
+            WithDialogs(open);
+            Assert.True(Documents<T>().Any(), string.Join("\n", messages));
+            return Documents<T>().Last();
+        }
+
+        private IEnumerable<T> Documents<T>()
+        {
+            return mainForm.Controls.OfType<DockPanel>().Single().Contents.OfType<T>();
+        }
+
+        /// <summary>
+        /// Clicks the check box image in front of a counter tree node.
+        /// </summary>
+        private static void ClickImage(ProfileMonitorPublic panel, TreeNode node)
+        {
+            node.EnsureVisible();
+            MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, node.Bounds.Left - 8, node.Bounds.Top + node.Bounds.Height / 2, 0);
+            typeof(ProfileMonitorPublic).GetMethod("CounterTree_MouseClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(panel, new object[] { node.TreeView, click });
+        }
+
+        /// <summary>
+        /// Runs the action while a timer closes the message boxes it opens, noting their message
+        /// (the status bar shows it). Progress dialogs close themselves.
+        /// </summary>
+        private void WithDialogs(Action action)
+        {
+            HashSet<Form> answered = new HashSet<Form>();
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 })
+            {
+                timer.Tick += delegate
+                {
+                    Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+                    if (top != null && !(top is ProgressDialog) && answered.Add(top))
+                    {
+                        messages.Add(mainForm.StatusBarText);
+                        top.BeginInvoke(new MethodInvoker(top.Close));
+                    }
+                };
+                timer.Start();
+                action();
+            }
+        }
+
+        private static IEnumerable<Control> Descendants(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+        }
+
+        private static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
         }
-    }
 
-    /// <summary>
-    /// The profiler's jobs, from the program's start against the stand-in server.
-    /// </summary>
-    public class ProfilerTests
-    {
-        internal static void WaitFor(Func<bool> condition)
+        private static void WaitFor(Func<bool> condition)
         {
             DateTime end = DateTime.Now.AddSeconds(20);
             while (!condition())

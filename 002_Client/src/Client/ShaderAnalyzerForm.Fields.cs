@@ -155,6 +155,15 @@ namespace Client
             tsCBoxShaderCodeFormat.SelectedItem = FORMAT_HLSL;
         }
 
+        /// <summary>
+        /// The analyzer works on local files only, so there is nothing to fetch.
+        /// </summary>
+        public override bool UpdateView(out string errorMessage)
+        {
+            errorMessage = string.Empty;
+            return true;
+        }
+
         private MyScintilla AddScintilla(Control panel)
         {
             MyScintilla scintilla = new MyScintilla();
