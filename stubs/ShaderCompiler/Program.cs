@@ -335,7 +335,13 @@ namespace StandIn.ShaderCompiler
 
             string opcode;
             string word = Regex.Match(text, @"^\w+").Value;
-            if (word == "if" || word == "else" || word == "for" || word == "while" || word == "switch" || word == "break" || word == "continue" || word == "discard" || word == "return")
+            if (word == "return" && text.Length > word.Length)
+            {
+                // The value is worked out first, then returned.
+                AddStatement(code, start + code.Substring(start).IndexOf(word) + word.Length, end);
+                opcode = "ret";
+            }
+            else if (word == "if" || word == "else" || word == "for" || word == "while" || word == "switch" || word == "break" || word == "continue" || word == "discard" || word == "return")
             {
                 opcode = (word == "return") ? "ret" : word;
             }

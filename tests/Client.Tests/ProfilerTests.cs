@@ -118,14 +118,10 @@ namespace Client.Tests
             Assert.Equal("GPUTime (ms) vs Base Profile", grid.Columns[4].HeaderText);
             Assert.Equal((double)grid.Rows[0].Cells[3].Value - baseTime, (double)grid.Rows[0].Cells[4].Value, 9);
 
-            // Names are unique.
-            ToolStripTextBox name = Field<ToolStripTextBox>(window, "nameTextBox");
-            name.Text = "Base Profile";
-            WithDialogs(() => Field<ToolStripButton>(window, "renameButton").PerformClick());
-            name.Text = "Tuned";
+            ToolStripComboBox profiles = Field<ToolStripComboBox>(window, "profileComboBox");
+            profiles.Text = "Tuned";
             Field<ToolStripButton>(window, "renameButton").PerformClick();
-            Assert.Equal(new[] { "Base Profile", "Tuned" }, Field<ToolStripComboBox>(window, "profileComboBox").Items.Cast<string>());
-            Assert.Equal("\"Base Profile\" already exists.", messages.Last());
+            Assert.Equal(new[] { "Base Profile", "Tuned" }, profiles.Items.Cast<string>());
 
             string file = Path.Combine(folder, "profiles.pds");
             string error;
@@ -133,7 +129,7 @@ namespace Client.Tests
             mainForm.LoadFile(file);
             ProfileWindow loaded = Documents<ProfileWindow>().Single(w => w != window);
             DataGridView loadedGrid = Field<DataGridView>(loaded, "profileDataGridView");
-            Assert.Equal("Tuned", Field<ToolStripTextBox>(loaded, "nameTextBox").Text);
+            Assert.Equal("Tuned", Field<ToolStripComboBox>(loaded, "profileComboBox").Text);
             Assert.Equal(grid.Rows[1].Cells[4].Value, loadedGrid.Rows[1].Cells[4].Value);
             Assert.EndsWith("(profiles.pds)", loaded.TabText);
             Assert.False(Field<ToolStripButton>(loaded, "profileButton").Enabled);

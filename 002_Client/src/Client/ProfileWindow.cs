@@ -148,7 +148,6 @@ namespace Client
             profileComboBox.SelectedIndex = profileDataSet.ProfileDataList.IndexOf(current);
             fillingProfileList = false;
 
-            nameTextBox.Text = profileDataSet.GetCurrentProfileName();
             baseLabel.Text = string.Format("Base: {0} ({1} run(s))", profileDataSet.GetBaseName(), profileDataSet.GetBaseNumOfRun());
             FillGrid();
         }
@@ -248,11 +247,11 @@ namespace Client
         }
 
         /// <summary>
-        /// Names the shown profile; names must be unique.
+        /// Names the shown profile with the text typed in the profile box; names must be unique.
         /// </summary>
         private void RenameButton_Click(object sender, EventArgs e)
         {
-            string newName = nameTextBox.Text.Trim();
+            string newName = profileComboBox.Text.Trim();
             if (newName == profileDataSet.GetCurrentProfileName())
             {
                 return;
@@ -274,7 +273,7 @@ namespace Client
             RefreshView();
         }
 
-        private void NameTextBox_KeyDown(object sender, KeyEventArgs e)
+        private void ProfileComboBox_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Enter)
             {
@@ -301,8 +300,6 @@ namespace Client
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
             this.profileLabel = new System.Windows.Forms.ToolStripLabel();
             this.profileComboBox = new System.Windows.Forms.ToolStripComboBox();
-            this.nameLabel = new System.Windows.Forms.ToolStripLabel();
-            this.nameTextBox = new System.Windows.Forms.ToolStripTextBox();
             this.renameButton = new System.Windows.Forms.ToolStripButton();
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             this.baseLabel = new System.Windows.Forms.ToolStripLabel();
@@ -321,8 +318,6 @@ namespace Client
             this.toolStripSeparator1,
             this.profileLabel,
             this.profileComboBox,
-            this.nameLabel,
-            this.nameTextBox,
             this.renameButton,
             this.toolStripSeparator2,
             this.baseLabel});
@@ -368,21 +363,11 @@ namespace Client
             // 
             // profileComboBox
             // 
-            this.profileComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.profileComboBox.Name = "profileComboBox";
             this.profileComboBox.Size = new System.Drawing.Size(150, 25);
+            this.profileComboBox.ToolTipText = "The profile shown: pick another, or type a new name for it and press Rename";
             this.profileComboBox.SelectedIndexChanged += new System.EventHandler(this.ProfileComboBox_SelectedIndexChanged);
-            // 
-            // nameLabel
-            // 
-            this.nameLabel.Name = "nameLabel";
-            this.nameLabel.Text = "Name:";
-            // 
-            // nameTextBox
-            // 
-            this.nameTextBox.Name = "nameTextBox";
-            this.nameTextBox.Size = new System.Drawing.Size(150, 25);
-            this.nameTextBox.KeyDown += new System.Windows.Forms.KeyEventHandler(this.NameTextBox_KeyDown);
+            this.profileComboBox.KeyDown += new System.Windows.Forms.KeyEventHandler(this.ProfileComboBox_KeyDown);
             // 
             // renameButton
             // 
@@ -441,8 +426,6 @@ namespace Client
         private ToolStripSeparator toolStripSeparator1;
         private ToolStripLabel profileLabel;
         private ToolStripComboBox profileComboBox;
-        private ToolStripLabel nameLabel;
-        private ToolStripTextBox nameTextBox;
         private ToolStripButton renameButton;
         private ToolStripSeparator toolStripSeparator2;
         private ToolStripLabel baseLabel;

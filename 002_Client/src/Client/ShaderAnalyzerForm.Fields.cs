@@ -142,6 +142,12 @@ namespace Client
             tsComboBoxSelectPanels.SelectedIndexChanged += new EventHandler(TSComboBoxSelectPanels_SelectedIndexChanged);
             tsComboBoxSelectPanels.SelectedItem = "Triple";
 
+            // The reference strips are as wide as their buttons (toolStripLDS_Resize) and scroll in
+            // their panel, so they are not docked.
+            toolStripSGPRs.Dock = DockStyle.None;
+            toolStripVGPRs.Dock = DockStyle.None;
+            toolStripLDS.Dock = DockStyle.None;
+
             SetScintillaStyles();
             SetCodeLanguage(codeScintilla2, "asm");
             SetCodeLanguage(codeScintilla3, "asm");
@@ -735,11 +741,13 @@ namespace Client
             constraintTable.Rows.Add("Effective constraint on max waves per SIMD (" + lowest[0] + ")", lowest[2]);
             dgvEffectiveConstraint.Columns.Clear();
             dgvEffectiveConstraint.DataSource = constraintTable;
+            dgvEffectiveConstraint.Columns[0].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
 
             MyLDSData ldsReminder = new MyLDSData();
             ldsReminder.Reminder = "LDS: the shader's own allocation; LDS allocated at dispatch time is not included.";
             dgvLDSReminder.Columns.Clear();
             dgvLDSReminder.DataSource = new List<MyLDSData> { ldsReminder };
+            dgvLDSReminder.Columns[0].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
 
             MyMemoryData scratch = new MyMemoryData();
             scratch.Resource = SCRATCH_REGS_STR;
