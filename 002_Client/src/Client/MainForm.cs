@@ -203,6 +203,7 @@ namespace Client
         public void GPS2OnConnect(bool connected)
         {
             ConnectionState = connected ? ConnectionStateValue.Connected : ConnectionStateValue.Disconnected;
+            StatusBarText = string.Empty;
             mainToolbar.SetConnected(connected);
             if (serverLogForm != null && !serverLogForm.IsDisposed)
             {
@@ -277,11 +278,11 @@ namespace Client
         }
 
         /// <summary>
-        /// The active window, if File Save and Export work on it.
+        /// The active document window, if File Save and Export work on it.
         /// </summary>
         private ClientWindow GetFileWindow()
         {
-            ClientWindow window = dockPanel.ActiveContent as ClientWindow;
+            ClientWindow window = dockPanel.ActiveDocument as ClientWindow;
             return (window != null && fileSavingWindows.ContainsValue(window)) ? window : null;
         }
 
