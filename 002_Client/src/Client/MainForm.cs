@@ -34,7 +34,6 @@ namespace Client
         private int threadHashCode;
         private int selectedDrawCall;
         private bool preventDrawCallChange;
-        private MainToolStripAndMenuItems mainToolbar;
         private ServerLogForm serverLogForm;
         // The windows that File Open, Save and Export work on, the last one of each type.
         private Dictionary<Type, ClientWindow> fileSavingWindows = new Dictionary<Type, ClientWindow>();
@@ -56,7 +55,6 @@ namespace Client
         {
             instance = this;
             threadHashCode = Thread.CurrentThread.GetHashCode();
-            mainToolbar = new MainToolStripAndMenuItems();
             InitializeComponent();
             ConnectionState = ConnectionStateValue.Disconnected;
             RestorePlacement();
@@ -133,7 +131,7 @@ namespace Client
         {
             set
             {
-                mainToolbar.GetToolStrip().Enabled = value;
+                MainToolStripAndMenuItems.Instance.GetToolStrip().Enabled = value;
                 BookmarksToolStrip.Instance.Enabled = value;
             }
         }
@@ -142,7 +140,7 @@ namespace Client
         {
             set
             {
-                foreach (ToolStripMenuItem item in mainToolbar.GetMenuItems())
+                foreach (ToolStripMenuItem item in MainToolStripAndMenuItems.Instance.GetMenuItems())
                 {
                     item.Enabled = value;
                 }
@@ -204,7 +202,7 @@ namespace Client
         {
             ConnectionState = connected ? ConnectionStateValue.Connected : ConnectionStateValue.Disconnected;
             StatusBarText = string.Empty;
-            mainToolbar.SetConnected(connected);
+            MainToolStripAndMenuItems.Instance.SetConnected(connected);
             if (serverLogForm != null && !serverLogForm.IsDisposed)
             {
                 serverLogForm.GPS2OnConnect(connected);
@@ -213,7 +211,7 @@ namespace Client
 
         public void DisablePauseButton()
         {
-            mainToolbar.DisablePauseButton();
+            MainToolStripAndMenuItems.Instance.DisablePauseButton();
         }
 
         /// <summary>
@@ -274,7 +272,7 @@ namespace Client
                 BeginInvoke(new MethodInvoker(() => OnTimeControlStateValueChanged(e)));
                 return;
             }
-            mainToolbar.OnPause(e);
+            MainToolStripAndMenuItems.Instance.OnPause(e);
         }
 
         /// <summary>
@@ -476,13 +474,19 @@ namespace Client
             dockPanel.DocumentStyle = DocumentStyle.DockingWindow;
             dockPanel.Theme = new StubLibraries.DockingTheme.StandInTheme();
             //
+            // the main tool strips and their menu items
+            //
+            MainToolStripAndMenuItems mainToolbar = new MainToolStripAndMenuItems();
+            List<ToolStrip> toolStrips = new List<ToolStrip> { mainToolbar.GetToolStrip() };
+            ToolStripMenuItem[] toolbarMenuItems = mainToolbar.GetMenuItems();
+            //
             // mainMenu
             //
             fileMenu.DropDownItems.AddRange(new ToolStripItem[] { openMenuItem, saveMenuItem, exportMenuItem, new ToolStripSeparator(), exitMenuItem });
             fileMenu.DropDownOpening += FileMenu_DropDownOpening;
             windowMenu.DropDownItems.Add(serverLogMenuItem);
             mainMenu.Items.Add(fileMenu);
-            mainMenu.Items.AddRange(mainToolbar.GetMenuItems());
+            mainMenu.Items.AddRange(toolbarMenuItems);
             mainMenu.Items.Add(windowMenu);
             //
             // statusStrip
@@ -496,7 +500,10 @@ namespace Client
             Controls.Add(dockPanel);
             Controls.Add(statusStrip);
             Controls.Add(BookmarksToolStrip.Instance);
-            Controls.Add(mainToolbar.GetToolStrip());
+            for (int i = toolStrips.Count - 1; i >= 0; i--)
+            {
+                Controls.Add(toolStrips[i]);
+            }
             Controls.Add(mainMenu);
             MainMenuStrip = mainMenu;
             Text = "Client";

@@ -31,6 +31,7 @@ namespace Client
 
         public MainToolStripAndMenuItems()
         {
+            Instance = this;
             toolStrip.Name = "MainToolStrip";
             connectItems = AddCommand(connectionMenu, "&Connect...", null, Connect_Click);
             disconnectItems = AddCommand(connectionMenu, "&Disconnect", null, Disconnect_Click);
@@ -44,6 +45,11 @@ namespace Client
             SetConnected(false);
             OnPause(new PauseEventArgs(TimeControlStateValue.Disabled, TimeControlStateValue.Disabled));
         }
+
+        /// <summary>
+        /// The main window's tool strip and menu items.
+        /// </summary>
+        public static MainToolStripAndMenuItems Instance { get; private set; }
 
         public ToolStrip GetToolStrip()
         {

@@ -65,7 +65,7 @@ namespace Client
         /// <returns>True if the command succeeded (or was started); else cmd.ErrorString says why.</returns>
         public bool ProcessCommand(ServerCommand cmd, bool isFromDataManager = false)
         {
-            if (cmd.AddCommsPrefix && ConnectionManager.Instance.ProcessInfo == null)
+            if (ConnectionManager.Instance.ServerAddress == null || (cmd.AddCommsPrefix && ConnectionManager.Instance.ProcessInfo == null))
             {
                 cmd.ErrorString = "Not connected to a server.\n";
                 cmd.Result = false;
