@@ -573,14 +573,22 @@ namespace StandIn
 
     public partial class Game
     {
+        private List<HudPanel> hudPanels;
+
         /// <summary>The HUD panels /FD/HUD/Layout.xml lists: the pixel stage's texture slots and the output targets.</summary>
-        public List<HudPanel> HudPanels { get; } = new List<HudPanel>
+        public List<HudPanel> HudPanels
         {
-            new HudPanel { Stage = "PS", Name = "Texture", Path = "Textures", Index = 0, Top = 2, Left = 2 },
-            new HudPanel { Stage = "PS", Name = "Texture", Path = "Textures", Index = 1, Top = 2, Left = 20 },
-            new HudPanel { Stage = "OM", Name = "Render Target", Path = "RenderTarget", Index = -1, Top = 46, Left = 2 },
-            new HudPanel { Stage = "OM", Name = "Depth Buffer", Path = "DepthBuffer", Index = -1, Top = 46, Left = 20 },
-        };
+            get
+            {
+                return hudPanels ?? (hudPanels = new List<HudPanel>
+                {
+                    new HudPanel { Stage = PixelStage, Name = "Texture", Path = "Textures", Index = 0, Top = 2, Left = 2 },
+                    new HudPanel { Stage = PixelStage, Name = "Texture", Path = "Textures", Index = 1, Top = 2, Left = 20 },
+                    new HudPanel { Stage = Stages[3], Name = "Render Target", Path = "RenderTarget", Index = -1, Top = 46, Left = 2 },
+                    new HudPanel { Stage = Stages[3], Name = "Depth Buffer", Path = "DepthBuffer", Index = -1, Top = 46, Left = 20 },
+                });
+            }
+        }
 
         /// <summary>The HUD switches the frame debugger sets with /FD/&lt;name&gt;=True|False.</summary>
         public Dictionary<string, bool> HudSwitches { get; } = new Dictionary<string, bool> { { "forceclear", false }, { "wireframeoverlay", false }, { "autorendertarget", false } };

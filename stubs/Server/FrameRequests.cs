@@ -39,7 +39,7 @@ namespace StandIn
         private string ProcessListXml()
         {
             return "<?xml version=\"1.0\"?><ProcessList><Process><Name>" + Game.Name + "</Name><PID>" + Game.Pid + "</PID><Path>" + SecurityElement.Escape(Game.Path)
-                + "</Path><Platform>" + Game.Platform + "</Platform><API attached=\"true\">" + Game.Api + "</API><API attached=\"true\">DXGI</API>"
+                + "</Path><Platform>" + Game.Platform + "</Platform><API attached=\"true\">" + Game.Api + "</API>" + (Game.Api.StartsWith("DX") ? "<API attached=\"true\">DXGI</API>" : string.Empty)
                 + "<Args></Args><WDir>" + SecurityElement.Escape(System.IO.Path.GetDirectoryName(Game.Path.Replace('\\', '/')).Replace('/', '\\')) + "</WDir></Process></ProcessList>";
         }
 
@@ -96,6 +96,7 @@ namespace StandIn
             KeepCaptureSettings(r);
             Game.RealPause = r.QueryValue("TimeOverrideMode") == "1";
             Game.Step(frames);
+            Game.AutoTraced = true;
             return Reply.Text("OK");
         }
 
@@ -136,7 +137,7 @@ namespace StandIn
         {
             if (Game.FrameCaptureOptions["LogCallsAsItCaptures"])
             {
-                foreach (string call in Game.ApiCalls())
+                foreach (string call in Game.Calls(1).Select(c => c.Text))
                 {
                     Log("Info", "Captured " + call);
                 }
@@ -179,7 +180,7 @@ namespace StandIn
                     {
                         return Reply.Error("no frame is captured");
                     }
-                    reply = pair.Key.StartsWith("Resources", StringComparison.OrdinalIgnoreCase) ? CapturedResources() : string.Join("\n", Game.ApiCalls());
+                    reply = pair.Key.StartsWith("Resources", StringComparison.OrdinalIgnoreCase) ? CapturedResources() : ApiLog(Game.Calls(1));
                 }
                 else
                 {

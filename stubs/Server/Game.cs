@@ -145,53 +145,6 @@ namespace StandIn
             SetState(true, false);
         }
 
-        /// <summary>The immediate context's interface pointer in the DX11 call log.</summary>
-        public const string MainContext = "0x0000000012340000";
-
-        /// <summary>A stable made-up handle for a named object (shader, texture, render target): FNV-1a of its name.</summary>
-        public static string Handle(string name)
-        {
-            ulong hash = 14695981039346656037;
-            foreach (char c in name ?? string.Empty)
-            {
-                hash = (hash ^ c) * 1099511628211;
-            }
-            return name == null ? "0x0000000000000000" : "0x" + hash.ToString("X16");
-        }
-
-        /// <summary>
-        /// The frame's API calls in the plain log form "Interface_Function(parameters) = result", with the
-        /// perf markers around each pass and the Present that ends the frame.
-        /// </summary>
-        public List<string> ApiCalls()
-        {
-            List<string> calls = new List<string>();
-            string marker = null;
-            foreach (DrawCall d in DrawCalls)
-            {
-                if (d.PerfMarker != marker)
-                {
-                    if (marker != null)
-                    {
-                        calls.Add("D3DPERF_EndEvent() = 0");
-                    }
-                    marker = d.PerfMarker;
-                    calls.Add("D3DPERF_BeginEvent(0x" + d.Color.ToString("X8") + ", " + marker + ") = 0");
-                    calls.Add("ID3D11DeviceContext_OMSetRenderTargets(" + MainContext + ", 1, +" + Handle(d.RenderTarget) + ", +" + Handle(d.DepthTarget) + ")");
-                }
-                calls.Add("ID3D11DeviceContext_VSSetShader(" + MainContext + ", +" + Handle(d.VertexShader) + ", 0x0000000000000000, 0)");
-                calls.Add("ID3D11DeviceContext_PSSetShader(" + MainContext + ", +" + Handle(d.PixelShader) + ", 0x0000000000000000, 0)");
-                if (d.Textures.Length > 0)
-                {
-                    calls.Add("ID3D11DeviceContext_PSSetShaderResources(" + MainContext + ", 0, " + d.Textures.Length + ", +" + string.Join(", +", d.Textures.Select(Handle)) + ")");
-                }
-                calls.Add("ID3D11DeviceContext_" + d.Call + "(" + MainContext + ", " + d.Parameters + ")");
-            }
-            calls.Add("D3DPERF_EndEvent() = 0");
-            calls.Add("IDXGISwapChain_Present(0x0000000056780000, 0, 0) = S_OK");
-            return calls;
-        }
-
         /// <summary>FC/Capture: captures the current frame and holds the game on it.</summary>
         public void Capture()
         {

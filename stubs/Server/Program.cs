@@ -18,6 +18,10 @@
 //   Profiler (ProfilerRequests.cs):  /FP/CounterInfo.xml  /FP/CounterSelect.txt=i,j,..  /FP/Profiler.xml[?Stream=0]
 //     /FP/DrawcallProfiler.xml=n  /FP/ProfileRange.xml=s,e[,s,e..]  /FP/Incremental.xml=n  /FP/Monitor.xml=ms,timing|counter
 //     /FP/DrawFilter.xml=t|f  /FP/TT/ThreadTrace.pef
+//   Traces (TraceRequests.cs):  /LOG/Log.txt  /LOG/TimingLog.txt  /FC/capturelog.txt  /FC/timinglog.txt  /LOG/GPUTrace.txt
+//     /LOG/LinkedTrace.txt  /LOG/AutoTrace.txt  /LOG/NumSequentialPresents=n  /OD/Objects.xml  /OD/Object.xml?Handle=
+//     /FD/GetCurrentFrameInfo.xml  /FD/GetFrameBufferImage.png?width=&height=  /SetSessionName.txt=  /SetProjectName.txt=
+//     /FrameCaptureWithSave?CaptureType=&CaptureCount=  /FrameCaptureWithSave.txt=
 using System;
 
 namespace StandIn
