@@ -23,7 +23,7 @@ namespace ScintillaNet
             this.owner = owner;
             for (int i = 0; i < Count; i++)
             {
-                this.markers[i] = new Marker(owner, i);
+                this.markers[i] = new Marker(owner);
             }
         }
 
@@ -48,13 +48,10 @@ namespace ScintillaNet
         private Color foreColor = Color.Black;
         private Color backColor = Color.White;
 
-        internal Marker(Scintilla owner, int number)
+        internal Marker(Scintilla owner)
         {
             this.owner = owner;
-            this.Number = number;
         }
-
-        internal int Number { get; private set; }
 
         public MarkerSymbol Symbol
         {
