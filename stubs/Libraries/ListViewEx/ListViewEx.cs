@@ -86,12 +86,7 @@ namespace ListViewEx
                 if (itemEx != null && itemEx.control != null)
                 {
                     Rectangle bounds = this.GetItemRect(item.Index);
-                    bounds = new Rectangle(bounds.Location, this.View == View.Tile ? this.TileSize : bounds.Size);
-                    if (itemEx.control.Bounds != bounds)
-                    {
-                        itemEx.control.Bounds = bounds;
-                        itemEx.control.Invalidate();
-                    }
+                    itemEx.control.Bounds = new Rectangle(bounds.Location, this.View == View.Tile ? this.TileSize : bounds.Size);
                 }
             }
         }
