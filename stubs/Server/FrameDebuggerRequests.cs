@@ -176,6 +176,12 @@ namespace StandIn
         private Reply Pipeline(Request r)
         {
             string[] parts = r.Name.Substring("/FD/Pipeline/".Length).Split('/');
+            if (parts.Length > 2 && parts[parts.Length - 2] == "thumnail")
+            {
+                // A thumbnail card asks for <resource>/thumnail/<w>x<h>.png.
+                r.Argument = parts.Last().Replace(".png", string.Empty);
+                parts = parts.Take(parts.Length - 1).ToArray();
+            }
             int role = Array.IndexOf(Game.Stages, parts[0]);
             string feature = string.Join("/", parts.Skip(1));
             DrawCall d = Game.CurrentDraw;

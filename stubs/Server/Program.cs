@@ -14,7 +14,7 @@
 //       |restoreshader.txt|bytecode.cso  .../Textures/<slot>/<file>  .../SD/Start.xml[?Mode=]|State.xml|Registers.xml?X=&Y=
 //       |TempRegRawBuffer.dds=<register>|TempRegBuffer.dds|DrawMask.png|Step.txt|Back.txt|Run.txt|RunBack.txt|Breakpoint.txt=<line>|Stop.txt
 //     /FD/Pipeline/<OM>/RenderStates.xml  .../RenderTarget/<file>  .../DepthBuffer/<file>
-//     where <file> is rawdata.dds, image.png, description.xml or thumbnail.png=<w>x<h> (or ?width=&height=)
+//     where <file> is rawdata.dds, image.png, description.xml or thumnail/<w>x<h>.png
 //   Profiler (ProfilerRequests.cs):  /FP/CounterInfo.xml  /FP/CounterSelect.txt=i,j,..  /FP/Profiler.xml[?Stream=0]
 //     /FP/DrawcallProfiler.xml=n  /FP/ProfileRange.xml=s,e[,s,e..]  /FP/Incremental.xml=n  /FP/Monitor.xml=ms,timing|counter
 //     /FP/DrawFilter.xml=t|f  /FP/TT/ThreadTrace.pef
