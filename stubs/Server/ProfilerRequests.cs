@@ -81,7 +81,8 @@ namespace StandIn
         {
             if (Game.SelectedCounters.Count == 0)
             {
-                return Reply.Error("no counters are selected");
+                // A streamed request reads its failure from a part that starts with Error.
+                return r.QueryValue("Stream") == null ? Reply.Error("no counters are selected") : Reply.Stream(new[] { "Error: no counters are selected" });
             }
             RenderedFrame frame = Game.Render(Game.DrawCalls.Count);
             string xml = XmlHead + "Profiler.xml'>" + DrawCallListXml() + string.Concat(Game.DrawCalls.Select(d => CounterRow("ID", d.Index.ToString(), new[] { d }, frame))) + "</XML>";
