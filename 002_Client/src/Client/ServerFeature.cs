@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using ResourceViewer;
+using static Client.ResourceViewer;
 
 namespace Client
 {

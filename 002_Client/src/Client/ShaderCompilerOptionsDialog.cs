@@ -54,8 +54,7 @@ namespace Client
         {
             for (int i = 0; i < flagList.Items.Count; ++i)
             {
-                string name = (string)flagList.Items[i];
-                compilerFlagMap[name] = new CompilerFlag(name, compilerFlagMap[name].ToolTip, flagList.GetItemChecked(i));
+                compilerFlagMap[(string)flagList.Items[i]].State = flagList.GetItemChecked(i);
             }
             if (shaderRecord != null)
             {
