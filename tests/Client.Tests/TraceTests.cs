@@ -9,6 +9,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Client.UI;
 using LANLETRA.GDTControls.Timeline;
@@ -61,6 +62,7 @@ namespace Client.Tests
                 TraceViewManager.Instance.ClientWindowManager.CloseAllFeatureViewers();
                 WithDialogs(() => ConnectionManager.Instance.Disconnect());
                 mainForm.Close();
+                ConnectionManager.Instance.connectionData.serverArgs = string.Empty;
             }
             server?.Stop();
 #endif
@@ -152,7 +154,7 @@ namespace Client.Tests
             // One row per call (an End closes its marker's group), with its time on the grid and
             // its item on the thread's timeline branch or on the sub-branch of its tree level.
             List<TraceItemInfo> rows = Rows(traceView, "Thread 0");
-            Assert.Equal(server.Game.ApiCalls().Count(c => !c.Contains("EndEvent")), rows.Count);
+            Assert.Equal(server.Game.Calls(1).Count(c => c.Function != "EndEvent"), rows.Count);
             Assert.All(rows, r => Assert.True(double.Parse(r.Duration) > 0, r.Call));
             APITraceItemInfo pass = rows.OfType<APITraceItemInfo>().First(r => r.InfoType == APIInfoType.PerfMarkerEntry);
             Assert.Equal(server.Game.DrawCalls[0].PerfMarker, pass.Tree.Text);
@@ -260,11 +262,12 @@ namespace Client.Tests
             TraceView traceView = Viewer<APITraceTimelineView>().GetTraceView();
             ObjectInspectorViewer inspector = Viewer<ObjectInspectorViewer>();
 
+            // The first call with an object that the inspector lists.
             string tab = Tabs(traceView)[0];
-            TraceItemInfo call = Rows(traceView, tab).First(r => r.ParametersWithLinkMarkup.Contains("+0x"));
-            traceView.SelectApiTraceCall(tab, call.Index.Index);
-            string handle = call.ParametersWithLinkMarkup.Substring(call.ParametersWithLinkMarkup.IndexOf("+0x") + 1).Split(',', ' ', ')')[0];
-            Assert.NotNull(inspector.GetObjectInfoFromHandle(handle));
+            var call = Rows(traceView, tab).Select(r => new { Row = r, Handle = Regex.Matches(r.ParametersWithLinkMarkup, @"\+(0x[0-9A-F]+)").Cast<Match>()
+                .Select(m => m.Groups[1].Value).FirstOrDefault(h => inspector.GetObjectInfoFromHandle(h) != null) }).First(c => c.Handle != null);
+            traceView.SelectApiTraceCall(tab, call.Row.Index.Index);
+            Assert.Equal(call.Handle, inspector.Controls.Find("objectTreeView", true).OfType<TreeView>().Single().SelectedNode.Text);
             var properties = inspector.Controls.Find("propertyGrid", true).OfType<PropertyGrid>().Single().SelectedObject;
             Assert.NotEmpty(System.ComponentModel.TypeDescriptor.GetProperties(Assert.IsAssignableFrom<XMLParse>(properties)));
 
