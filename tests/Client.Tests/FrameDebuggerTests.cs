@@ -268,6 +268,12 @@ namespace Client.Tests
             {
                 ConnectionManager.Instance.Disconnect();
                 mainForm.Close();
+                // Replies still on their way land before the server goes.
+                DateTime end = DateTime.Now.AddSeconds(1);
+                while (DateTime.Now < end)
+                {
+                    Application.DoEvents();
+                }
             });
             server.Stop();
         }
@@ -440,6 +446,8 @@ namespace Client.Tests
             CodeViewer code = Dock().Contents.OfType<CodeViewer>().Single();
             ScintillaNet.Scintilla editor = Get<ScintillaNet.Scintilla>(code, "codeBrowser");
             WaitFor(() => editor.Text.Contains("main"));
+            Get<ToolStripButton>(code, "editShaderButton").PerformClick();
+            Assert.False(editor.IsReadOnly);
             editor.Text += "\n// edited";
             WithDialogs(() => code.InsertShader_Click(null, EventArgs.Empty), dialog => ((Button)dialog.AcceptButton).PerformClick());
             Assert.Empty(messages);
@@ -495,6 +503,7 @@ namespace Client.Tests
             CheckBox forceClear = Get<FlowLayoutPanel>(hudControls, "switchPanel").Controls.OfType<CheckBox>().First();
             forceClear.Checked = !forceClear.Checked;
             Assert.Equal(forceClear.Checked, GlobalSettings.Instance.GetBoolData("HUDForceClear"));
+            Assert.Equal(forceClear.Checked, server.Game.HudSwitches["forceclear"]);
             Assert.Empty(messages);
         }
 
