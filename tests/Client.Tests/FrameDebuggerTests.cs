@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
-#if FRAME_DEBUGGER_JOINED
 using System.Data;
 using System.IO;
 using System.Reflection;
@@ -12,7 +11,6 @@ using Client.Controls;
 using LANLETRA.GDTControls.TreeDataGridView;
 using StandIn;
 using WeifenLuo.WinFormsUI.Docking;
-#endif
 
 namespace Client.Tests
 {
@@ -215,7 +213,6 @@ namespace Client.Tests
             Assert.Null(new APIHighlightFactory().APIHighlight("DX9"));
         }
     }
-#if FRAME_DEBUGGER_JOINED
     /// <summary>
     /// The frame debugger's jobs, each run from the program's start against the stand-in server:
     /// connect, pause, open the frame debugger on the paused frame.
@@ -687,5 +684,4 @@ namespace Client.Tests
             }
         }
     }
-#endif
 }

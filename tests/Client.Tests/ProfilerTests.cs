@@ -330,12 +330,11 @@ namespace Client.Tests
         }
 
         /// <summary>
-        /// The main window's window manager, or one on its dock panel.
+        /// The main window's window manager.
         /// </summary>
         private ClientWindowManager Manager()
         {
-            FieldInfo field = typeof(MainForm).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(f => f.FieldType == typeof(ClientWindowManager));
-            return (field != null) ? (ClientWindowManager)field.GetValue(mainForm) : new ClientWindowManager(mainForm.Controls.OfType<DockPanel>().Single(), mainForm);
+            return TraceViewManager.Instance.ClientWindowManager;
         }
 
         private T Open<T>(Action open) where T : FeatureViewer

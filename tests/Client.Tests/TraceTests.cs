@@ -4,7 +4,6 @@ using System.Linq;
 using Client.API.DX12;
 using Client.API.Mantle;
 using Xunit;
-#if TRACE_VIEWS_JOINED
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -16,14 +15,12 @@ using LANLETRA.GDTControls.Timeline;
 using LANLETRA.GDTControls.TraceView;
 using StandIn;
 using WeifenLuo.WinFormsUI.Docking;
-#endif
 
 namespace Client.Tests
 {
     /// <summary>
-    /// The API and GPU trace views. The parser tests need no server; the tests under
-    /// TRACE_VIEWS_JOINED start the program and a stand-in server, and build once the viewers
-    /// are joined (MainForm with its ClientWindowManager, the server's trace requests).
+    /// The API and GPU trace views. The parser tests need no server; the job tests start the
+    /// program and a stand-in server.
     /// </summary>
     public class TraceTests : IDisposable
     {
@@ -48,15 +45,12 @@ namespace Client.Tests
             "1A2B3C4D 4096 5E6F7A8B Mantle_grCmdDraw(+0x0000000023450000, 0, 3, 0, 1) = GR_SUCCESS 0.030500 0.031000 0.032000 12\n" +
             "1A2B3C4D 4096 5E6F7A8B Mantle_grCmdDispatch(1, 1, 1) = GR_SUCCESS 0.032500 0.033000 0.034000 13";
 
-#if TRACE_VIEWS_JOINED
         private readonly List<string> dialogs = new List<string>();
         private MainForm mainForm;
         private StandInServer server;
-#endif
 
         public void Dispose()
         {
-#if TRACE_VIEWS_JOINED
             if (mainForm != null)
             {
                 TraceViewManager.Instance.ClientWindowManager.CloseAllFeatureViewers();
@@ -65,7 +59,6 @@ namespace Client.Tests
                 ConnectionManager.Instance.connectionData.serverArgs = string.Empty;
             }
             server?.Stop();
-#endif
             foreach (TraceDataBase data in new TraceDataBase[] { APITraceData.Instance, GPUTraceData.Instance })
             {
                 data.Reset();
@@ -143,7 +136,6 @@ namespace Client.Tests
             Assert.Equal(new[] { 0x1A2B3C4DL }, calls.Keys);
         }
 
-#if TRACE_VIEWS_JOINED
         [Fact]
         public void ApiTraceOfThePausedFrameShowsCallsTimesSearchAndTimeline()
         {
@@ -455,6 +447,5 @@ namespace Client.Tests
             listener.Stop();
             return port;
         }
-#endif
     }
 }

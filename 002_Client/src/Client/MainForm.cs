@@ -39,6 +39,7 @@ namespace Client
         private Dictionary<Type, ClientWindow> fileSavingWindows = new Dictionary<Type, ClientWindow>();
 
         private DockPanel dockPanel;
+        private ClientWindowManager clientWindowManager;
         private MenuStrip mainMenu;
         private ToolStripMenuItem fileMenu;
         private ToolStripMenuItem openMenuItem;
@@ -203,6 +204,7 @@ namespace Client
             ConnectionState = connected ? ConnectionStateValue.Connected : ConnectionStateValue.Disconnected;
             StatusBarText = string.Empty;
             MainToolStripAndMenuItems.Instance.SetConnected(connected);
+            clientWindowManager.GPS2OnConnect(connected);
             if (serverLogForm != null && !serverLogForm.IsDisposed)
             {
                 serverLogForm.GPS2OnConnect(connected);
@@ -225,6 +227,26 @@ namespace Client
         public void BringToForeground()
         {
             Activate();
+        }
+
+        public FeatureViewer GetFeatureViewer(Type type, bool updateRequired)
+        {
+            return clientWindowManager.GetFeatureViewer(type, updateRequired);
+        }
+
+        /// <summary>
+        /// The open Frame Profiler panel, or null.
+        /// </summary>
+        public ProfileMonitorPublic GetProfileMonitor()
+        {
+            FeatureViewer viewer;
+            clientWindowManager.FindFeatureViewer(typeof(ProfileMonitorPublic), out viewer);
+            return viewer as ProfileMonitorPublic;
+        }
+
+        public bool OpenProfileWindow()
+        {
+            return clientWindowManager.OpenProfileWindow();
         }
 
         public void SetFocus(ClientWindow window)
@@ -261,6 +283,7 @@ namespace Client
         {
             base.OnFormClosing(e);
             SavePlacement();
+            clientWindowManager.CloseAllFeatureViewers();
             ConnectionManager.Instance.Disconnect();
             TimeControlManager.Instance.TimeControlStateValueChanged -= OnTimeControlStateValueChanged;
         }
@@ -273,6 +296,7 @@ namespace Client
                 return;
             }
             MainToolStripAndMenuItems.Instance.OnPause(e);
+            clientWindowManager.GPS2OnPause(e);
         }
 
         /// <summary>
@@ -476,9 +500,9 @@ namespace Client
             //
             // the main tool strips and their menu items
             //
-            MainToolStripAndMenuItems mainToolbar = new MainToolStripAndMenuItems();
-            List<ToolStrip> toolStrips = new List<ToolStrip> { mainToolbar.GetToolStrip() };
-            ToolStripMenuItem[] toolbarMenuItems = mainToolbar.GetMenuItems();
+            clientWindowManager = new ClientWindowManager(dockPanel, this);
+            List<ToolStrip> toolStrips = clientWindowManager.ToolStrip;
+            ToolStripMenuItem[] toolbarMenuItems = clientWindowManager.MenuItems;
             //
             // mainMenu
             //

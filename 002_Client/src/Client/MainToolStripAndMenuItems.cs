@@ -7,15 +7,17 @@ using System.Windows.Forms;
 namespace Client
 {
     /// <summary>
-    /// The main tool strip and its menu items: connect and disconnect, and the application's time
-    /// (play, pause, slower, faster). Each command has a button and a menu item that are enabled
-    /// together.
+    /// The main tool strip and its menu items: connect and disconnect, the application's time
+    /// (play, pause, slower, faster) and the viewers that ClientWindowManager opens. Each command
+    /// has a button and a menu item that are enabled together.
     /// </summary>
     public class MainToolStripAndMenuItems
     {
         private ToolStrip toolStrip = new ToolStrip();
         private ToolStripMenuItem connectionMenu = new ToolStripMenuItem("&Connection");
         private ToolStripMenuItem timeMenu = new ToolStripMenuItem("&Time");
+        private ToolStripMenuItem viewersMenu = new ToolStripMenuItem("&Viewers");
+        private ToolStripTextBox searchBox = new ToolStripTextBox();
         private ToolStripLabel speedLabel = new ToolStripLabel();
 
         // Each command's button and menu item.
@@ -29,7 +31,7 @@ namespace Client
         // The viewers' buttons and menu items, usable while the application is paused.
         private List<ToolStripItem> viewerItems = new List<ToolStripItem>();
 
-        public MainToolStripAndMenuItems()
+        public MainToolStripAndMenuItems(ClientWindowManager owner)
         {
             Instance = this;
             toolStrip.Name = "MainToolStrip";
@@ -41,7 +43,24 @@ namespace Client
             slowerItems = AddCommand(timeMenu, "&Slower", Properties.Resources.Rewind_blue_24, Slower_Click);
             fasterItems = AddCommand(timeMenu, "&Faster", Properties.Resources.Forward_blue_24, Faster_Click);
             toolStrip.Items.Add(speedLabel);
+            toolStrip.Items.Add(new ToolStripSeparator());
+            viewerItems.AddRange(AddCommand(viewersMenu, "Frame &Capture", Properties.Resources.FrameCapture_blue_24, (sender, e) => owner.OpenFrameCaptureWindow()));
+            viewerItems.AddRange(AddCommand(viewersMenu, "Frame &Debugger", Properties.Resources.Magnify_blue_24, (sender, e) => owner.OpenDebuggerWindow()));
+            viewerItems.AddRange(AddCommand(viewersMenu, "Frame &Profiler", Properties.Resources.Graph_blue_24, (sender, e) => owner.Profile()));
+            viewerItems.AddRange(AddCommand(viewersMenu, "&API Trace", Properties.Resources.CPU_blue_24, (sender, e) => owner.OpenTraceView(eTraceType.API, false)));
+            viewerItems.AddRange(AddCommand(viewersMenu, "&GPU Trace", Properties.Resources.Database_blue_24, (sender, e) => owner.OpenTraceView(eTraceType.GPU, false)));
+            viewerItems.AddRange(AddCommand(viewersMenu, "&Linked Trace", Properties.Resources.LinkedTrace_blue_24, (sender, e) => owner.OpenTraceView(eTraceType.Linked, false)));
+            viewerItems.AddRange(AddCommand(viewersMenu, "Trace from &Server...", Properties.Resources.DocumentImport, (sender, e) => owner.OpenTraceView(eTraceType.Linked, true)));
+            viewerItems.AddRange(AddCommand(viewersMenu, "T&hread Trace", Properties.Resources.Art_blue_24, (sender, e) => owner.OpenThreadVisualizationWindow()));
+            // The shader analyzer compiles on this machine, and the comms list is the client's own.
+            AddCommand(viewersMenu, "Shader A&nalyzer", Properties.Resources.ShaderAnalyzer, (sender, e) => owner.OpenShaderAnalyzerWindow());
+            AddCommand(viewersMenu, "C&omms Performance", Properties.Resources.Gear_blue_24, (sender, e) => owner.OpenCommsPerformanceWindow());
+            // Searches every open trace view.
+            searchBox.ToolTipText = "Search the traces";
+            searchBox.KeyDown += SearchBox_KeyDown;
+            toolStrip.Items.Add(searchBox);
 
+            Enable(false, string.Empty);
             SetConnected(false);
             OnPause(new PauseEventArgs(TimeControlStateValue.Disabled, TimeControlStateValue.Disabled));
         }
@@ -58,7 +77,7 @@ namespace Client
 
         public ToolStripMenuItem[] GetMenuItems()
         {
-            return new ToolStripMenuItem[] { connectionMenu, timeMenu };
+            return new ToolStripMenuItem[] { connectionMenu, timeMenu, viewersMenu };
         }
 
         /// <summary>
@@ -155,6 +174,14 @@ namespace Client
         private void Slower_Click(object sender, EventArgs e)
         {
             ShowSpeed(TimeControlManager.Instance.DecrementSpeed());
+        }
+
+        private void SearchBox_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Enter)
+            {
+                TraceViewManager.Instance.SearchTraces(searchBox.Text);
+            }
         }
 
         private void Faster_Click(object sender, EventArgs e)
