@@ -232,7 +232,8 @@ namespace StandIn
             string name = Game.ShaderOf(d, parts[0]);
             if (name == null)
             {
-                return Reply.Error("no " + parts[0] + " shader is bound at draw call " + d.Index);
+                // A stage with no shader has no constants.
+                return feature.ToLowerInvariant() == "constants.xml" ? Reply.Xml("<XML/>") : Reply.Error("no " + parts[0] + " shader is bound at draw call " + d.Index);
             }
             Shader shader = Game.GetShader(name);
             switch (feature.ToLowerInvariant())

@@ -45,7 +45,7 @@ namespace Client.Tests
         public void MainWindowStartsDisconnected()
         {
             Assert.True(mainForm.Visible);
-            Assert.Equal(new[] { "&File", "&Connection", "&Time", "&Window" }, mainForm.MainMenuStrip.Items.Cast<ToolStripItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "&File", "&Connection", "&Time", "&Viewers", "&Window" }, mainForm.MainMenuStrip.Items.Cast<ToolStripItem>().Select(i => i.Text));
             Assert.True(Button("Connect...").Enabled);
             Assert.False(Button("Play").Enabled || Button("Pause").Enabled || Button("Disconnect").Enabled);
             Assert.Contains("Disconnected", StatusText());

@@ -283,7 +283,6 @@ namespace Client
         {
             base.OnFormClosing(e);
             SavePlacement();
-            clientWindowManager.CloseAllFeatureViewers();
             ConnectionManager.Instance.Disconnect();
             TimeControlManager.Instance.TimeControlStateValueChanged -= OnTimeControlStateValueChanged;
         }

@@ -96,6 +96,17 @@ namespace Client
             }
         }
 
+        /// <summary>
+        /// The form is shown again for every profile, while Shown comes only the first time.
+        /// </summary>
+        private void ProfileDeltaSingleForm_VisibleChanged(object sender, EventArgs e)
+        {
+            if (Visible)
+            {
+                BeginInvoke(new EventHandler(ProfileDeltaSingleForm_Shown), sender, e);
+            }
+        }
+
         private void ProfileDeltaSingleForm_Shown(object sender, EventArgs e)
         {
             if (DataViewTableOnShownEvent != null)
@@ -184,7 +195,7 @@ namespace Client
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "Previous Profiles";
-            this.Shown += new System.EventHandler(this.ProfileDeltaSingleForm_Shown);
+            this.VisibleChanged += new System.EventHandler(this.ProfileDeltaSingleForm_VisibleChanged);
             ((System.ComponentModel.ISupportInitialize)(this.profileDataGridView)).EndInit();
             this.ResumeLayout(false);
         }
