@@ -10,7 +10,7 @@ namespace Client
     /// http://&lt;host&gt;:&lt;port&gt;/&lt;PID&gt;/&lt;API&gt;. A failure the server reports is a plain
     /// text reply that starts with "Error".
     /// </summary>
-    public partial class ServerComms
+    public class ServerComms
     {
         private static ServerComms instance;
         private CommandSystem commandSystem = new CommandSystem();
@@ -172,15 +172,32 @@ namespace Client
         /// </summary>
         public void FrameChangeReset()
         {
-            ResetDrawCallList();
+            DrawCallList.Instance.FrameChangeReset();
             DrawCallCacheReset();
         }
 
-        /// <summary>
-        /// Forgets the frame's draw call list (in ServerComms.2.cs, with the frame debugger's
-        /// requests).
-        /// </summary>
-        partial void ResetDrawCallList();
+        public bool Stats(out string errorMessage, ref Stats stats)
+        {
+            StringCommand cmd = new StringCommand("/FD/Stats.xml", ServerCommand.CommType.SYNCH, "Frame Debugger");
+            if (!ProcessCommand(cmd))
+            {
+                errorMessage = cmd.ErrorString;
+                return false;
+            }
+            return XMLConverter.ConvertStats(cmd.ReturnString, out errorMessage, ref stats);
+        }
+
+        public bool GetFrameDebuggerFeatures(out string errorMessage, out List<ServerFeature> features)
+        {
+            features = new List<ServerFeature>();
+            StringCommand cmd = new StringCommand("/CommandTree.xml", ServerCommand.CommType.SYNCH, "Frame Debugger");
+            if (!ProcessCommand(cmd))
+            {
+                errorMessage = cmd.ErrorString;
+                return false;
+            }
+            return XMLConverter.ConvertCommandTreeToServerFeaures(cmd.ReturnString, out errorMessage, ref features);
+        }
 
         /// <summary>
         /// Forgets the cached replies of the draw calls.
