@@ -123,9 +123,12 @@ namespace Client.Tests
             Field<ToolStripButton>(window, "renameButton").PerformClick();
             Assert.Equal(new[] { "Base Profile", "Tuned" }, profiles.Items.Cast<string>());
 
+            // Saved through the window that the File menu works on: the shown tab.
             string file = Path.Combine(folder, "profiles.pds");
             string error;
-            Assert.True(window.SaveData(file, out error));
+            ClientWindow fileWindow = (ClientWindow)typeof(MainForm).GetMethod("GetFileWindow", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(mainForm, null);
+            Assert.Same(window, fileWindow);
+            Assert.True(fileWindow.SaveData(file, out error));
             mainForm.LoadFile(file);
             ProfileWindow loaded = Documents<ProfileWindow>().Single(w => w != window);
             DataGridView loadedGrid = Field<DataGridView>(loaded, "profileDataGridView");

@@ -303,7 +303,10 @@ namespace Client
         /// </summary>
         private ClientWindow GetFileWindow()
         {
-            ClientWindow window = dockPanel.ActiveDocument as ClientWindow;
+            // The pane's shown tab: under Mono, DockPanel.ActiveDocument is not refreshed when a
+            // tab is chosen or a document is added to an open pane.
+            DockPane pane = dockPanel.ActiveDocumentPane;
+            ClientWindow window = (pane == null ? null : pane.ActiveContent) as ClientWindow;
             return (window != null && fileSavingWindows.ContainsValue(window)) ? window : null;
         }
 
