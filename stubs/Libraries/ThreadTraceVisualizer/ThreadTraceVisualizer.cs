@@ -47,6 +47,8 @@ namespace LANLETRAThreadTraceVisualizer
 
             timeline = new TimelineControl();
             timeline.Dock = DockStyle.Fill;
+            // A trace lasts microseconds, so the ruler's milliseconds need more places.
+            timeline.TimeGrid.TimelineNumberMarkerFormatString = "F6";
             timeline.TimelineItemClickedEvent += new OnTimelineItemClicked(Timeline_ItemClicked);
             timeline.TimelineItemDoubleClickedEvent += new OnTimelineItemClicked(Timeline_ItemDoubleClicked);
 
