@@ -19,7 +19,8 @@ namespace StandIn
             rootRoutes["/Log.txt"] = r => Reply.Text(LogText());
             rootRoutes["/Shutdown"] = r =>
             {
-                // Stop once this reply is on its way.
+                // Stop listening at once, so that a new session can't reach this server, and stop once this reply is on its way.
+                listener.Stop();
                 new Thread(() => { Thread.Sleep(200); Stop(); }) { IsBackground = true }.Start();
                 return Reply.Text("OK");
             };

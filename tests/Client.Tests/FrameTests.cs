@@ -64,8 +64,13 @@ namespace Client.Tests
             Assert.Contains("StandInGame.exe (DX11)", StatusText());
 
             Assert.True(Button("Disconnect").Enabled);
+            uint pid = ConnectionManager.Instance.ProcessInfo.PID;
             Button("Disconnect").PerformClick();
             Assert.False(ConnectionManager.Instance.Connected);
+            // Connecting again at once reaches the new server, not the one that is stopping.
+            ConnectionManager.Instance.Connect();
+            Assert.NotEqual(pid, ConnectionManager.Instance.ProcessInfo.PID);
+            Button("Disconnect").PerformClick();
 
             StartServer("DX12");
             ConnectThroughDialog(local: false, host: "LOCALHOST", port: server.Port.ToString(), app: string.Empty);
@@ -77,7 +82,7 @@ namespace Client.Tests
         {
             ConnectThroughDialog(local: true, host: string.Empty, port: "8080", app: string.Empty);
             ConnectThroughDialog(local: false, host: string.Empty, port: "8080", app: "game.exe");
-            Assert.Equal(new[] { "\"Application to debug:\" name is not specified", "\"Server Host:\" is not specified" }, messages);
+            Assert.Equal(new[] { "\"Application to debug:\" name is not specified", "still open", "\"Server Host:\" is not specified", "still open" }, messages);
             Assert.False(ConnectionManager.Instance.Connected);
         }
 
@@ -273,6 +278,7 @@ namespace Client.Tests
             {
                 if (messages.Count > 0 && dialog.Tag != null)
                 {
+                    messages.Add("still open");
                     Click(dialog, "m_cancelButton");
                     return;
                 }

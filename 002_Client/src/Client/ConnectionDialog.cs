@@ -388,8 +388,8 @@ namespace Client
 
         private void m_nextButton_Click(object sender, EventArgs e)
         {
-            // The designer sets this button's DialogResult to OK, so the form closes unless it is
-            // reset to None here.
+            // The button sets no DialogResult: the form closes only with the result set below
+            // (under Mono a result once set closes a modal form even when reset to None).
             SetConnectionDataFromUI();
             if (!ValidateArguments())
             {
@@ -771,7 +771,6 @@ namespace Client
             // m_nextButton
             // 
             this.m_nextButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            this.m_nextButton.DialogResult = DialogResult.OK;
             this.m_nextButton.Location = new Point(484, 419);
             this.m_nextButton.Name = "m_nextButton";
             this.m_nextButton.Size = new Size(64, 23);

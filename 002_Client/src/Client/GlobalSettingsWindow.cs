@@ -79,7 +79,6 @@ namespace Client
                 catch (Exception)
                 {
                     MessageBox.Show(this, "'" + text + "' is not a valid value for " + key + ".", "Settings", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    DialogResult = DialogResult.None;
                     return;
                 }
             }
@@ -89,6 +88,7 @@ namespace Client
                 GlobalSettings.Instance.SetAnyData(value.Key, value.Value);
             }
             GlobalSettings.Instance.SerializeSettings();
+            DialogResult = DialogResult.OK;
         }
 
         private void InitializeComponent()
@@ -120,7 +120,6 @@ namespace Client
             // okButton
             //
             okButton.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            okButton.DialogResult = DialogResult.OK;
             okButton.Location = new Point(516, 402);
             okButton.Size = new Size(75, 23);
             okButton.Text = "OK";
