@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Linq;
 using System.Windows.Forms;
 using LANLETRA.GDTControls.RoundedRectangles;
 using LANLETRA.GDTControls.Timeline;
@@ -401,6 +402,7 @@ namespace Client.Tests
             TraceView view = TraceViewWith("Thread 1", calls, out tabs);
             using (Show(view))
             {
+                Assert.True(view.Panel2.Controls.OfType<ToolStrip>().Single().Items["toolStripTextBox"].Width > 0);
                 view.StartSearch("clear");
 
                 TraceViewDataGridView grid = (TraceViewDataGridView)tabs.GetTabControl(0);

@@ -142,6 +142,8 @@ namespace LANLETRA.GDTControls.TraceView
             // 
             toolStripTextBox.Name = "toolStripTextBox";
             toolStripTextBox.Size = new System.Drawing.Size(100, 25);
+            // Mono lays a tool strip text box out at its text box's preferred width, which is 0 there.
+            toolStripTextBox.TextBox.MinimumSize = new System.Drawing.Size(100, 0);
             toolStripTextBox.TextChanged += new EventHandler(ToolStripTextBox_TextChanged);
             toolStripTextBox.KeyPress += new KeyPressEventHandler(ToolStripTextBox_KeyPress);
             // 

@@ -57,6 +57,8 @@ namespace Client
             AddCommand(viewersMenu, "C&omms Performance", Properties.Resources.Gear_blue_24, (sender, e) => owner.OpenCommsPerformanceWindow());
             // Searches every open trace view.
             searchBox.ToolTipText = "Search the traces";
+            // Mono lays a tool strip text box out at its text box's preferred width, which is 0 there.
+            searchBox.TextBox.MinimumSize = new Size(100, 0);
             searchBox.KeyDown += SearchBox_KeyDown;
             toolStrip.Items.Add(searchBox);
 
