@@ -1,8 +1,8 @@
 // Stand-in server, issue 5 (the frame debugger): breakpoint, stats, draw-call lists, the pipeline features of
 // the feature tree (index and vertex buffers, shader text and constants, shader insert/restore, bytecode, render
-// states, samplers, textures and render targets as DDS and PNG with their descriptions), the resource image list,
-// the shader debugger (start, step, registers, state, buffers, stop) and the HUD switches, all computed from the
-// made-up Game at its current breakpoint.
+// states, samplers, shader linkage, textures and render targets as DDS and PNG with their descriptions), the resource
+// image list, the shader debugger (start, step, registers, state, buffers, stop), the HUD switches and the texture
+// settings, all computed from the made-up Game at its current breakpoint.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,6 +28,7 @@ namespace StandIn
             Route("/FD/HUD/Layout.xml", r => Reply.Xml("<XML>" + string.Concat(Game.HudPanels.GroupBy(p => p.Stage).Select(g => "<" + g.Key + ">" + string.Concat(g.Select(p =>
                 "<Panel index=\"" + p.Index + "\" name=\"" + p.Name + "\" path=\"" + p.Path + "\"><show>" + p.Show + "</show><top>" + p.Top + "</top><left>" + p.Left + "</left><width>"
                 + p.Width + "</width><height>" + p.Height + "</height></Panel>")) + "</" + g.Key + ">")) + "</XML>"));
+            Route("/FD/TextureSettings.xml", TextureSettings);
             Route("/FD/Pipeline/resourceimagelist.xml", WhenPaused(ResourceImageList));
             Route("/FD/Pipeline/*", WhenPaused(Pipeline));
         }
@@ -77,6 +78,21 @@ namespace StandIn
             return Reply.Text("OK");
         }
 
+        /// <summary>/FD/TextureSettings.xml[?&lt;setting&gt;=True|False]: sets one texture setting; replies all of them.</summary>
+        private Reply TextureSettings(Request r)
+        {
+            foreach (KeyValuePair<string, string> pair in r.Query)
+            {
+                bool value;
+                if (!Game.TextureSettings.ContainsKey(pair.Key) || !bool.TryParse(pair.Value, out value))
+                {
+                    return Reply.Error("no texture setting " + pair.Key + "=" + pair.Value);
+                }
+                Game.TextureSettings[pair.Key] = value;
+            }
+            return Reply.Xml("<TextureSettings>" + string.Concat(Game.TextureSettings.Select(t => "<" + t.Key + ">" + t.Value + "</" + t.Key + ">")) + "</TextureSettings>");
+        }
+
         private string DrawCallXml(DrawCall d)
         {
             return "<drawcall><index>" + d.Index + "</index><call>" + d.Call + "</call><parameters>" + d.Parameters + "</parameters><hash><PerfMarker>"
@@ -119,6 +135,10 @@ namespace StandIn
                 feature("Constants", "Constants", "TRUE", "Constants.xml");
                 feature("StartShaderDebugger", "Start Debugger", "FALSE", "SD/Start.xml");
                 feature("StopShaderDebugger", "Stop Debugger", "FALSE", "SD/Stop.txt");
+                if (!Game.Api.StartsWith("OpenGL"))
+                {
+                    feature("ShaderLinkage", "Shader Linkage", "TRUE", "shaderlinkage.xml");
+                }
                 if (role == 2)
                 {
                     feature("Samplers", "Samplers", "TRUE", "samplers.xml");
@@ -245,8 +265,13 @@ namespace StandIn
                 case "constants.xml":
                     return Reply.Xml("<XML>" + string.Concat(Game.Constants(d, shader).Select((c, i) => "<Constant Name=\"cb0[" + i + "]\">" + VectorXml(c, "X", "Y", "Z", "W") + "</Constant>")) + "</XML>");
                 case "samplers.xml":
-                    return Reply.Xml("<XML>" + string.Concat(d.Textures.Select((t, i) => "<Sampler Slot=\"" + i + "\"><Filter>" + (shader.Name == "ps_post" ? "MIN_MAG_MIP_POINT" : "MIN_MAG_MIP_LINEAR")
-                        + "</Filter><AddressU>WRAP</AddressU><AddressV>WRAP</AddressV><AddressW>WRAP</AddressW></Sampler>")) + "</XML>");
+                    return Reply.Xml("<Samplers>" + string.Concat(d.Textures.Select((t, i) => "<Slot Index=\"" + i + "\"><Filter>D3D11_FILTER_" + (shader.Name == "ps_post" ? "MIN_MAG_MIP_POINT" : "MIN_MAG_MIP_LINEAR")
+                        + "</Filter><AddressU>D3D11_TEXTURE_ADDRESS_WRAP</AddressU><AddressV>D3D11_TEXTURE_ADDRESS_WRAP</AddressV><AddressW>D3D11_TEXTURE_ADDRESS_WRAP</AddressW><MipLODBias>0</MipLODBias>"
+                        + "<MaxAnisotropy>1</MaxAnisotropy><ComparisonFunc>D3D11_COMPARISON_NEVER</ComparisonFunc><BorderColor>0, 0, 0, 0</BorderColor><MinLOD>0</MinLOD><MaxLOD>"
+                        + (Game.GetTexture(t).MipLevels - 1) + "</MaxLOD></Slot>")) + "</Samplers>");
+                case "shaderlinkage.xml":
+                    // The made-up shaders use no class linkage.
+                    return Reply.Xml("<ShaderLinkage><ActiveInterfaces Count=\"0\"/><AvailableInterfaces Count=\"0\"/></ShaderLinkage>");
                 case "insertshader.txt":
                     return InsertShader(shader, r.Form("postdata"));
                 case "restoreshader.txt":
@@ -325,12 +350,28 @@ namespace StandIn
             return Reply.Error("unknown pipeline feature " + feature);
         }
 
+        /// <summary>The output-merger and rasterizer states of a draw call, as DX11RenderStates reads them.</summary>
         private string RenderStatesXml(DrawCall d)
         {
-            return "<XML><RenderTargetView>" + Game.Handle(d.RenderTarget) + "</RenderTargetView><DepthStencilView>" + Game.Handle(d.DepthTarget) + "</DepthStencilView>"
-                + "<DepthStencilState><DepthEnable>" + (d.DepthTarget != null ? "TRUE" : "FALSE") + "</DepthEnable><DepthFunc>D3D11_COMPARISON_LESS</DepthFunc></DepthStencilState>"
-                + "<RasterizerState><FillMode>" + (Game.HudSwitches["wireframeoverlay"] ? "D3D11_FILL_WIREFRAME" : "D3D11_FILL_SOLID") + "</FillMode><CullMode>D3D11_CULL_BACK</CullMode></RasterizerState>"
-                + "<BlendState><BlendEnable>FALSE</BlendEnable></BlendState><Viewport><Width>" + Game.TargetSize + "</Width><Height>" + Game.TargetSize + "</Height></Viewport></XML>";
+            string depth = d.DepthTarget != null ? "True" : "False";
+            string stencilOp = "<StencilFailOp>D3D11_STENCIL_OP_KEEP</StencilFailOp><StencilDepthFailOp>D3D11_STENCIL_OP_KEEP</StencilDepthFailOp><StencilPassOp>D3D11_STENCIL_OP_KEEP</StencilPassOp>"
+                + "<StencilFunc>D3D11_COMPARISON_ALWAYS</StencilFunc>";
+            return "<RenderStates><RenderTargetView>" + Game.Handle(d.RenderTarget) + "</RenderTargetView><DepthStencilView>" + Game.Handle(d.DepthTarget) + "</DepthStencilView>"
+                + "<ID3D11RasterizerState><Pointer>" + Game.Handle(d.Call + "Rasterizer") + "</Pointer><D3D11_RASTERIZER_DESC><FillMode>"
+                + (Game.HudSwitches["wireframeoverlay"] ? "D3D11_FILL_WIREFRAME" : "D3D11_FILL_SOLID") + "</FillMode><CullMode>D3D11_CULL_BACK</CullMode>"
+                + "<FrontCounterClockwise>False</FrontCounterClockwise><DepthBias>0</DepthBias><DepthBiasClamp>0</DepthBiasClamp><SlopeScaledDepthBias>0</SlopeScaledDepthBias>"
+                + "<DepthClipEnable>" + depth + "</DepthClipEnable><ScissorEnable>False</ScissorEnable><MultisampleEnable>False</MultisampleEnable>"
+                + "<AntialiasedLineEnable>False</AntialiasedLineEnable></D3D11_RASTERIZER_DESC></ID3D11RasterizerState>"
+                + "<ID3D11DepthStencilState><DepthStencilState>" + Game.Handle(d.DepthTarget == null ? null : d.DepthTarget + "State") + "</DepthStencilState><StencilRef>0</StencilRef>"
+                + "<D3D11_DEPTH_STENCIL_DESC><DepthEnable>" + depth + "</DepthEnable><DepthWriteMask>D3D11_DEPTH_WRITE_MASK_ALL</DepthWriteMask><DepthFunc>D3D11_COMPARISON_LESS</DepthFunc>"
+                + "<StencilEnable>False</StencilEnable><StencilReadMask>0xFF</StencilReadMask><StencilWriteMask>0xFF</StencilWriteMask><FrontFace>" + stencilOp + "</FrontFace><BackFace>"
+                + stencilOp + "</BackFace></D3D11_DEPTH_STENCIL_DESC></ID3D11DepthStencilState>"
+                + "<ID3D11BlendState><Pointer>" + Game.Handle(d.Call + "Blend") + "</Pointer><D3D11_BLEND_DESC><AlphaToCoverageEnable>False</AlphaToCoverageEnable>"
+                + "<IndependentBlendEnable>False</IndependentBlendEnable><RenderTarget0><BlendEnable>False</BlendEnable><SrcBlend>D3D11_BLEND_ONE</SrcBlend><DestBlend>D3D11_BLEND_ZERO</DestBlend>"
+                + "<BlendOp>D3D11_BLEND_OP_ADD</BlendOp><SrcBlendAlpha>D3D11_BLEND_ONE</SrcBlendAlpha><DestBlendAlpha>D3D11_BLEND_ZERO</DestBlendAlpha><BlendOpAlpha>D3D11_BLEND_OP_ADD</BlendOpAlpha>"
+                + "<RenderTargetWriteMask>" + (d.RenderTarget != null ? "0xF" : "0x0") + "</RenderTargetWriteMask></RenderTarget0></D3D11_BLEND_DESC></ID3D11BlendState>"
+                + "<ViewPortsList><Count>1</Count><Index0><D3D11_VIEWPORT><TopLeftX>0</TopLeftX><TopLeftY>0</TopLeftY><Width>" + Game.TargetSize + "</Width><Height>" + Game.TargetSize
+                + "</Height><MinDepth>0</MinDepth><MaxDepth>1</MaxDepth></D3D11_VIEWPORT></Index0></ViewPortsList></RenderStates>";
         }
 
         /// <summary>
@@ -599,6 +640,9 @@ namespace StandIn
 
         /// <summary>The HUD switches the frame debugger sets with /FD/&lt;name&gt;=True|False.</summary>
         public Dictionary<string, bool> HudSwitches { get; } = new Dictionary<string, bool> { { "forceclear", false }, { "wireframeoverlay", false }, { "autorendertarget", false } };
+
+        /// <summary>The texture settings /FD/TextureSettings.xml sets; Sample reads them.</summary>
+        public Dictionary<string, bool> TextureSettings { get; } = new Dictionary<string, bool> { { "Force2x2Textures", false }, { "DisableTextures", false } };
 
         /// <summary>The running shader-debugger session, or null.</summary>
         public ShaderDebugSession Debugging { get; set; }

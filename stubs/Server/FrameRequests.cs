@@ -244,6 +244,7 @@ namespace StandIn
                 xml.Append("</" + stage + ">");
             }
             xml.Append("</Pipeline><HUDLayouts name=\"HUD Controls\" display=\"TRUE\" url=\"/FD/HUD/Layout.xml\"/>");
+            xml.Append("<TextureSettings name=\"Texture Settings\" display=\"TRUE\" url=\"/FD/TextureSettings.xml\"/>");
             xml.Append("<TimeControl name=\"Time Control\" display=\"TRUE\" url=\"/TC/Settings.xml\"/></FrameDebugger></CommandTree>");
             return xml.ToString();
         }

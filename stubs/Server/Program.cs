@@ -7,10 +7,11 @@
 //     /FC?<option>=True|False|SkipPoint=|Capture|CaptureLog.txt|Resources.txt|Release[=speed]  /FC/Capture?Stream=0&..
 //     /FC/<option>  /FC/SkipPoint  /FC/Release  /CommandTree.xml
 //   Frame debugger (FrameDebuggerRequests.cs):  /FD/BreakPoint=n  /FD/Stats.xml  /FD/DrawCallList.xml  /FD/CurrentDrawCall.xml
-//     /FD/forceclear|wireframeoverlay|autorendertarget[=True|False]  /FD/HUD/Layout.xml  /FD/Pipeline/resourceimagelist.xml=<mask>
+//     /FD/forceclear|wireframeoverlay|autorendertarget[=True|False]  /FD/TextureSettings.xml[?<setting>=True|False]  /FD/HUD/Layout.xml
+//     /FD/Pipeline/resourceimagelist.xml=<mask>
 //     /FD/Pipeline/<stage>/<path>[/<index>]/show=True|False&top=&left=&width=&height=  (HUD panels)
 //     /FD/Pipeline/<IA>/IndexAndVertexBufferInfo.xml|InputLayout.xml|Topology.xml|IndexBuffer.xml|VertexBuffer.xml
-//     /FD/Pipeline/<VS|PS>/shader.xml|ShaderDebug.xml|Constants.xml|samplers.xml|ActiveTextures.xml|insertshader.txt (POST postdata=)
+//     /FD/Pipeline/<VS|PS>/shader.xml|ShaderDebug.xml|Constants.xml|samplers.xml|shaderlinkage.xml|ActiveTextures.xml|insertshader.txt (POST postdata=)
 //       |restoreshader.txt|bytecode.cso  .../Textures/<slot>/<file>  .../SD/Start.xml[?Mode=]|State.xml|Registers.xml?X=&Y=
 //       |TempRegRawBuffer.dds=<register>|TempRegBuffer.dds|DrawMask.png|Step.txt|Back.txt|Run.txt|RunBack.txt|Breakpoint.txt=<line>|Stop.txt
 //     /FD/Pipeline/<OM>/RenderStates.xml  .../RenderTarget/<file>  .../DepthBuffer/<file>

@@ -148,9 +148,21 @@ namespace StandIn
             return level;
         }
 
-        /// <summary>Point-samples level 0 of a texture (a cube on its +Y face, an array or volume at slice 0).</summary>
-        public static float[] Sample(Texture t, float u, float v)
+        /// <summary>
+        /// Point-samples level 0 of a texture (a cube on its +Y face, an array or volume at slice 0); the texture
+        /// settings make it white, or as coarse as a 2x2 texture.
+        /// </summary>
+        public float[] Sample(Texture t, float u, float v)
         {
+            if (TextureSettings["DisableTextures"])
+            {
+                return new[] { 1f, 1f, 1f, 1f };
+            }
+            if (TextureSettings["Force2x2Textures"])
+            {
+                u = (float)Math.Floor(u * 2) / 2 + 0.25f;
+                v = (float)Math.Floor(v * 2) / 2 + 0.25f;
+            }
             u = Math.Min(Math.Max(u, 0), 0.999f);
             v = Math.Min(Math.Max(v, 0), 0.999f);
             return t.Texel(u, v, 0.5f / t.Depth, t.Type == "Cube" ? 2 : 0);

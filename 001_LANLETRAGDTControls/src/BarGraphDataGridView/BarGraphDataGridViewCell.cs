@@ -71,7 +71,7 @@ namespace LANLETRA.GDTControls.BarGraphDataGridView {
                     textColor = SystemColors.HighlightText;
                 }
                 else {
-                    textColor = OwningRow.DefaultCellStyle.ForeColor;
+                    textColor = cellStyle.ForeColor;
                 }
                 TextRenderer.DrawText(graphics, formattedValue as string, cellStyle.Font,
                     cellBounds, textColor, Color.Transparent, TEXTFORMATFLAGS);

@@ -205,7 +205,7 @@ namespace LANLETRA.GDTControls.TreeDataGridView {
                     else {
                         // WindowText acts as a sentinel meaning the row style decides the colour.
                         if (cellVal.TextColor == SystemColors.WindowText) {    // use default
-                            textColor = OwningRow.DefaultCellStyle.ForeColor;
+                            textColor = cellStyle.ForeColor;
                         }
                         else {
                             textColor = cellVal.TextColor;

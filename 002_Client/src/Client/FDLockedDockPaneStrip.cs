@@ -119,7 +119,8 @@ namespace Client
 
 			if ( schema == FDSchemaType.CustomVS2005 )
 			{
-				dockPanel.AllowEndUserDocking = true;				
+				// DockPanelSuite 3.x keeps end-user docking off under Mono and throws if it is set.
+				dockPanel.AllowEndUserDocking = !Win32Helper.IsRunningOnMono;
 			}
 			else if ( schema == FDSchemaType.Locked )
 			{

@@ -923,7 +923,9 @@ namespace Client
             if (AdvancedPictureViewerResourceClient.Instance == null)
             {
                 FrameDebuggerForm fd = ParentWindow as FrameDebuggerForm;
-                fd.ShowDocument(AdvancedPictureViewerResourceClient.NewInstance(), this, DockStyle.Bottom);
+                // Docked once the layout is loaded: Mono raises Shown inside DockPanel.LoadFromXml, which a new pane breaks.
+                AdvancedPictureViewerResourceClient apv = AdvancedPictureViewerResourceClient.NewInstance();
+                BeginInvoke(new MethodInvoker(() => fd.ShowDocument(apv, this, DockStyle.Bottom)));
                 // the only thing to do is to clear the APV; it will actually show the draw call's image until we instatiate this...
                 ClearAPV();
             }
