@@ -237,7 +237,9 @@ namespace Client
                 return;
             }
             picture.MipMapLevel = mipComboBox.SelectedIndex;
-            picture.ArrayIndex = sliceComboBox.SelectedIndex;
+            // A volume's smaller mips hold fewer depth slices; past the last one the last is shown.
+            int sliceCount = dds.GetHeader().IsVolume() ? Math.Max(1, (int)dds.GetHeader().GetVolumeDepth() >> picture.MipMapLevel) : sliceComboBox.Items.Count;
+            picture.ArrayIndex = Math.Min(sliceComboBox.SelectedIndex, sliceCount - 1);
             dds.RenderBitmap(picture.ArrayIndex, picture.MipMapLevel, 1.0f, 0.0f, string.Empty, IsGL(), picture, autoRangeCheckBox.Checked);
             pictureUI.Enabled = true;
             flowPanel.Enabled = true;

@@ -457,6 +457,11 @@ namespace Client
                     if (selectedServerFeature != null && p.Url.Equals(selectedServerFeature.Url))
                     {
                         foundViewedItem = true;
+                        // The picture viewer shows the same slot for this draw call.
+                        if (selectedPolaroid != p)
+                        {
+                            Polaroid_FrameMouseClick(p, null);
+                        }
                     }
                 }
             }
@@ -923,9 +928,20 @@ namespace Client
             if (AdvancedPictureViewerResourceClient.Instance == null)
             {
                 FrameDebuggerForm fd = ParentWindow as FrameDebuggerForm;
-                // Docked once the layout is loaded: Mono raises Shown inside DockPanel.LoadFromXml, which a new pane breaks.
+                // Docked once the layout is loaded (Mono raises Shown inside DockPanel.LoadFromXml, which a new pane
+                // breaks), unless the layout has brought its own picture viewer meanwhile.
                 AdvancedPictureViewerResourceClient apv = AdvancedPictureViewerResourceClient.NewInstance();
-                BeginInvoke(new MethodInvoker(() => fd.ShowDocument(apv, this, DockStyle.Bottom)));
+                BeginInvoke(new MethodInvoker(delegate
+                {
+                    if (AdvancedPictureViewerResourceClient.Instance == apv)
+                    {
+                        fd.ShowDocument(apv, this, DockStyle.Bottom);
+                    }
+                    else
+                    {
+                        AdvancedPictureViewerResourceClient.Instance.FormClosed += ClientView_FormClosed;
+                    }
+                }));
                 // the only thing to do is to clear the APV; it will actually show the draw call's image until we instatiate this...
                 ClearAPV();
             }
