@@ -94,7 +94,7 @@ namespace StandIn
         {
             if (!Game.NextGeneration)
             {
-                return "MainContext=" + Game.MainContext + "\n" + string.Join("\n", calls.Select(c => "0 " + CallLine(c)));
+                return "MainContext=" + Game.MainContext + "\n" + string.Concat(calls.Select(c => "0 " + CallLine(c) + "\n"));
             }
             return ApiSection(calls);
         }
@@ -105,14 +105,14 @@ namespace StandIn
                 + string.Join("\n", calls.Select((c, i) => i + " " + RenderThread + " " + CallLine(c)));
         }
 
-        /// <summary>TimingLog.txt: "&lt;thread&gt; &lt;start&gt; &lt;end&gt;" (microseconds) for each line of the log, for the APIs whose log has no times.</summary>
+        /// <summary>TimingLog.txt: "&lt;thread&gt; &lt;start&gt; &lt;end&gt;" (nanoseconds, as the client keeps times) for each line of the log, for the APIs whose log has no times.</summary>
         private Reply TimingLog()
         {
             if (Game.NextGeneration)
             {
                 return Reply.Error("the " + Game.Api + " log carries its own times");
             }
-            return Reply.Text(string.Join("\n", Game.Calls(1).Select(c => "0 " + c.Start.ToString("0.000", CultureInfo.InvariantCulture) + " " + c.End.ToString("0.000", CultureInfo.InvariantCulture))));
+            return Reply.Text(string.Join("\n", Game.Calls(1).Select(c => "0 " + (c.Start * 1000).ToString("0", CultureInfo.InvariantCulture) + " " + (c.End * 1000).ToString("0", CultureInfo.InvariantCulture))));
         }
 
         /// <summary>
