@@ -116,11 +116,11 @@ namespace LANLETRA.GDTControls.Timeline
         public int RowHeight { get; private set; }
 
         /// <summary>
-        /// Height of all the rows together, below the ruler.
+        /// Height of all the rows together and the scroll bar below them, below the ruler.
         /// </summary>
         public int DrawHeight
         {
-            get { return CountRows() * (RowHeight + RowSpacing) + RowSpacing; }
+            get { return CountRows() * (RowHeight + RowSpacing) + RowSpacing + hScrollBar.Height; }
         }
 
         public SolidBrush Brush { get; private set; }

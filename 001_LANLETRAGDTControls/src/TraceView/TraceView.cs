@@ -142,6 +142,7 @@ namespace LANLETRA.GDTControls.TraceView
             // 
             toolStripTextBox.Name = "toolStripTextBox";
             toolStripTextBox.Size = new System.Drawing.Size(100, 25);
+            toolStripTextBox.TextBox.MinimumSize = new System.Drawing.Size(100, 0); // Mono sizes the box to its text
             toolStripTextBox.TextChanged += new EventHandler(ToolStripTextBox_TextChanged);
             toolStripTextBox.KeyPress += new KeyPressEventHandler(ToolStripTextBox_KeyPress);
             // 
@@ -726,10 +727,21 @@ namespace LANLETRA.GDTControls.TraceView
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
+            FitSplitter();
 
             Rectangle r = this.SplitterRectangle;
             r.Inflate(1, 0);
             ControlPaint.DrawBorder3D(e.Graphics, r, Border3DStyle.Etched);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                // A search still waiting would run on the disposed grids.
+                searchTimer.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         protected override void OnResize(EventArgs eventargs)
@@ -738,13 +750,14 @@ namespace LANLETRA.GDTControls.TraceView
             this.Invalidate(this.SplitterRectangle);
         }
 
-        protected override void OnVisibleChanged(EventArgs e)
+        /// <summary>
+        /// The splitter is fitted once, on the first paint after EndInit, at the size the view is
+        /// shown at (under Mono a docked view is sized after it is shown, or shown without a
+        /// visibility change). The timeline panel takes its drawn height if that is less than half
+        /// the control, and is then fixed; otherwise the splitter sits at the middle.
+        /// </summary>
+        private void FitSplitter()
         {
-            base.OnVisibleChanged(e);
-
-            // The splitter is fitted once, on the first visibility change after EndInit. The
-            // timeline panel takes its drawn height if that is less than half the control, and is
-            // then fixed; otherwise the splitter sits at the middle.
             if (autoAdjustSplitter)
             {
                 autoAdjustSplitter = false;
