@@ -303,7 +303,8 @@ namespace Client
         /// </summary>
         private ClientWindow GetFileWindow()
         {
-            ClientWindow window = dockPanel.ActiveDocument as ClientWindow;
+            // The shown tab: under Mono the dock panel's ActiveDocument does not follow tab clicks.
+            ClientWindow window = dockPanel.ActiveDocumentPane?.ActiveContent as ClientWindow;
             return (window != null && fileSavingWindows.ContainsValue(window)) ? window : null;
         }
 
@@ -401,7 +402,7 @@ namespace Client
             ClientWindow window = null;
             foreach (ClientWindow registered in fileSavingWindows.Values)
             {
-                if (registered.SupportedSaveFileFormats.Contains(format))
+                if (registered.SupportedSaveFileFormats.Contains(format) || (format == "ltr" && registered is TraceViewerBase))
                 {
                     window = registered;
                 }
@@ -412,7 +413,8 @@ namespace Client
                 return;
             }
 
-            bool newWindow = window.IsDisposed || window.CreateNewInstanceOnLoad();
+            // A linked trace (.ltr) opens the linked views itself, and returns false with no message.
+            bool newWindow = window.IsDisposed || (window.CreateNewInstanceOnLoad() && format != "ltr");
             if (newWindow)
             {
                 window = (ClientWindow)Activator.CreateInstance(window.GetType());
@@ -422,7 +424,10 @@ namespace Client
             string errorMessage;
             if (!window.LoadData(fileName, out errorMessage))
             {
-                ReportError(errorMessage);
+                if (errorMessage.Length > 0)
+                {
+                    ReportError(errorMessage);
+                }
                 if (newWindow)
                 {
                     window.Dispose();

@@ -58,6 +58,7 @@ namespace Client
             // Searches every open trace view.
             searchBox.ToolTipText = "Search the traces";
             searchBox.KeyDown += SearchBox_KeyDown;
+            searchBox.TextBox.MinimumSize = new Size(100, 0); // Mono sizes the box to its text
             toolStrip.Items.Add(searchBox);
 
             Enable(false, string.Empty);
