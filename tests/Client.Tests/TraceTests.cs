@@ -147,23 +147,33 @@ namespace Client.Tests
             // its item on the thread's timeline branch or on the sub-branch of its tree level.
             List<TraceItemInfo> rows = Rows(traceView, "Thread 0");
             Assert.Equal(server.Game.Calls(1).Count(c => c.Function != "EndEvent"), rows.Count);
-            Assert.All(rows, r => Assert.True(double.Parse(r.Duration) > 0, r.Call));
+            ApiCall last = server.Game.Calls(1).Last();
+            Assert.Equal((last.End - last.Start) / 1000, double.Parse(rows.Last().Duration), 6);
             APITraceItemInfo pass = rows.OfType<APITraceItemInfo>().First(r => r.InfoType == APIInfoType.PerfMarkerEntry);
             Assert.Equal(server.Game.DrawCalls[0].PerfMarker, pass.Tree.Text);
             Assert.Equal(1, ((APITraceItemInfo)rows[rows.IndexOf(pass) + 1]).Tree.Level);
             TimelineBranch thread = traceView.Timeline.GetBranchByName("Thread 0", false);
             Assert.Equal(rows.Count, thread.TimelineItems.Count + thread.SubBranches[0].TimelineItems.Count);
+            // The timeline pane fits the timeline's rows.
+            Assert.Equal(traceView.Timeline.TimelineSectionTopSpace + traceView.Timeline.DrawHeight, traceView.SplitterDistance);
+            Assert.False(traceView.Timeline.Controls.OfType<VScrollBar>().Single().Visible);
+
+            // The trace view's search box and the main tool strip's, which searches every trace view.
+            Assert.NotEqual(0, traceView.Panel2.Controls.OfType<ToolStrip>().Single().Items.OfType<ToolStripTextBox>().Single().Width);
+            Assert.NotEqual(0, MainToolStripAndMenuItems.Instance.GetToolStrip().Items.OfType<ToolStripTextBox>().Single().Width);
 
             // Search selects the match, and the selected call shows on the timeline.
             TraceViewManager.Instance.SearchTraces("Present");
-            for (DateTime end = DateTime.Now.AddMilliseconds(700); DateTime.Now < end; )
-            {
-                Application.DoEvents(); // the search box's own search, half a second later
-            }
+            Wait();
             Assert.Equal("Present", ((TraceItemInfo)traceView.SelectedAPITraceObject).Call);
             TimelineItem present = thread.TimelineItems.Last();
             Assert.True(present.DrawOutline);
             Assert.InRange(present.StartTime, traceView.Timeline.VisibleRangeStartTime, traceView.Timeline.VisibleRangeStartTime + traceView.Timeline.VisibleRange);
+
+            // A search still waiting when its view closes does not run.
+            TraceViewManager.Instance.SearchTraces("Draw");
+            Viewer<APITraceTimelineView>().Close();
+            Wait();
         }
 
         [Fact]
@@ -213,6 +223,8 @@ namespace Client.Tests
             Start("DX12");
             Open(eTraceType.Linked);
             var views = new TraceViewerBase[] { Viewer<APITraceTimelineView>(), Viewer<GPUTraceView>() };
+            // File Save and Export work on the shown tab.
+            Assert.Same(views[1], FileWindow(views[1]));
             int[] rowCounts = views.Select(v => AllRows(v).Count).ToArray();
             string folder = Path.Combine(Path.GetTempPath(), "TraceTests");
             Directory.CreateDirectory(folder);
@@ -239,11 +251,14 @@ namespace Client.Tests
             Assert.False(save);
             Assert.True(export);
 
-            // A linked file loads into the linked views that are open.
+            // A linked file loads into the linked views that are open, and leaves File Save and
+            // Export to the windows they were on.
             views[0].GetTraceView().Clear();
             views[1].GetTraceView().Clear();
-            WithDialogs(() => views[1].LoadData(Path.Combine(folder, "GPU.ltr"), out error));
+            WithDialogs(() => mainForm.LoadFile(Path.Combine(folder, "GPU.ltr")));
+            Assert.Empty(dialogs);
             Assert.Equal(rowCounts, views.Select(v => AllRows(v).Count));
+            Assert.Same(loaded[1], FileWindow(loaded[1]));
         }
 
         [Fact]
@@ -376,6 +391,15 @@ namespace Client.Tests
             return last ? viewers.Last() : viewers.Single();
         }
 
+        /// <summary>
+        /// The window that File Save and Export work on once the window's tab is clicked.
+        /// </summary>
+        private object FileWindow(DockContent window)
+        {
+            window.DockHandler.Pane.ActiveContent = window;
+            return typeof(MainForm).GetMethod("GetFileWindow", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(mainForm, null);
+        }
+
         private static List<string> Tabs(TraceView traceView)
         {
             return traceView.Panel2.Controls.OfType<DockPanel>().Single().Contents.Cast<DockContent>().Select(c => c.TabText).ToList();
@@ -436,6 +460,17 @@ namespace Client.Tests
                 };
                 timer.Start();
                 action();
+            }
+        }
+
+        /// <summary>
+        /// Runs the events of a little more than half a second, when the search box searches.
+        /// </summary>
+        private static void Wait()
+        {
+            for (DateTime end = DateTime.Now.AddMilliseconds(700); DateTime.Now < end; )
+            {
+                Application.DoEvents();
             }
         }
 
