@@ -404,7 +404,7 @@ namespace Client
             ClientWindow window = null;
             foreach (ClientWindow registered in fileSavingWindows.Values)
             {
-                if (registered.SupportedSaveFileFormats.Contains(format))
+                if (registered.SupportedSaveFileFormats.Contains(format) || (format == "ltr" && registered is TraceViewerBase))
                 {
                     window = registered;
                 }
@@ -415,7 +415,8 @@ namespace Client
                 return;
             }
 
-            bool newWindow = window.IsDisposed || window.CreateNewInstanceOnLoad();
+            // A linked trace (.ltr) opens the linked views itself, and returns false with no message.
+            bool newWindow = window.IsDisposed || (window.CreateNewInstanceOnLoad() && format != "ltr");
             if (newWindow)
             {
                 window = (ClientWindow)Activator.CreateInstance(window.GetType());
@@ -425,7 +426,10 @@ namespace Client
             string errorMessage;
             if (!window.LoadData(fileName, out errorMessage))
             {
-                ReportError(errorMessage);
+                if (errorMessage.Length > 0)
+                {
+                    ReportError(errorMessage);
+                }
                 if (newWindow)
                 {
                     window.Dispose();
