@@ -586,7 +586,8 @@ namespace Client.Tests
         /// </summary>
         private void At(int drawCall)
         {
-            WaitFor(() => server.Game.BreakPoint == drawCall && mainForm.SelectedDrawCall == drawCall && fd.GetActiveDrawCall() == drawCall && fd.GetBusyWindowCount() == 0);
+            WaitFor(() => server.Game.BreakPoint == drawCall && mainForm.SelectedDrawCall == drawCall && fd.GetActiveDrawCall() == drawCall && fd.GetBusyWindowCount() == 0,
+                () => string.Format("server {0}, main {1}, debugger {2}, busy {3}", server.Game.BreakPoint, mainForm.SelectedDrawCall, fd.GetActiveDrawCall(), fd.GetBusyWindowCount()));
         }
 
         private DockPanel Dock()
@@ -673,12 +674,12 @@ namespace Client.Tests
             }
         }
 
-        private static void WaitFor(Func<bool> condition)
+        private static void WaitFor(Func<bool> condition, Func<string> state = null)
         {
             DateTime end = DateTime.Now.AddSeconds(20);
             while (!condition())
             {
-                Assert.True(DateTime.Now < end, "timed out");
+                Assert.True(DateTime.Now < end, "timed out" + (state == null ? "" : ": " + state()));
                 Application.DoEvents();
                 System.Threading.Thread.Sleep(20);
             }
