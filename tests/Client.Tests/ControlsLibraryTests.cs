@@ -125,7 +125,7 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void TreeGrid_ClickOnExpandBox_ExpandsAndCollapsesNode_RowsFollowTree()
+        public void TreeGrid_ClickOnExpandBox_ExpandsAndCollapsesNode_RowsFollowTree() => UiThread.Run(() =>
         {
             TreeCellValueType root = new TreeCellValueType();
             TreeCellValueType marker = Node("Marker", root);
@@ -159,10 +159,10 @@ namespace Client.Tests
                 grid.LeftClick(0, 0, inBox.X + 40, inBox.Y);
                 Assert.Equal(2, grid.RowCount);
             }
-        }
+        });
 
         [Fact]
-        public void TreeGrid_ExpandCollapseAll_OpensEveryLevel()
+        public void TreeGrid_ExpandCollapseAll_OpensEveryLevel() => UiThread.Run(() =>
         {
             TreeCellValueType root = new TreeCellValueType();
             TreeCellValueType marker = Node("Marker", root);
@@ -180,10 +180,10 @@ namespace Client.Tests
             Assert.Equal(2, grid.RowCount);
             Assert.False(inner.Expanded);
             Assert.Equal(new[] { "changing ", "changed  4", "changing ", "changed  2" }, events);
-        }
+        });
 
         [Fact]
-        public void TreeCellValueType_ParentLevelAndRowCounts()
+        public void TreeCellValueType_ParentLevelAndRowCounts() => UiThread.Run(() =>
         {
             TreeCellValueType root = new TreeCellValueType();
             TreeCellValueType a = Node("A", root);
@@ -210,7 +210,7 @@ namespace Client.Tests
             Assert.Same(child, b.Children[0]);
             child.Parent = null;
             Assert.Empty(b.Children);
-        }
+        });
 
         // Thread 1 [1000..2000], its sub-branch [3000..5000], Thread 2 [4000..11000].
         static MouseTimeline Timeline(out TimelineItem first, out TimelineItem nested, out TimelineItem last)
@@ -239,7 +239,7 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void Timeline_LaysOutBranchesAndItemsByTime()
+        public void Timeline_LaysOutBranchesAndItemsByTime() => UiThread.Run(() =>
         {
             TimelineItem first, nested, last;
             TimelineControl timeline = Timeline(out first, out nested, out last);
@@ -259,10 +259,10 @@ namespace Client.Tests
                 Assert.Equal(nested.Parent.Y, nested.GetDrawRectangle().Y);
                 Assert.True(first.Parent.Y >= timeline.TimelineSectionTopSpace);
             }
-        }
+        });
 
         [Fact]
-        public void Timeline_DragZoomsToTheDraggedRange()
+        public void Timeline_DragZoomsToTheDraggedRange() => UiThread.Run(() =>
         {
             TimelineItem first, nested, last;
             MouseTimeline timeline = Timeline(out first, out nested, out last);
@@ -280,10 +280,10 @@ namespace Client.Tests
                 Assert.False(first.IsVisible);
                 Assert.InRange(last.GetDrawRectangle().X, timeline.TitleWidth, timeline.TitleWidth + 4);
             }
-        }
+        });
 
         [Fact]
-        public void Timeline_ClickOnItemRaisesItemClicked_ClickOnTitleRaisesBranchClicked()
+        public void Timeline_ClickOnItemRaisesItemClicked_ClickOnTitleRaisesBranchClicked() => UiThread.Run(() =>
         {
             TimelineItem first, nested, last;
             MouseTimeline timeline = Timeline(out first, out nested, out last);
@@ -302,10 +302,10 @@ namespace Client.Tests
                 timeline.Drag(new Point(10, last.Parent.Y + 5), new Point(10, last.Parent.Y + 5));
                 Assert.Same(last.Parent, branchClicked);
             }
-        }
+        });
 
         [Fact]
-        public void Timeline_ZoomStaysInsideTheFullRange()
+        public void Timeline_ZoomStaysInsideTheFullRange() => UiThread.Run(() =>
         {
             TimelineItem first, nested, last;
             MouseTimeline timeline = Timeline(out first, out nested, out last);
@@ -325,10 +325,10 @@ namespace Client.Tests
                 Assert.Equal(1000UL, timeline.VisibleRangeStartTime);
                 Assert.Equal(10000UL, timeline.VisibleRange);
             }
-        }
+        });
 
         [Fact]
-        public void Timeline_ItemOnPixelsAlreadyDrawnInItsRowIsSkipped()
+        public void Timeline_ItemOnPixelsAlreadyDrawnInItsRowIsSkipped() => UiThread.Run(() =>
         {
             TimelineControl timeline = new TimelineControl();
             TimelineBranch branch = new TimelineBranch(timeline);
@@ -343,7 +343,7 @@ namespace Client.Tests
                 Assert.False(under.IsVisible);
                 Assert.True(beside.IsVisible);
             }
-        }
+        });
 
         static TraceView TraceViewWith(string tab, List<object> calls, out TraceViewDefaultTabImpl tabs)
         {
@@ -368,7 +368,7 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void TraceView_BuildsColumnsAndRowsFromAttributes()
+        public void TraceView_BuildsColumnsAndRowsFromAttributes() => UiThread.Run(() =>
         {
             TraceViewDefaultTabImpl tabs;
             TraceView view = TraceViewWith("Thread 1", TreeCalls(), out tabs);
@@ -392,10 +392,10 @@ namespace Client.Tests
                 Assert.Equal("Present", grid[0, 1].Value.ToString());
                 Assert.Equal("E_FAIL", grid[2, 1].Value);
             }
-        }
+        });
 
         [Fact]
-        public void TraceView_SearchFindsCallInsideCollapsedNode()
+        public void TraceView_SearchFindsCallInsideCollapsedNode() => UiThread.Run(() =>
         {
             TraceViewDefaultTabImpl tabs;
             List<object> calls = TreeCalls();
@@ -411,10 +411,10 @@ namespace Client.Tests
                 Assert.Equal(4, grid.RowCount);
                 Assert.Equal(2, grid.SelectedRows[0].Index);
             }
-        }
+        });
 
         [Fact]
-        public void TraceView_SelectingRowRaisesSelectedApiChanged()
+        public void TraceView_SelectingRowRaisesSelectedApiChanged() => UiThread.Run(() =>
         {
             TraceViewDefaultTabImpl tabs;
             List<object> calls = new List<object> { new FlatCall { Name = "Draw" }, new FlatCall { Name = "Present" } };
@@ -430,10 +430,10 @@ namespace Client.Tests
                 Assert.Equal(1, selected.SelectedAPIIndex);
                 Assert.Same(calls[1], selected.ItemEntry);
             }
-        }
+        });
 
         [Fact]
-        public void TraceView_SelectedRowZoomsTimelineToItsItem()
+        public void TraceView_SelectedRowZoomsTimelineToItsItem() => UiThread.Run(() =>
         {
             TraceViewDefaultTabImpl tabs;
             List<object> calls = new List<object> { new FlatCall { Name = "Clear" }, new FlatCall { Name = "Draw" }, new FlatCall { Name = "Present" } };
@@ -459,18 +459,18 @@ namespace Client.Tests
                 Assert.Equal(1200UL, view.Timeline.VisibleRange);
                 Assert.True(calls0.TimelineItems[1].DrawOutline);
             }
-        }
+        });
 
         [Fact]
-        public void TraceView_SecondTreeColumnIsRefused()
+        public void TraceView_SecondTreeColumnIsRefused() => UiThread.Run(() =>
         {
             TraceView view = new TraceView();
             System.Exception error = Assert.Throws<System.Exception>(() => view.AddAPITraceView("t", new List<object> { new TwoTrees() }));
             Assert.Contains("Only one tree view column", error.Message);
-        }
+        });
 
         [Fact]
-        public void RoundedRectangle_RoundsOnlyTheChosenCorners()
+        public void RoundedRectangle_RoundsOnlyTheChosenCorners() => UiThread.Run(() =>
         {
             Rectangle rect = new Rectangle(0, 0, 40, 20);
             using (GraphicsPath path = RoundedRectangle.Create(rect, 8, RoundedRectangle.RectangleCorners.TopLeft))
@@ -485,6 +485,6 @@ namespace Client.Tests
                 Assert.True(new RectangleF(0, 0, 6, 6).Contains(path.GetBounds()));
                 Assert.False(path.IsVisible(5, 5));
             }
-        }
+        });
     }
 }

@@ -77,7 +77,7 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void Dds_DecodesTexture2DCubeArrayAndVolumeWithTheirMips()
+        public void Dds_DecodesTexture2DCubeArrayAndVolumeWithTheirMips() => UiThread.Run(() =>
         {
             // 2D, 4x4 with mips 4x4, 2x2, 1x1: the last mip is one pixel of its own colour.
             DDS texture = Read(MakeDds(4, 4, 0, 3, 1, false));
@@ -104,10 +104,10 @@ namespace Client.Tests
             DDS volume = Read(MakeDds(2, 2, 2, 2, 1, false));
             Assert.Equal(new[] { "1", "0", "7", "255" }, Value(volume, 1, 1, 0, 1));
             Assert.Equal(new[] { "0", "1", "7", "255" }, Value(volume, 0, 0, 1, 0));
-        }
+        });
 
         [Fact]
-        public void Dds_RefusesUnsupportedFormatsAndShortHeaders_ReadsLegacyMasks()
+        public void Dds_RefusesUnsupportedFormatsAndShortHeaders_ReadsLegacyMasks() => UiThread.Run(() =>
         {
             string error;
             DDS dds = new DDS();
@@ -133,10 +133,10 @@ namespace Client.Tests
             DDS bgra = Read(legacy);
             Assert.Equal(DDSPixelFormat.DXGI_FORMAT.DXGI_FORMAT_B8G8R8A8_UNORM, bgra.GetHeader().GetDXGIFormat());
             Assert.Equal(Color.FromArgb(255, 3, 2, 1), bgra.GetBitmap(0, 0, 1, 0, string.Empty, false, false).GetPixel(0, 0));
-        }
+        });
 
         [Fact]
-        public void PixelFormat_SizesNamesAndGLEquivalents()
+        public void PixelFormat_SizesNamesAndGLEquivalents() => UiThread.Run(() =>
         {
             Assert.Equal(16, DDSPixelFormat.GetBytesPerPixels(DDSPixelFormat.DXGI_FORMAT.DXGI_FORMAT_R32G32B32A32_FLOAT));
             Assert.Equal(8, DDSPixelFormat.GetBytesPerPixels(DDSPixelFormat.DXGI_FORMAT.DXGI_FORMAT_D32_FLOAT_S8X24_UINT));
@@ -152,10 +152,10 @@ namespace Client.Tests
             Assert.Equal(DDSPixelFormat.DXGI_FORMAT.DXGI_FORMAT_R8G8_UINT, DDSPixelFormat.GLFormatStringToDXGI("GL_LUMINANCE8_ALPHA8"));
             Assert.Equal(new[] { "L", "A" }, DDSPixelFormat.GetFormatComponentStringsGL("GL_LUMINANCE8_ALPHA8"));
             Assert.Equal("GL_RGBA16F", DDSPixelFormat.GetEquivalentGLFormatString(DDSPixelFormat.DXGI_FORMAT.DXGI_FORMAT_R16G16B16A16_FLOAT));
-        }
+        });
 
         [Fact]
-        public void Half_ConvertsNormalSubnormalAndSpecialValues()
+        public void Half_ConvertsNormalSubnormalAndSpecialValues() => UiThread.Run(() =>
         {
             Func<ushort, float> half = bits => (float)Half.ToHalf(BitConverter.GetBytes(bits), 0);
             Assert.Equal(1.0f, half(0x3C00));
@@ -168,10 +168,10 @@ namespace Client.Tests
             Assert.Equal(float.NegativeInfinity, half(0xFC00));
             Assert.True(float.IsNaN(half(0x7E00)));
             Assert.Equal(1.5f.ToString(), Half.ToHalf(BitConverter.GetBytes((ushort)0x3E00), 0).ToString());
-        }
+        });
 
         [Fact]
-        public void RenameLayoutDialog_RefusesEmptyAndRejectedNames()
+        public void RenameLayoutDialog_RefusesEmptyAndRejectedNames() => UiThread.Run(() =>
         {
             RenameLayoutDialog.ValidateNameDelegate validate = (string name, out string error) =>
             {
@@ -198,10 +198,10 @@ namespace Client.Tests
                 okButton.PerformClick();
                 Assert.Equal(DialogResult.OK, dialog.DialogResult);
             }
-        }
+        });
 
         [Fact]
-        public void APIHighlight_DX11DrawCallsAndColours()
+        public void APIHighlight_DX11DrawCallsAndColours() => UiThread.Run(() =>
         {
             APIHighlight dx11 = new APIHighlightFactory().APIHighlight(APIType.DX11);
             Assert.Contains("DrawIndexed", dx11.GetDrawCalls());
@@ -211,7 +211,7 @@ namespace Client.Tests
             Assert.Equal(Color.FromArgb(255, 0x00, 0x80, 0xFF), dx11.GetColor("ID3D11DeviceContext_IASetIndexBuffer"));
             Assert.Equal(Color.Black, dx11.GetColor("DrawIndexed"));
             Assert.Null(new APIHighlightFactory().APIHighlight("DX9"));
-        }
+        });
     }
     /// <summary>
     /// The frame debugger's jobs, each run from the program's start against the stand-in server:
@@ -221,12 +221,12 @@ namespace Client.Tests
     {
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
         private readonly List<string> messages = new List<string>();
-        private readonly StandInServer server;
-        private readonly MainForm mainForm;
-        private readonly FrameDebuggerForm fd;
-        private readonly string layoutDir;
+        private StandInServer server;
+        private MainForm mainForm;
+        private FrameDebuggerForm fd;
+        private string layoutDir;
 
-        public FrameDebuggerSessionTests()
+        public FrameDebuggerSessionTests() => UiThread.Run(() =>
         {
             // Keep the tests' settings and layouts out of the user's folders.
             string folder = Path.Combine(Path.GetTempPath(), "FrameDebuggerTests");
@@ -257,9 +257,9 @@ namespace Client.Tests
                 WaitFor(() => Get<DockPanel>(opened, "fdDockPanel").Contents.Count > 0);
             });
             fd = opened;
-        }
+        });
 
-        public void Dispose()
+        public void Dispose() => UiThread.Run(() =>
         {
             WithDialogs(() =>
             {
@@ -273,10 +273,10 @@ namespace Client.Tests
                 }
             });
             server.Stop();
-        }
+        });
 
         [Fact]
-        public void Job1_OpensOnThePausedFrameWithItsDrawCallsMarkersStagesAndDefaultLayout()
+        public void Job1_OpensOnThePausedFrameWithItsDrawCallsMarkersStagesAndDefaultLayout() => UiThread.Run(() =>
         {
             Assert.Equal(server.Game.DrawCalls.Count, fd.DrawCallCount());
             SliderBarGraph slider = Get<SliderBarGraph>(fd, "drawCallSlider");
@@ -294,11 +294,14 @@ namespace Client.Tests
             Assert.Equal("PS", stages.SelectedButton.Text);
             Assert.Equal(new[] { typeof(CodeViewer), typeof(ResourceViewer) }, Dock().Contents.Select(c => c.GetType()).Take(2));
             Assert.Empty(messages);
-        }
+        });
 
         [Fact]
-        public void Job2_SliderArrowKeysAndJogWheelStepTheDrawCallsAndTheViewersFollow()
+        public void Job2_SliderArrowKeysAndJogWheelStepTheDrawCallsAndTheViewersFollow() => UiThread.Run(() =>
         {
+            // The code viewer takes the arrow keys while the mouse is over it.
+            Cursor.Position = Get<SliderBarGraph>(fd, "drawCallSlider").PointToScreen(Point.Empty);
+            WaitFor(() => fd.CaptureArrowKeys);
             WithDialogs(() =>
             {
                 mainForm.SelectedDrawCall = 2;
@@ -320,10 +323,10 @@ namespace Client.Tests
             WaitFor(() => Get<DataManager>(code, "m_DataManager").CurrentDrawCall == 4);
             Assert.Equal(4, fd.GetActiveDrawCall());
             Assert.Empty(messages);
-        }
+        });
 
         [Fact]
-        public void Job3_PerfMarkerGPUTimesAndNamedProfilesOfADrawCallAndAMarker()
+        public void Job3_PerfMarkerGPUTimesAndNamedProfilesOfADrawCallAndAMarker() => UiThread.Run(() =>
         {
             TreeDataGridView markers = Get<TreeDataGridView>(fd, "perfMarkerTree");
             WithDialogs(() => Get<Button>(fd, "getGPUTimeButton").PerformClick());
@@ -338,10 +341,10 @@ namespace Client.Tests
             WithDialogs(() => Call(fd, "ProfileDrawCalls", shadowPass.ProfileList, "Shadow pass", true, shadowPass), NameTheProfile("Marker"));
             Assert.Equal("Marker", shadowPass.ProfileList.Current.ProfileName);
             Assert.Empty(messages);
-        }
+        });
 
         [Fact]
-        public void Job4_StageLayoutsSaveRevertDefaultCloneRenameExportImport()
+        public void Job4_StageLayoutsSaveRevertDefaultCloneRenameExportImport() => UiThread.Run(() =>
         {
             ClickStage("VS");
             Assert.True(File.Exists(Path.Combine(layoutDir, "DX11_PS_layout.lay")), "PS layout saved");
@@ -386,10 +389,10 @@ namespace Client.Tests
             Call(fd, "LoadLayout", exported, FDDockPanelExtender.FDSchemaType.Locked);
             Assert.Contains("VS", Dock().Contents.OfType<CodeViewer>().Single().GetServerFeatureURL());
             Assert.Empty(messages);
-        }
+        });
 
         [Fact]
-        public void Job5_ViewersFromThePipelineTreeResourceThumbnailsAndADdsTexture()
+        public void Job5_ViewersFromThePipelineTreeResourceThumbnailsAndADdsTexture() => UiThread.Run(() =>
         {
             List<ServerFeature> features = new List<ServerFeature>();
             Action<TreeNodeCollection> walk = null;
@@ -429,10 +432,10 @@ namespace Client.Tests
             });
             Assert.True(size != null, status);
             Assert.Empty(messages);
-        }
+        });
 
         [Fact]
-        public void Job6_ShaderCodeEditRecompileAndTheShaderDebugger()
+        public void Job6_ShaderCodeEditRecompileAndTheShaderDebugger() => UiThread.Run(() =>
         {
             // Draw call 3 runs a pixel shader.
             WithDialogs(() =>
@@ -484,10 +487,10 @@ namespace Client.Tests
             Assert.True(drawMask, "draw mask");
             Assert.Null(server.Game.Debugging);
             Assert.Empty(messages);
-        }
+        });
 
         [Fact]
-        public void Job7_IndexAndVertexBuffersApiHighlightingAndHudSwitches()
+        public void Job7_IndexAndVertexBuffersApiHighlightingAndHudSwitches() => UiThread.Run(() =>
         {
             ClickStage("IA");
             IndexAndVertexBufferWindow buffers = Dock().Contents.OfType<IndexAndVertexBufferWindow>().Single();
@@ -502,10 +505,10 @@ namespace Client.Tests
             Assert.Equal(forceClear.Checked, GlobalSettings.Instance.GetBoolData("HUDForceClear"));
             Assert.Equal(forceClear.Checked, server.Game.HudSwitches["forceclear"]);
             Assert.Empty(messages);
-        }
+        });
 
         [Fact]
-        public void Job8_FrameCaptureOptionsCaptureReleaseAndTheCommsPerformanceList()
+        public void Job8_FrameCaptureOptionsCaptureReleaseAndTheCommsPerformanceList() => UiThread.Run(() =>
         {
             // The index and vertex buffer window times its request; the comms window lists it.
             ClickStage("IA");
@@ -536,10 +539,10 @@ namespace Client.Tests
             captureBox.Checked = false;
             Assert.False(server.Game.PausedWithFrameCapture);
             Assert.Empty(messages);
-        }
+        });
 
         [Fact]
-        public void DefaultLayoutsLoadAndNameViewersOfTheClient()
+        public void DefaultLayoutsLoadAndNameViewersOfTheClient() => UiThread.Run(() =>
         {
             foreach (string stage in new[] { "IA", "VS", "PS", "OM" })
             {
@@ -548,7 +551,7 @@ namespace Client.Tests
                 Assert.All(Dock().Contents, c => Assert.IsAssignableFrom<FeatureViewer>(c));
             }
             Assert.Empty(messages);
-        }
+        });
 
         // Helpers
 
@@ -666,7 +669,7 @@ namespace Client.Tests
                         act(top);
                         return;
                     }
-                    messages.Add(mainForm.StatusBarText);
+                    messages.Add(top.Text + ": " + (top.GetType().GetField("msgbox_text", Any)?.GetValue(top) ?? mainForm.StatusBarText));
                     top.BeginInvoke(new MethodInvoker(top.Close));
                 };
                 timer.Start();
@@ -679,7 +682,10 @@ namespace Client.Tests
             DateTime end = DateTime.Now.AddSeconds(20);
             while (!condition())
             {
-                Assert.True(DateTime.Now < end, "timed out" + (state == null ? "" : ": " + state()));
+                if (DateTime.Now >= end)
+                {
+                    Assert.Fail("timed out" + (state == null ? "" : ": " + state()));
+                }
                 Application.DoEvents();
                 System.Threading.Thread.Sleep(20);
             }

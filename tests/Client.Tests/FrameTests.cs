@@ -17,11 +17,11 @@ namespace Client.Tests
     /// </summary>
     public class FrameTests : IDisposable
     {
-        private readonly MainForm mainForm;
+        private MainForm mainForm;
         private readonly List<string> messages = new List<string>();
         private StandInServer server;
 
-        public FrameTests()
+        public FrameTests() => UiThread.Run(() =>
         {
             // Keep the tests' settings out of the user's folders.
             string folder = Path.Combine(Path.GetTempPath(), "FrameTests");
@@ -32,27 +32,27 @@ namespace Client.Tests
             GlobalSettings.Instance.SetAnyData("AutocaptureEnabled", false);
             mainForm = new MainForm();
             mainForm.Show();
-        }
+        });
 
-        public void Dispose()
+        public void Dispose() => UiThread.Run(() =>
         {
             ConnectionManager.Instance.Disconnect();
             mainForm.Close();
             server?.Stop();
-        }
+        });
 
         [Fact]
-        public void MainWindowStartsDisconnected()
+        public void MainWindowStartsDisconnected() => UiThread.Run(() =>
         {
             Assert.True(mainForm.Visible);
             Assert.Equal(new[] { "&File", "&Connection", "&Time", "&Viewers", "&Window" }, mainForm.MainMenuStrip.Items.Cast<ToolStripItem>().Select(i => i.Text));
             Assert.True(Button("Connect...").Enabled);
             Assert.False(Button("Play").Enabled || Button("Pause").Enabled || Button("Disconnect").Enabled);
             Assert.Contains("Disconnected", StatusText());
-        }
+        });
 
         [Fact]
-        public void ConnectLocalStartsTheServerAndRemoteUsesTheTypedHost()
+        public void ConnectLocalStartsTheServerAndRemoteUsesTheTypedHost() => UiThread.Run(() =>
         {
             int port = FreePort();
             GlobalSettings.Instance.SetStringData("ServerPath", typeof(StandInServer).Assembly.Location);
@@ -75,19 +75,19 @@ namespace Client.Tests
             StartServer("DX12");
             ConnectThroughDialog(local: false, host: "LOCALHOST", port: server.Port.ToString(), app: string.Empty);
             Assert.Contains("StandInGame.exe (DX12)", StatusText());
-        }
+        });
 
         [Fact]
-        public void ConnectRefusesAnEmptyApplicationOrHost()
+        public void ConnectRefusesAnEmptyApplicationOrHost() => UiThread.Run(() =>
         {
             ConnectThroughDialog(local: true, host: string.Empty, port: "8080", app: string.Empty);
             ConnectThroughDialog(local: false, host: string.Empty, port: "8080", app: "game.exe");
             Assert.Equal(new[] { "\"Application to debug:\" name is not specified", "still open", "\"Server Host:\" is not specified", "still open" }, messages);
             Assert.False(ConnectionManager.Instance.Connected);
-        }
+        });
 
         [Fact]
-        public void TimeControlDrivesTheServerAndTheButtons()
+        public void TimeControlDrivesTheServerAndTheButtons() => UiThread.Run(() =>
         {
             Connect();
             Assert.Equal(1, ServerSpeed());
@@ -118,10 +118,10 @@ namespace Client.Tests
             Assert.Equal(0, ServerSpeed());
             Assert.True(server.Game.Frame >= frame + GlobalSettings.Instance.GetIntData("AutocaptureFramesToSkip"));
             Assert.True(Button("Play").Enabled);
-        }
+        });
 
         [Fact]
-        public void ServerLogOpensRefreshesSavesAndLoads()
+        public void ServerLogOpensRefreshesSavesAndLoads() => UiThread.Run(() =>
         {
             Connect();
             mainForm.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Last().DropDownItems[0].PerformClick();
@@ -140,10 +140,10 @@ namespace Client.Tests
             Assert.Equal(LogText(log), LogText(loaded));
             Assert.Equal("Server Log (FrameTests.txt)", loaded.TabText);
             Assert.False(loaded.RefreshButton.Enabled);
-        }
+        });
 
         [Fact]
-        public void AFailedRequestDisconnectsOnceAndDisconnectShutsTheServerDown()
+        public void AFailedRequestDisconnectsOnceAndDisconnectShutsTheServerDown() => UiThread.Run(() =>
         {
             Connect();
             server.Stop();
@@ -161,10 +161,10 @@ namespace Client.Tests
             Button("Disconnect").PerformClick();
             Assert.False(ConnectionManager.Instance.Connected);
             WaitFor(() => !CanConnect(server.Port));
-        }
+        });
 
         [Fact]
-        public void CheckForErrorFindsErrorRepliesOnly()
+        public void CheckForErrorFindsErrorRepliesOnly() => UiThread.Run(() =>
         {
             string error = string.Empty;
             Assert.False(ServerComms.Instance.CheckForError("<Stats><BreakPoint>3</BreakPoint></Stats>", ref error));
@@ -172,10 +172,10 @@ namespace Client.Tests
             Assert.Equal("Error: no frame", error);
             Assert.True(ServerComms.Instance.CheckForError("<x><gdts_dbg_response>bad shader</gdts_dbg_response></x>", ref error));
             Assert.Equal("bad shader", error);
-        }
+        });
 
         [Fact]
-        public void CommandListSendsInOrderThenCallsDoneOnce()
+        public void CommandListSendsInOrderThenCallsDoneOnce() => UiThread.Run(() =>
         {
             Connect();
             List<string> replies = new List<string>();
@@ -196,10 +196,10 @@ namespace Client.Tests
             Assert.Single(replies);
             Assert.Contains("<Speed>3</Speed>", replies[0]);
             Assert.Equal(1, done);
-        }
+        });
 
         [Fact]
-        public void GlobalSettingsHaveDefaultsAndPersist()
+        public void GlobalSettingsHaveDefaultsAndPersist() => UiThread.Run(() =>
         {
             foreach (string key in new[] { "MessageTimeout", "ConnectionTimeout", "ProfileTimeout", "SDTimeout", "FilterDrawCalls", "AutocaptureFramesToSkip", "NumFramesToCapture", "GPUTimeBarScale", "LocalServerPort" })
             {
@@ -219,10 +219,10 @@ namespace Client.Tests
             object recent = null;
             Assert.True(saved.GetAnyData("RecentConnection", ref recent, ref reason));
             Assert.Equal("saved-host", ((ConnectionData)recent).serverHost);
-        }
+        });
 
         [Fact]
-        public void ServerStackFollowsTheLayersOfTheUrls()
+        public void ServerStackFollowsTheLayersOfTheUrls() => UiThread.Run(() =>
         {
             ServerStack stack = ServerStack.Instance;
             string error = string.Empty;
@@ -244,7 +244,7 @@ namespace Client.Tests
 
             Assert.False(stack.SetStackFromUrl("/XYZ", ref error));
             Assert.Contains("/XYZ", error);
-        }
+        });
 
         // Helpers
 

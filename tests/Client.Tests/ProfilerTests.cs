@@ -25,10 +25,10 @@ namespace Client.Tests
 
         private readonly string folder = Path.Combine(Path.GetTempPath(), "ProfilerTests");
         private readonly List<string> messages = new List<string>();
-        private readonly MainForm mainForm;
+        private MainForm mainForm;
         private StandInServer server;
 
-        public ProfilerTests()
+        public ProfilerTests() => UiThread.Run(() =>
         {
             // Keep the tests' settings and files out of the user's folders.
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(folder, "config"));
@@ -39,9 +39,9 @@ namespace Client.Tests
             GlobalSettings.Instance.SetAnyData("AutocaptureEnabled", false);
             mainForm = new MainForm();
             mainForm.Show();
-        }
+        });
 
-        public void Dispose()
+        public void Dispose() => UiThread.Run(() =>
         {
             ConnectionManager.Instance.Disconnect();
             mainForm.Close();
@@ -49,10 +49,10 @@ namespace Client.Tests
             {
                 server.Stop();
             }
-        }
+        });
 
         [Fact]
-        public void CounterTreeChecksCountersAndASelectionIsSavedAndLoaded()
+        public void CounterTreeChecksCountersAndASelectionIsSavedAndLoaded() => UiThread.Run(() =>
         {
             ProfileMonitorPublic panel = OpenPanel();
             TreeNode root = Field<TreeView>(panel, "counterTree").Nodes[0];
@@ -77,10 +77,10 @@ namespace Client.Tests
             Assert.Equal(new[] { "GPUBusy" }, selected.Items.Cast<Counter>().Select(c => c.Name));
             Assert.Equal(new[] { 1 }, server.Game.SelectedCounters);
             Assert.Equal(1, timing.ImageIndex);
-        }
+        });
 
         [Fact]
-        public void AnalyzeSaysWhatBoundsTheFrame()
+        public void AnalyzeSaysWhatBoundsTheFrame() => UiThread.Run(() =>
         {
             ProfileMonitorPublic panel = OpenPanel();
             WithDialogs(() => Field<Button>(panel, "monitorButton").PerformClick());
@@ -92,10 +92,10 @@ namespace Client.Tests
             Assert.Equal(100, Field<ProgressBar>(panel, "gpuBar").Value);
             Assert.False(server.Game.DrawFilter);
             Assert.Empty(messages);
-        }
+        });
 
         [Fact]
-        public void ProfileWindowShowsComparesNamesSavesAndLoadsProfiles()
+        public void ProfileWindowShowsComparesNamesSavesAndLoadsProfiles() => UiThread.Run(() =>
         {
             ProfileMonitorPublic panel = OpenPanel();
             TreeNode root = Field<TreeView>(panel, "counterTree").Nodes[0];
@@ -136,10 +136,10 @@ namespace Client.Tests
             Assert.Equal(grid.Rows[1].Cells[4].Value, loadedGrid.Rows[1].Cells[4].Value);
             Assert.EndsWith("(profiles.pds)", loaded.TabText);
             Assert.False(Field<ToolStripButton>(loaded, "profileButton").Enabled);
-        }
+        });
 
         [Fact]
-        public void ShaderAnalyzerLoadsPicksEntryAndTargetCompilesSavesAndStartsNew()
+        public void ShaderAnalyzerLoadsPicksEntryAndTargetCompilesSavesAndStartsNew() => UiThread.Run(() =>
         {
             ShaderAnalyzerForm analyzer = OpenShaderAnalyzer();
             string source = Path.Combine(folder, "shader.hlsl");
@@ -173,10 +173,10 @@ namespace Client.Tests
             Assert.Equal(string.Empty, Text(analyzer, "codeScintilla1"));
             Assert.Equal(string.Empty, Text(analyzer, "codeScintilla2"));
             Assert.Empty(Field<ToolStripComboBox>(analyzer, "toolStripComboBoxEntryPoint").Items);
-        }
+        });
 
         [Fact]
-        public void ThreadTraceViewDrawsTheTraceAndGoesBackThroughItsViews()
+        public void ThreadTraceViewDrawsTheTraceAndGoesBackThroughItsViews() => UiThread.Run(() =>
         {
             Connect();
             ThreadVisualizationWindow window = Open<ThreadVisualizationWindow>(() => Manager().OpenThreadVisualizationWindow());
@@ -196,12 +196,12 @@ namespace Client.Tests
             back.PerformClick();
             Assert.True(shaderEngine.Checked && simd.Checked);
             Assert.False(back.Enabled);
-        }
+        });
 
         // The rules the jobs rest on
 
         [Fact]
-        public void SeveralRunsAreAveragedAndShowTheirSpread()
+        public void SeveralRunsAreAveragedAndShowTheirSpread() => UiThread.Run(() =>
         {
             ProfileMonitorPublic panel = OpenPanel();
             ClickImage(panel, Field<TreeView>(panel, "counterTree").Nodes[0].Nodes["Timing"]);
@@ -216,10 +216,10 @@ namespace Client.Tests
             Assert.True((double)grid.Rows[0].Cells[4].Value > 0);
             Assert.Equal(server.Game.DrawCalls[0].Index, Convert.ToInt32(grid.Rows[0].Cells[0].Value));
             Assert.Equal("Base: Base Profile (1 run(s))", Field<ToolStripLabel>(window, "baseLabel").Text);
-        }
+        });
 
         [Fact]
-        public void ShaderAnalyzerShowsTheCompilersErrors()
+        public void ShaderAnalyzerShowsTheCompilersErrors() => UiThread.Run(() =>
         {
             ShaderAnalyzerForm analyzer = OpenShaderAnalyzer();
             string source = Path.Combine(folder, "broken.hlsl");
@@ -236,10 +236,10 @@ namespace Client.Tests
             Field<ToolStripComboBox>(analyzer, "toolStripComboBoxEntryPoint").Text = "mainVS";
             Compile(analyzer);
             Assert.Contains("error X3501: 'mainVS': entrypoint not found", Text(analyzer, "resultScintilla2"));
-        }
+        });
 
         [Fact]
-        public void ProfileXmlIsRejectedUnlessEveryDrawCallHasOneRow()
+        public void ProfileXmlIsRejectedUnlessEveryDrawCallHasOneRow() => UiThread.Run(() =>
         {
             string error;
             Assert.False(ProfileDataSet.FromXML("Error: the application is not paused", NewProfileData(), out error));
@@ -257,7 +257,7 @@ namespace Client.Tests
             Assert.Equal(new[] { "ID", "GPUTime (ms)", "GPUBusy" }, data.ProfilerDataHeaders);
             Assert.Equal(0.25, data.ProfileDataTable[1][1].DoubleData);
             Assert.True(double.IsNaN(data.ProfileDataTable[1][2].DoubleData));
-        }
+        });
 
         // Helpers
 

@@ -49,7 +49,7 @@ namespace Client.Tests
         private MainForm mainForm;
         private StandInServer server;
 
-        public void Dispose()
+        public void Dispose() => UiThread.Run(() =>
         {
             if (mainForm != null)
             {
@@ -65,7 +65,7 @@ namespace Client.Tests
                 data.FileDataAPI = null;
                 data.DataLoadedFromFile = false;
             }
-        }
+        });
 
         private static Dictionary<long, IList<TraceDataBase.TraceCallEntry>> Calls(TraceDataBase data, string api, string text)
         {
@@ -79,7 +79,7 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void ApiLogParsesEachApisLinesAndSavedTimingLog()
+        public void ApiLogParsesEachApisLinesAndSavedTimingLog() => UiThread.Run(() =>
         {
             // DX12: header mode, the thread from the header, times in ms kept as ns, the sample id.
             var draw = Calls(APITraceData.Instance, "DX12", DX12ApiLog)[4660][1];
@@ -97,10 +97,10 @@ namespace Client.Tests
             Assert.Equal("0x0000000012340000", APITraceData.Instance.MainContext);
             string error;
             Assert.False(APITraceData.Instance.ReadSaveData(DX11ApiLog, out error));
-        }
+        });
 
         [Fact]
-        public void GpuTraceParsesEachApisLinesIntoQueues()
+        public void GpuTraceParsesEachApisLinesIntoQueues() => UiThread.Run(() =>
         {
             // A saved GPU trace starts with its section header, which linked files are split on.
             GPUTraceData.Instance.LogResponseText = DX12GpuTrace.Substring(DX12GpuTrace.IndexOf('\n') + 1);
@@ -119,10 +119,10 @@ namespace Client.Tests
             string error;
             Assert.False(GPUTraceData.Instance.PopulateCallsFromText(DX12GpuTrace, out error));
             Assert.Contains("DX11", error);
-        }
+        });
 
         [Fact]
-        public void GetCallsParsesTheTextOnceAndAgainWhenItChanges()
+        public void GetCallsParsesTheTextOnceAndAgainWhenItChanges() => UiThread.Run(() =>
         {
             var first = Calls(GPUTraceData.Instance, "DX12", DX12GpuTrace)[0x1A2B3C4D700L][0];
             Dictionary<long, IList<TraceDataBase.TraceCallEntry>> calls;
@@ -134,10 +134,10 @@ namespace Client.Tests
             GPUTraceData.Instance.FileDataAPI = "Mantle";
             Assert.True(GPUTraceData.Instance.GetCalls(out calls, out error));
             Assert.Equal(new[] { 0x1A2B3C4DL }, calls.Keys);
-        }
+        });
 
         [Fact]
-        public void ApiTraceOfThePausedFrameShowsCallsTimesSearchAndTimeline()
+        public void ApiTraceOfThePausedFrameShowsCallsTimesSearchAndTimeline() => UiThread.Run(() =>
         {
             Start("DX11");
             Open(eTraceType.API);
@@ -174,10 +174,10 @@ namespace Client.Tests
             TraceViewManager.Instance.SearchTraces("Draw");
             Viewer<APITraceTimelineView>().Close();
             Wait();
-        }
+        });
 
         [Fact]
-        public void GpuTraceHasABranchPerQueueLanesWithoutOverlapAndATabPerCommandList()
+        public void GpuTraceHasABranchPerQueueLanesWithoutOverlapAndATabPerCommandList() => UiThread.Run(() =>
         {
             Start("DX12");
             Open(eTraceType.GPU);
@@ -198,10 +198,10 @@ namespace Client.Tests
                     Assert.True(laneItems[i - 1].EndTime < laneItems[i].StartTime);
                 }
             }
-        }
+        });
 
         [Fact]
-        public void LinkedTraceDoubleClickOnAGpuCallSelectsItsApiCall()
+        public void LinkedTraceDoubleClickOnAGpuCallSelectsItsApiCall() => UiThread.Run(() =>
         {
             Start("DX12");
             Open(eTraceType.Linked);
@@ -215,10 +215,10 @@ namespace Client.Tests
 
             Assert.Equal(row.Call, ((TraceItemInfo)apiViewer.GetTraceView().SelectedAPITraceObject).Call);
             Assert.True(apiViewer.GetItemBySampleId(row.TimelineItem.SampleId.Value).DrawOutline);
-        }
+        });
 
         [Fact]
-        public void TracesSaveAndLoadInEachFormatAndTheGpuTraceExports()
+        public void TracesSaveAndLoadInEachFormatAndTheGpuTraceExports() => UiThread.Run(() =>
         {
             Start("DX12");
             Open(eTraceType.Linked);
@@ -259,10 +259,10 @@ namespace Client.Tests
             Assert.Empty(dialogs);
             Assert.Equal(rowCounts, views.Select(v => AllRows(v).Count));
             Assert.Same(loaded[1], FileWindow(loaded[1]));
-        }
+        });
 
         [Fact]
-        public void ObjectInspectorShowsTheSelectedCallsObjectAsPropertyRows()
+        public void ObjectInspectorShowsTheSelectedCallsObjectAsPropertyRows() => UiThread.Run(() =>
         {
             Start("DX12");
             Open(eTraceType.API);
@@ -282,10 +282,10 @@ namespace Client.Tests
             inspector.Close();
             Viewer<APITraceTimelineView>().UpdateView(out string error);
             Assert.False(Viewer<ObjectInspectorViewer>().IsDisposed);
-        }
+        });
 
         [Fact]
-        public void TraceSavedOnTheServerLoadsThroughItsDialog()
+        public void TraceSavedOnTheServerLoadsThroughItsDialog() => UiThread.Run(() =>
         {
             GlobalSettings.Instance.SetStringData("ServerPath", typeof(StandInServer).Assembly.Location);
             GlobalSettings.Instance.SetIntData("LocalServerPort", FreePort());
@@ -314,11 +314,11 @@ namespace Client.Tests
             Assert.True(TraceViewManager.Instance.CodeXLDialogLinkedTraceResult, TraceViewManager.Instance.CodeXLDialogLinkedTraceError);
             Assert.NotEmpty(AllRows(Viewer<APITraceTimelineView>()));
             Assert.NotEmpty(AllRows(Viewer<GPUTraceView>()));
-        }
+        });
 
         // every Mantle row had index 0, so a click on the timeline selected the first row
         [Fact]
-        public void MantleGpuRowsAreNumberedPerCommandBuffer()
+        public void MantleGpuRowsAreNumberedPerCommandBuffer() => UiThread.Run(() =>
         {
             Start("DX12");
             Open(eTraceType.GPU);
@@ -329,27 +329,27 @@ namespace Client.Tests
             TraceView traceView = Viewer<GPUTraceView>(true).GetTraceView();
             Assert.Equal(new[] { 0, 1 }, Rows(traceView, "CommandBuffer " + Util.WritePaddedHexAddress(0x5E6F7A8BL)).Select(r => r.Index.Index));
             Assert.StartsWith("Universal Queue", ((GPUTraceView.GPUTraceItemInfo)traceView.SelectedAPITraceObject).TimelineItem.Parent.Parent.Text);
-        }
+        });
 
         // a viewer that failed to open stayed on ActiveTraces, and so never opened again
         [Fact]
-        public void ATraceThatFailedToOpenIsNotActive()
+        public void ATraceThatFailedToOpenIsNotActive() => UiThread.Run(() =>
         {
             Start("DX11");
             server.Stop();
             WithDialogs(() => TraceViewManager.Instance.OpenTraceView(eTraceType.API, false, false));
             Assert.DoesNotContain(eTraceType.API, TraceViewManager.Instance.ActiveTraces);
-        }
+        });
 
         // a failed auto-capture request made OpenTraceView look up the trace type None
         [Fact]
-        public void AFailedAutoCaptureOpensNothing()
+        public void AFailedAutoCaptureOpensNothing() => UiThread.Run(() =>
         {
             Start("DX12");
             server.Stop();
             WithDialogs(() => TraceViewManager.Instance.OpenTraceView(eTraceType.AutoCapture, false, false));
             Assert.Empty(TraceViewManager.Instance.ActiveTraces);
-        }
+        });
 
         /// <summary>
         /// Starts the program connected to a stand-in server for the API (none for null), paused.
