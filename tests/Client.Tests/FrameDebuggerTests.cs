@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using static Client.Tests.TestHelpers;
 using System.Data;
 using System.IO;
 using System.Reflection;
@@ -245,9 +246,7 @@ namespace Client.Tests
             server.Start();
             mainForm = new MainForm();
             mainForm.Show();
-            ConnectionManager.Instance.connectionData.sessionType = ConnectionData.SessionType.remote;
-            ConnectionManager.Instance.connectionData.serverHost = "LOCALHOST";
-            ConnectionManager.Instance.connectionData.Resolve(server.Port);
+            RemoteSession(server);
             FrameDebuggerForm opened = null;
             WithDialogs(() =>
             {
@@ -677,18 +676,5 @@ namespace Client.Tests
             }
         }
 
-        private static void WaitFor(Func<bool> condition, Func<string> state = null)
-        {
-            DateTime end = DateTime.Now.AddSeconds(20);
-            while (!condition())
-            {
-                if (DateTime.Now >= end)
-                {
-                    Assert.Fail("timed out" + (state == null ? "" : ": " + state()));
-                }
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(20);
-            }
-        }
     }
 }

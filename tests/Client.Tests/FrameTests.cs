@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using StandIn;
 using WeifenLuo.WinFormsUI.Docking;
 using Xunit;
+using static Client.Tests.TestHelpers;
 
 namespace Client.Tests
 {
@@ -261,9 +262,7 @@ namespace Client.Tests
         private void Connect()
         {
             StartServer();
-            ConnectionManager.Instance.connectionData.sessionType = ConnectionData.SessionType.remote;
-            ConnectionManager.Instance.connectionData.serverHost = "LOCALHOST";
-            ConnectionManager.Instance.connectionData.Resolve(server.Port);
+            RemoteSession(server);
             ConnectionManager.Instance.Connect();
             Assert.True(ConnectionManager.Instance.Connected);
         }
@@ -372,25 +371,7 @@ namespace Client.Tests
             return timeControl.Speed;
         }
 
-        private static void WaitFor(Func<bool> condition)
-        {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < end, "timed out");
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(20);
-            }
-        }
 
-        private static int FreePort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
 
         private static bool CanConnect(int port)
         {

@@ -9,6 +9,7 @@ using LANLETRAThreadTraceVisualizer;
 using StandIn;
 using WeifenLuo.WinFormsUI.Docking;
 using Xunit;
+using static Client.Tests.TestHelpers;
 
 namespace Client.Tests
 {
@@ -306,9 +307,7 @@ namespace Client.Tests
         {
             server = new StandInServer(0);
             server.Start();
-            ConnectionManager.Instance.connectionData.sessionType = ConnectionData.SessionType.remote;
-            ConnectionManager.Instance.connectionData.serverHost = "LOCALHOST";
-            ConnectionManager.Instance.connectionData.Resolve(server.Port);
+            RemoteSession(server);
             ConnectionManager.Instance.Connect();
             WithDialogs(() => TimeControlManager.Instance.Pause());
             WaitFor(() => TimeControlManager.Instance.Paused);
@@ -395,15 +394,5 @@ namespace Client.Tests
             return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
         }
 
-        private static void WaitFor(Func<bool> condition)
-        {
-            DateTime end = DateTime.Now.AddSeconds(20);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < end, "timed out");
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-        }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using Client.API.DX12;
 using Client.API.Mantle;
 using Xunit;
+using static Client.Tests.TestHelpers;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -367,9 +368,7 @@ namespace Client.Tests
             {
                 server = new StandInServer(0, api);
                 server.Start();
-                ConnectionManager.Instance.connectionData.sessionType = ConnectionData.SessionType.remote;
-                ConnectionManager.Instance.connectionData.serverHost = "LOCALHOST";
-                ConnectionManager.Instance.connectionData.Resolve(server.Port);
+                RemoteSession(server);
                 ConnectionManager.Instance.Connect();
                 WithDialogs(() => TimeControlManager.Instance.Pause());
             }
@@ -474,13 +473,5 @@ namespace Client.Tests
             }
         }
 
-        private static int FreePort()
-        {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
     }
 }

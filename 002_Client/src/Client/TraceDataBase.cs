@@ -239,7 +239,15 @@ namespace Client
         /// </summary>
         protected bool MakeSyncCall(string url, out string response, out string errorMessage)
         {
-            StringCommand command = new StringCommand(url, ServerCommand.CommType.SYNCH, mSourceName, false);
+            return MakeSyncCall(url, mSourceName, out response, out errorMessage);
+        }
+
+        /// <summary>
+        /// MakeSyncCall for a window that has no trace data; sourceName names it in the comms log.
+        /// </summary>
+        public static bool MakeSyncCall(string url, string sourceName, out string response, out string errorMessage)
+        {
+            StringCommand command = new StringCommand(url, ServerCommand.CommType.SYNCH, sourceName, false);
             bool bSuccess = ServerComms.Instance.ProcessCommand(command, false);
             response = command.ReturnString ?? string.Empty;
             errorMessage = string.Empty;

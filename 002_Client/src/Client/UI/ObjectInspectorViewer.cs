@@ -36,7 +36,7 @@ namespace Client.UI
         public override bool UpdateView(out string errorMessage)
         {
             string response;
-            if (!RequestText("/OD/Objects.xml", out response, out errorMessage))
+            if (!TraceDataBase.MakeSyncCall("/OD/Objects.xml", "ObjectInspector", out response, out errorMessage))
             {
                 return false;
             }
@@ -141,7 +141,7 @@ namespace Client.UI
 
             string response;
             string errorMessage;
-            if (!RequestText(string.Format("/OD/Object.xml?Handle={0}", objectInfo.Handle), out response, out errorMessage))
+            if (!TraceDataBase.MakeSyncCall(string.Format("/OD/Object.xml?Handle={0}", objectInfo.Handle), "ObjectInspector", out response, out errorMessage))
             {
                 MainForm.Instance.ReportError(errorMessage, string.Empty);
                 return;
@@ -157,24 +157,6 @@ namespace Client.UI
             {
                 propertyGrid.SelectedObject = DX12PropertyObjectFactory.CreateInstance(objectDocument);
             }
-        }
-
-        private bool RequestText(string url, out string response, out string errorMessage)
-        {
-            StringCommand command = new StringCommand(url, ServerCommand.CommType.SYNCH, "ObjectInspector", false);
-            bool bSuccess = ServerComms.Instance.ProcessCommand(command, false);
-            response = command.ReturnString ?? string.Empty;
-            errorMessage = string.Empty;
-            if (!bSuccess)
-            {
-                errorMessage = string.Format("Failed to retrieve {0} from the server. {1}", url, command.ErrorString);
-            }
-            else if (response.StartsWith("Error:", StringComparison.Ordinal))
-            {
-                errorMessage = response;
-                bSuccess = false;
-            }
-            return bSuccess;
         }
 
         private void InitializeComponent()
