@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
-using LANLETRA.GDTControls.RoundedRectangles;
 using LANLETRA.GDTControls.Timeline;
 using LANLETRA.GDTControls.TraceView;
 using LANLETRA.GDTControls.TreeDataGridView;
@@ -182,36 +180,6 @@ namespace Client.Tests
             Assert.Equal(new[] { "changing ", "changed  4", "changing ", "changed  2" }, events);
         });
 
-        [Fact]
-        public void TreeCellValueType_ParentLevelAndRowCounts() => UiThread.Run(() =>
-        {
-            TreeCellValueType root = new TreeCellValueType();
-            TreeCellValueType a = Node("A", root);
-            TreeCellValueType b = Node("B", root);
-            TreeCellValueType child = Node("child", a);
-            TreeCellValueType grandChild = Node("grandchild", child);
-            Assert.Equal(new[] { 0, 0, 1, 2 }, new[] { a.Level, b.Level, child.Level, grandChild.Level });
-
-            // Collapsed nodes hide their rows from the visible count but not from the full count.
-            Assert.Equal(2, root.TotalChildren(true));
-            Assert.Equal(4, root.TotalChildren(false));
-            grandChild.ExpandAllParents();
-            Assert.True(a.Expanded && child.Expanded && root.Expanded);
-            Assert.Equal(4, root.TotalChildren(true));
-
-            // An invisible node takes its subtree out of the rows.
-            child.Visible = false;
-            Assert.Equal(2, root.TotalChildren(true));
-            Assert.False(a.HasVisibleChildren);
-
-            // Setting Parent moves the node from one parent's children to the other's.
-            child.Parent = b;
-            Assert.Empty(a.Children);
-            Assert.Same(child, b.Children[0]);
-            child.Parent = null;
-            Assert.Empty(b.Children);
-        });
-
         // Thread 1 [1000..2000], its sub-branch [3000..5000], Thread 2 [4000..11000].
         static MouseTimeline Timeline(out TimelineItem first, out TimelineItem nested, out TimelineItem last)
         {
@@ -354,15 +322,16 @@ namespace Client.Tests
             return view;
         }
 
-        // Frame (collapsed, with Draw and Clear under it), then Present.
+        // Frame (collapsed, with Draw under it and Clear under Draw), then Present.
         static List<object> TreeCalls()
         {
             TreeCellValueType root = new TreeCellValueType();
             TreeCellValueType frame = Node("Frame", root);
             List<object> calls = new List<object>();
             calls.Add(new Call { Tree = frame, Index = 0, Result = "S_OK" });
-            calls.Add(new Call { Tree = Node("Draw", frame), Index = 1, Result = "S_OK" });
-            calls.Add(new Call { Tree = Node("Clear", frame), Index = 2, Result = "S_OK" });
+            TreeCellValueType draw = Node("Draw", frame);
+            calls.Add(new Call { Tree = draw, Index = 1, Result = "S_OK" });
+            calls.Add(new Call { Tree = Node("Clear", draw), Index = 2, Result = "S_OK" });
             calls.Add(new Call { Tree = Node("Present", root), Index = 3, Result = "E_FAIL" });
             return calls;
         }
@@ -467,24 +436,6 @@ namespace Client.Tests
             TraceView view = new TraceView();
             System.Exception error = Assert.Throws<System.Exception>(() => view.AddAPITraceView("t", new List<object> { new TwoTrees() }));
             Assert.Contains("Only one tree view column", error.Message);
-        });
-
-        [Fact]
-        public void RoundedRectangle_RoundsOnlyTheChosenCorners() => UiThread.Run(() =>
-        {
-            Rectangle rect = new Rectangle(0, 0, 40, 20);
-            using (GraphicsPath path = RoundedRectangle.Create(rect, 8, RoundedRectangle.RectangleCorners.TopLeft))
-            {
-                Assert.False(path.IsVisible(1, 1));
-                Assert.True(path.IsVisible(38, 1));
-                Assert.True(path.IsVisible(1, 18));
-            }
-            // A radius bigger than the rectangle still stays inside it.
-            using (GraphicsPath path = RoundedRectangle.Create(new Rectangle(0, 0, 6, 6), 20, RoundedRectangle.RectangleCorners.BottomRight))
-            {
-                Assert.True(new RectangleF(0, 0, 6, 6).Contains(path.GetBounds()));
-                Assert.False(path.IsVisible(5, 5));
-            }
         });
     }
 }

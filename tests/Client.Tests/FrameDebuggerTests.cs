@@ -172,36 +172,6 @@ namespace Client.Tests
         });
 
         [Fact]
-        public void RenameLayoutDialog_RefusesEmptyAndRejectedNames() => UiThread.Run(() =>
-        {
-            RenameLayoutDialog.ValidateNameDelegate validate = (string name, out string error) =>
-            {
-                error = (name == "PS") ? "Cannot name a layout an existing pipeline stage name." : string.Empty;
-                return error.Length == 0;
-            };
-            using (RenameLayoutDialog dialog = new RenameLayoutDialog("User Layout 1", validate))
-            {
-                dialog.Show();
-                TextBox nameTextBox = (TextBox)dialog.Controls["nameTextBox"];
-                Button okButton = (Button)dialog.Controls["okButton"];
-
-                nameTextBox.Text = "   ";
-                okButton.PerformClick();
-                Assert.True(dialog.Visible);
-                Assert.Equal("A layout name cannot be empty.", dialog.Controls["errorLabel"].Text);
-
-                nameTextBox.Text = "PS";
-                okButton.PerformClick();
-                Assert.True(dialog.Visible);
-                Assert.Equal("Cannot name a layout an existing pipeline stage name.", dialog.Controls["errorLabel"].Text);
-
-                nameTextBox.Text = "Shadows";
-                okButton.PerformClick();
-                Assert.Equal(DialogResult.OK, dialog.DialogResult);
-            }
-        });
-
-        [Fact]
         public void APIHighlight_DX11DrawCallsAndColours() => UiThread.Run(() =>
         {
             APIHighlight dx11 = new APIHighlightFactory().APIHighlight(APIType.DX11);

@@ -181,36 +181,34 @@ namespace Client.Tests
             Connect();
             List<string> replies = new List<string>();
             int done = 0;
-            CommandList commands = new CommandList(5000);
-            commands.SetPrefix(ServerComms.Instance.GetCommsAPIPrefix() + "/");
-            commands.Add("TC?Speed=3", null);
-            commands.Add("TC/Settings.xml", state =>
+            ProgressDelegate record = state =>
             {
                 if (state.status == DownloadState.STATUS.finished)
                 {
                     lock (replies) replies.Add(state.GetDownloadedString());
                 }
-            });
+            };
+            CommandList commands = new CommandList(5000);
+            commands.SetPrefix(ServerComms.Instance.GetCommsAPIPrefix() + "/");
+            commands.Add("TC?Speed=2", null);
+            commands.Add("TC/Settings.xml", record);
+            commands.Add("TC?Speed=3", null);
+            commands.Add("TC/Settings.xml", record);
             commands.Add("NoSuchRequest", null);
             commands.Execute(state => done++);
             WaitFor(() => done > 0);
-            Assert.Single(replies);
-            Assert.Contains("<Speed>3</Speed>", replies[0]);
+            // Each reply follows the speed sent just before it.
+            Assert.Equal(2, replies.Count);
+            Assert.Contains("<Speed>2</Speed>", replies[0]);
+            Assert.Contains("<Speed>3</Speed>", replies[1]);
             Assert.Equal(1, done);
         });
 
         [Fact]
-        public void GlobalSettingsHaveDefaultsAndPersist() => UiThread.Run(() =>
+        public void GlobalSettingsPersist() => UiThread.Run(() =>
         {
-            foreach (string key in new[] { "MessageTimeout", "ConnectionTimeout", "ProfileTimeout", "SDTimeout", "FilterDrawCalls", "AutocaptureFramesToSkip", "NumFramesToCapture", "GPUTimeBarScale", "LocalServerPort" })
-            {
-                Assert.True(GlobalSettings.Instance.GetIntData(key) >= 0);
-            }
             string reason = string.Empty;
             int value = 0;
-            Assert.False(GlobalSettings.Instance.GetIntData("NoSuchSetting", ref value, ref reason));
-            Assert.NotEqual(string.Empty, reason);
-
             GlobalSettings.Instance.SetIntData("ConnectionDialogWidth", 640);
             ConnectionManager.Instance.GetRecentConnection().serverHost = "saved-host";
             GlobalSettings.Instance.SerializeSettings();

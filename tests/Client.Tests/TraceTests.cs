@@ -171,10 +171,10 @@ namespace Client.Tests
             Assert.True(present.DrawOutline);
             Assert.InRange(present.StartTime, traceView.Timeline.VisibleRangeStartTime, traceView.Timeline.VisibleRangeStartTime + traceView.Timeline.VisibleRange);
 
-            // A search still waiting when its view closes does not run.
+            // A search still waiting when its view closes does not run on the closed view's grids.
             TraceViewManager.Instance.SearchTraces("Draw");
             Viewer<APITraceTimelineView>().Close();
-            Wait();
+            Assert.Null(Record.Exception(Wait));
         });
 
         [Fact]
@@ -332,22 +332,14 @@ namespace Client.Tests
             Assert.StartsWith("Universal Queue", ((GPUTraceView.GPUTraceItemInfo)traceView.SelectedAPITraceObject).TimelineItem.Parent.Parent.Text);
         });
 
-        // a viewer that failed to open stayed on ActiveTraces, and so never opened again
+        // A viewer that failed to open stayed on ActiveTraces, and so never opened again; a failed
+        // auto-capture request made OpenTraceView look up the trace type None.
         [Fact]
         public void ATraceThatFailedToOpenIsNotActive() => UiThread.Run(() =>
         {
             Start("DX11");
             server.Stop();
             WithDialogs(() => TraceViewManager.Instance.OpenTraceView(eTraceType.API, false, false));
-            Assert.DoesNotContain(eTraceType.API, TraceViewManager.Instance.ActiveTraces);
-        });
-
-        // a failed auto-capture request made OpenTraceView look up the trace type None
-        [Fact]
-        public void AFailedAutoCaptureOpensNothing() => UiThread.Run(() =>
-        {
-            Start("DX12");
-            server.Stop();
             WithDialogs(() => TraceViewManager.Instance.OpenTraceView(eTraceType.AutoCapture, false, false));
             Assert.Empty(TraceViewManager.Instance.ActiveTraces);
         });
