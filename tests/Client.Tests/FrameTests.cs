@@ -50,6 +50,9 @@ namespace Client.Tests
             Assert.True(Button("Connect...").Enabled);
             Assert.False(Button("Play").Enabled || Button("Pause").Enabled || Button("Disconnect").Enabled);
             Assert.Contains("Disconnected", StatusText());
+            // Each item of the tool strip is on it, clear of the others.
+            ToolStripItem[] items = Button("Connect...").Owner.Items.Cast<ToolStripItem>().ToArray();
+            Assert.All(items, i => Assert.True(i.Placement == ToolStripItemPlacement.Main && i.Owner.ClientRectangle.Contains(i.Bounds) && items.Count(o => o.Bounds.IntersectsWith(i.Bounds)) == 1, i.Text));
         });
 
         [Fact]

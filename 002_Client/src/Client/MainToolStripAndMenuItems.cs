@@ -35,6 +35,8 @@ namespace Client
         {
             Instance = this;
             toolStrip.Name = "MainToolStrip";
+            // Rows instead of an overflow list, which Mono lays out over the strip's first items.
+            toolStrip.LayoutStyle = ToolStripLayoutStyle.Flow;
             connectItems = AddCommand(connectionMenu, "&Connect...", null, Connect_Click);
             disconnectItems = AddCommand(connectionMenu, "&Disconnect", null, Disconnect_Click);
             toolStrip.Items.Add(new ToolStripSeparator());
