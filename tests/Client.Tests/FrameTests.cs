@@ -31,6 +31,7 @@ namespace Client.Tests
             GlobalSettings.Instance.SetIntData("TimeOverrideMode", (int)GlobalSettings.TimeSpoofingTechnique.Freeze);
             GlobalSettings.Instance.SetIntData("PauseDelay", 0);
             GlobalSettings.Instance.SetAnyData("AutocaptureEnabled", false);
+            GlobalSettings.Instance.CaptureOnPause = false;
             mainForm = new MainForm();
             mainForm.Show();
         });
@@ -160,6 +161,14 @@ namespace Client.Tests
             Assert.Single(messages);
             Assert.StartsWith("The connection to the server was lost.\nWindow: Test ", messages[0]);
             Assert.True(Button("Connect...").Enabled);
+
+            // So does a request of a command list, whose callback reads it as an error: Pause with capture.
+            Connect();
+            server.Stop();
+            GlobalSettings.Instance.CaptureOnPause = true;
+            WithDialogs(() => Button("Pause").PerformClick());
+            Assert.False(ConnectionManager.Instance.Connected);
+            Assert.StartsWith("The connection to the server was lost.\nhttp://", messages[1]);
 
             Connect();
             Button("Disconnect").PerformClick();

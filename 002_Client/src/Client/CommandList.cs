@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text;
 using System.Threading;
 
 namespace Client
@@ -14,6 +15,8 @@ namespace Client
         private int timeout;
         private string prefix = string.Empty;
         private List<KeyValuePair<string, ProgressDelegate>> commands = new List<KeyValuePair<string, ProgressDelegate>>();
+        // The thread that runs Execute, the UI thread, which hears of a failed request.
+        private SynchronizationContext caller;
 
         /// <param name="timeout">The time in ms that a request may wait for more data.</param>
         public CommandList(int timeout)
@@ -39,6 +42,7 @@ namespace Client
         /// <param name="onDone">Called with the last request's state when all are done; may be null.</param>
         public void Execute(ProgressDelegate onDone)
         {
+            caller = SynchronizationContext.Current;
             Thread thread = new Thread(delegate ()
             {
                 DownloadState last = null;
@@ -58,6 +62,17 @@ namespace Client
             ManualResetEvent done = new ManualResetEvent(false);
             downloader.Download(url, delegate (DownloadState state)
             {
+                if (state.status == DownloadState.STATUS.exception)
+                {
+                    // The callback reads a failed request as an error reply, after the client
+                    // has dropped the lost server and said so.
+                    string error = url + ": " + state.GetException().Message;
+                    state.BufferRead = Encoding.ASCII.GetBytes("Error: " + error);
+                    if (ConnectionManager.Instance.Connected)
+                    {
+                        caller.Send(delegate { MainForm.Instance.OnServerDied(error); }, null);
+                    }
+                }
                 callback?.Invoke(state);
                 if (state.status == DownloadState.STATUS.finished || state.status == DownloadState.STATUS.exception)
                 {
