@@ -110,6 +110,16 @@ namespace Client.Tests
             WaitFor(() => ServerSpeed() == 1);
             Assert.True(Button("Pause").Enabled && !Button("Play").Enabled);
 
+            // Capture on pause: Play releases the capture, then the speed goes to time control.
+            GlobalSettings.Instance.CaptureOnPause = true;
+            WithDialogs(() => Button("Pause").PerformClick());
+            Assert.True(server.Game.PausedWithFrameCapture);
+            Button("Play").PerformClick();
+            WaitFor(() => !server.Game.Paused);
+            Button("Faster").PerformClick();
+            WaitFor(() => ServerSpeed() == 2);
+            GlobalSettings.Instance.CaptureOnPause = false;
+
             // Autocapture: Play lets the frames pass, then the client pauses by itself.
             GlobalSettings.Instance.SetAnyData("AutocaptureEnabled", true);
             WithDialogs(() => Button("Pause").PerformClick());

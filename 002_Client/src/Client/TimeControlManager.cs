@@ -380,6 +380,8 @@ namespace Client
                 if (pausedWithFrameCapture && ServerStack.Instance.Contains(LayerEnum.FrameCapture))
                 {
                     commands.Add($"FC?Release={speed}", nullFunction);
+                    // Released: the next speed change goes to time control.
+                    pausedWithFrameCapture = false;
                 }
                 else
                 {
