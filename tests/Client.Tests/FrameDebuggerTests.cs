@@ -509,13 +509,16 @@ namespace Client.Tests
         [Fact]
         public void Job8_FrameCaptureOptionsCaptureReleaseAndTheCommsPerformanceList() => UiThread.Run(() =>
         {
-            // The index and vertex buffer window times its request; the comms window lists it.
+            // The index and vertex buffer window times its request; the comms window lists it, and
+            // once each the other requests, such as the shader viewer's background fetch.
             ClickStage("IA");
             IndexAndVertexBufferWindow buffers = Dock().Contents.OfType<IndexAndVertexBufferWindow>().Single();
             WaitFor(() => Get<DataGridView>(buffers, "IndexBufferDataTable").RowCount > 0);
             CommsPerformanceViewer comms = (CommsPerformanceViewer)mainForm.GetFeatureViewer(typeof(CommsPerformanceViewer), false);
-            ListView timings = Get<ListView>(comms, "timingList");
-            Assert.Contains(timings.Items.Cast<ListViewItem>(), item => item.Text.EndsWith("/FD/Pipeline/IA/IndexAndVertexBufferInfo.xml"));
+            List<string> urls = Get<ListView>(comms, "timingList").Items.Cast<ListViewItem>().Select(item => item.Text).ToList();
+            Assert.Contains(urls, url => url.EndsWith("/FD/Pipeline/IA/IndexAndVertexBufferInfo.xml"));
+            Assert.Contains(urls, url => url.EndsWith("/FD/Pipeline/PS/shader.xml"));
+            Assert.Equal(urls.Distinct(), urls);
 
             // Release lets the game play again, so the frame debugger's viewers are closed first.
             WithDialogs(() => fd.Close());

@@ -85,11 +85,18 @@ namespace Client
             }
         }
 
+        /// <summary>
+        /// Lists the command's timing, once: ServerComms lists each request it sends, and a window
+        /// may list it again after its callback.
+        /// </summary>
         public void ExtractTimingInformation(ServerCommand cmd)
         {
             lock (timings)
             {
-                timings.Add(cmd.CmdTiming);
+                if (!timings.Contains(cmd.CmdTiming))
+                {
+                    timings.Add(cmd.CmdTiming);
+                }
             }
         }
 

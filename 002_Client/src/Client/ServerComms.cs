@@ -60,7 +60,8 @@ namespace Client
         /// Sends a command: a SYNCH command is answered when this returns, an ASYNCH one calls its
         /// CompletionCallback later. A command to be cached is answered from the cache when it can.
         /// A failure to reach the server marks the client disconnected, unless the command comes
-        /// from a DataManager, which does that itself.
+        /// from a DataManager, which does that itself. Each request sent is listed, with the times it
+        /// gets, in CommsPerformanceSystem.
         /// </summary>
         /// <returns>True if the command succeeded (or was started); else cmd.ErrorString says why.</returns>
         public bool ProcessCommand(ServerCommand cmd, bool isFromDataManager = false)
@@ -81,6 +82,7 @@ namespace Client
                 return true;
             }
 
+            CommsPerformanceSystem.Instance.ExtractTimingInformation(cmd);
             if (cmd.CommandType == ServerCommand.CommType.ASYNCH)
             {
                 return commandSystem.Start(cmd);
