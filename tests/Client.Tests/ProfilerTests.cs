@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -93,6 +94,12 @@ namespace Client.Tests
             Assert.Equal(100, Field<ProgressBar>(panel, "gpuBar").Value);
             Assert.False(server.Game.DrawFilter);
             Assert.Empty(messages);
+
+            // The panel keeps its layout across a pause.
+            Rectangle perFrame = Field<GroupBox>(panel, "groupBox1").Bounds;
+            TimeControlManager.Instance.Play();
+            WithDialogs(() => TimeControlManager.Instance.Pause());
+            Assert.Equal(perFrame, Field<GroupBox>(panel, "groupBox1").Bounds);
         });
 
         [Fact]

@@ -893,7 +893,8 @@ namespace Client
             // 
             // groupBox1
             // 
-            this.groupBox1.AutoSize = true;
+            // Fixed height: under Mono, sized to its table of percentage rows it grew at each layout.
+            this.groupBox1.AutoSize = false;
             this.groupBox1.Controls.Add(this.tableLayoutPanel3);
             this.groupBox1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.groupBox1.Location = new System.Drawing.Point(3, 3);
