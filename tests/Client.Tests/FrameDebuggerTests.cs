@@ -327,10 +327,15 @@ namespace Client.Tests
         [Fact]
         public void Job3_PerfMarkerGPUTimesAndNamedProfilesOfADrawCallAndAMarker() => UiThread.Run(() =>
         {
+            // The GPU times leave the profiler's counter selection as it was.
+            string error;
+            int passes;
+            Assert.True(FrameProfiler.Instance.SelectCounters(out error, "1,2", out passes));
             TreeDataGridView markers = Get<TreeDataGridView>(fd, "perfMarkerTree");
             WithDialogs(() => Get<Button>(fd, "getGPUTimeButton").PerformClick());
             PerfMarkerData shadowPass = Enumerable.Range(0, markers.RowCount).Select(i => (PerfMarkerData)markers[0, i].Value).First(m => m.Text == "Shadow pass");
             Assert.True(shadowPass.GPUTime > 0);
+            Assert.Equal(new[] { 1, 2 }, server.Game.SelectedCounters);
             Assert.Equal(3, markers.ColumnCount);
 
             // The slider's menu profiles the draw call the slider is on.

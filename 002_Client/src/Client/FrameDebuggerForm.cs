@@ -3402,7 +3402,7 @@ namespace Client
         /// returned row. It returns null as soon as one run fails, and earlier runs are dropped. If
         /// the counter reset fails, no run is made and the list comes back empty. The profiled
         /// application is brought to the foreground for the runs, and the client is brought back
-        /// even on an exception.
+        /// and the counter selection put back even on an exception.
         /// </summary>
         private List<List<double>> DoGPUTimeProfileRange(string profileCmd, out string errorMessage, ProfileDataSingle.TwoParamDelegate profilingProgress = null, int numOfRuns = 1)
         {
@@ -3411,6 +3411,8 @@ namespace Client
 
             List<List<double>> retVal = new List<List<double>>();
             ConnectionManager.Instance.BringApplicationToForeground();
+            // Store off previous counters
+            String oldCounterString = FrameProfiler.Instance.GetSelectedCounters();
             try
             {
                 // Set back to default for normal counter reading
@@ -3449,6 +3451,9 @@ namespace Client
             }
             finally
             {
+                string selectError;
+                int count;
+                FrameProfiler.Instance.SelectCounters(out selectError, oldCounterString, out count);
                 MainForm.Instance.BringToForeground();
             }
 
