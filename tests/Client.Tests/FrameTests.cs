@@ -177,6 +177,7 @@ namespace Client.Tests
             server.Stop();
             GlobalSettings.Instance.CaptureOnPause = true;
             WithDialogs(() => Button("Pause").PerformClick());
+            GlobalSettings.Instance.CaptureOnPause = false;
             Assert.False(ConnectionManager.Instance.Connected);
             Assert.StartsWith("The connection to the server was lost.\nhttp://", messages[1]);
 
