@@ -297,10 +297,15 @@ namespace Client.Tests
         [Fact]
         public void Job3_PerfMarkerGPUTimesAndNamedProfilesOfADrawCallAndAMarker() => UiThread.Run(() =>
         {
+            // The GPU times leave the profiler's counter selection as it was.
+            string error;
+            int passes;
+            Assert.True(FrameProfiler.Instance.SelectCounters(out error, "1,2", out passes));
             TreeDataGridView markers = Get<TreeDataGridView>(fd, "perfMarkerTree");
             WithDialogs(() => Get<Button>(fd, "getGPUTimeButton").PerformClick());
             PerfMarkerData shadowPass = Enumerable.Range(0, markers.RowCount).Select(i => (PerfMarkerData)markers[0, i].Value).First(m => m.Text == "Shadow pass");
             Assert.True(shadowPass.GPUTime > 0);
+            Assert.Equal(new[] { 1, 2 }, server.Game.SelectedCounters);
             Assert.Equal(3, markers.ColumnCount);
 
             // The slider's menu profiles the draw call the slider is on.
@@ -479,13 +484,16 @@ namespace Client.Tests
         [Fact]
         public void Job8_FrameCaptureOptionsCaptureReleaseAndTheCommsPerformanceList() => UiThread.Run(() =>
         {
-            // The index and vertex buffer window times its request; the comms window lists it.
+            // The index and vertex buffer window times its request; the comms window lists it, and
+            // once each the other requests, such as the shader viewer's background fetch.
             ClickStage("IA");
             IndexAndVertexBufferWindow buffers = Dock().Contents.OfType<IndexAndVertexBufferWindow>().Single();
             WaitFor(() => Get<DataGridView>(buffers, "IndexBufferDataTable").RowCount > 0);
             CommsPerformanceViewer comms = (CommsPerformanceViewer)mainForm.GetFeatureViewer(typeof(CommsPerformanceViewer), false);
-            ListView timings = Get<ListView>(comms, "timingList");
-            Assert.Contains(timings.Items.Cast<ListViewItem>(), item => item.Text.EndsWith("/FD/Pipeline/IA/IndexAndVertexBufferInfo.xml"));
+            List<string> urls = Get<ListView>(comms, "timingList").Items.Cast<ListViewItem>().Select(item => item.Text).ToList();
+            Assert.Contains(urls, url => url.EndsWith("/FD/Pipeline/IA/IndexAndVertexBufferInfo.xml"));
+            Assert.Contains(urls, url => url.EndsWith("/FD/Pipeline/PS/shader.xml"));
+            Assert.Equal(urls.Distinct(), urls);
 
             // Release lets the game play again, so the frame debugger's viewers are closed first.
             WithDialogs(() => fd.Close());

@@ -31,6 +31,7 @@ namespace Client.Tests
             GlobalSettings.Instance.SetIntData("TimeOverrideMode", (int)GlobalSettings.TimeSpoofingTechnique.Freeze);
             GlobalSettings.Instance.SetIntData("PauseDelay", 0);
             GlobalSettings.Instance.SetAnyData("AutocaptureEnabled", false);
+            GlobalSettings.Instance.CaptureOnPause = false;
             mainForm = new MainForm();
             mainForm.Show();
         });
@@ -50,6 +51,9 @@ namespace Client.Tests
             Assert.True(Button("Connect...").Enabled);
             Assert.False(Button("Play").Enabled || Button("Pause").Enabled || Button("Disconnect").Enabled);
             Assert.Contains("Disconnected", StatusText());
+            // Each item of the tool strip is on it, clear of the others.
+            ToolStripItem[] items = Button("Connect...").Owner.Items.Cast<ToolStripItem>().ToArray();
+            Assert.All(items, i => Assert.True(i.Placement == ToolStripItemPlacement.Main && i.Owner.ClientRectangle.Contains(i.Bounds) && items.Count(o => o.Bounds.IntersectsWith(i.Bounds)) == 1, i.Text));
         });
 
         [Fact]
@@ -106,6 +110,16 @@ namespace Client.Tests
             WaitFor(() => ServerSpeed() == 1);
             Assert.True(Button("Pause").Enabled && !Button("Play").Enabled);
 
+            // Capture on pause: Play releases the capture, then the speed goes to time control.
+            GlobalSettings.Instance.CaptureOnPause = true;
+            WithDialogs(() => Button("Pause").PerformClick());
+            Assert.True(server.Game.PausedWithFrameCapture);
+            Button("Play").PerformClick();
+            WaitFor(() => !server.Game.Paused);
+            Button("Faster").PerformClick();
+            WaitFor(() => ServerSpeed() == 2);
+            GlobalSettings.Instance.CaptureOnPause = false;
+
             // Autocapture: Play lets the frames pass, then the client pauses by itself.
             GlobalSettings.Instance.SetAnyData("AutocaptureEnabled", true);
             WithDialogs(() => Button("Pause").PerformClick());
@@ -157,6 +171,15 @@ namespace Client.Tests
             Assert.Single(messages);
             Assert.StartsWith("The connection to the server was lost.\nWindow: Test ", messages[0]);
             Assert.True(Button("Connect...").Enabled);
+
+            // So does a request of a command list, whose callback reads it as an error: Pause with capture.
+            Connect();
+            server.Stop();
+            GlobalSettings.Instance.CaptureOnPause = true;
+            WithDialogs(() => Button("Pause").PerformClick());
+            GlobalSettings.Instance.CaptureOnPause = false;
+            Assert.False(ConnectionManager.Instance.Connected);
+            Assert.StartsWith("The connection to the server was lost.\nhttp://", messages[1]);
 
             Connect();
             Button("Disconnect").PerformClick();
