@@ -179,7 +179,7 @@ namespace Client.Tests
             WithDialogs(() => Button("Pause").PerformClick());
             GlobalSettings.Instance.CaptureOnPause = false;
             Assert.False(ConnectionManager.Instance.Connected);
-            Assert.StartsWith("The connection to the server was lost.\nhttp://", messages[1]);
+            Assert.StartsWith("The connection to the server was lost.\nError: http://", messages[1]);
 
             Connect();
             Button("Disconnect").PerformClick();

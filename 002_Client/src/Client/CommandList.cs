@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Text;
 using System.Threading;
 
 namespace Client
@@ -62,16 +61,11 @@ namespace Client
             ManualResetEvent done = new ManualResetEvent(false);
             downloader.Download(url, delegate (DownloadState state)
             {
-                if (state.status == DownloadState.STATUS.exception)
+                // The client drops the lost server and says so before the callback reads the
+                // failed request.
+                if (state.status == DownloadState.STATUS.exception && ConnectionManager.Instance.Connected)
                 {
-                    // The callback reads a failed request as an error reply, after the client
-                    // has dropped the lost server and said so.
-                    string error = url + ": " + state.GetException().Message;
-                    state.BufferRead = Encoding.ASCII.GetBytes("Error: " + error);
-                    if (ConnectionManager.Instance.Connected)
-                    {
-                        caller.Send(delegate { MainForm.Instance.OnServerDied(error); }, null);
-                    }
+                    caller.Send(delegate { MainForm.Instance.OnServerDied(state.GetDownloadedString()); }, null);
                 }
                 callback?.Invoke(state);
                 if (state.status == DownloadState.STATUS.finished || state.status == DownloadState.STATUS.exception)

@@ -43,8 +43,11 @@ namespace Client
         {
             
         }
+        // A request that failed before any reply reads as an error reply.
         public string GetDownloadedString()
         {
+            if (BufferRead == null && exception != null)
+                return "Error: " + url + ": " + exception.Message;
             return System.Text.Encoding.ASCII.GetString(BufferRead);
         }
         // Buffer to store the response body.
