@@ -114,8 +114,12 @@ namespace Client
 		{
             Schema = schema;
 
-			// A new theme brings back the theme's own strips and captions; Locked replaces them below.
-			dockPanel.Theme = new StubLibraries.DockingTheme.StandInTheme();
+			// The theme's own strips and captions come back from a new theme's factories (DockPanel.Theme
+			// ignores a theme of the type it has); Locked replaces them below.
+			DockPanelExtender own = new StubLibraries.DockingTheme.StandInTheme().Extender;
+			dockPanel.Theme.Extender.DockPaneCaptionFactory = own.DockPaneCaptionFactory;
+			dockPanel.Theme.Extender.AutoHideStripFactory = own.AutoHideStripFactory;
+			dockPanel.Theme.Extender.DockPaneStripFactory = own.DockPaneStripFactory;
 
 			if ( schema == FDSchemaType.CustomVS2005 )
 			{
