@@ -174,9 +174,13 @@ namespace Client.API.DX12
             IndexData();
         }
 
+        /// <summary>
+        /// The command list's calls by their bare method names, as APICallEntryDX12 parses a call and the
+        /// frame debugger compares it; the queue's ExecuteCommandLists keeps its interface and is no draw call there.
+        /// </summary>
         public override string[] GetDrawCalls()
         {
-            string[] drawFunctions = drawCallFuncs;
+            string[] drawFunctions = System.Array.ConvertAll(drawCallFuncs, name => name.Replace("ID3D12GraphicsCommandList_", string.Empty));
             return drawFunctions;
         }
     }
