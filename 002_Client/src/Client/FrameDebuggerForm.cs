@@ -894,7 +894,7 @@ namespace Client
         } // end OpenModelAPV
         
         //---------------------------------------------------------------------
-        public bool OpenDebugViewer(FeatureViewer fv, ServerFeature sf, out string errorMessage)
+        public bool OpenDebugViewer(FeatureViewer fv, ServerFeature sf, out string errorMessage, bool dock = true)
         {
             if (sf == null)
             {
@@ -922,6 +922,11 @@ namespace Client
               switch (mode)
               {
                   case ClientWindow.CWDisplayMode.DOCKABLE_DOCUMENT:
+                      // A layout being loaded docks the viewer itself (docked twice, Mono made its windows twice).
+                      if (!dock)
+                      {
+                          break;
+                      }
                       // An empty dock window is preferred, and DockState.Unknown means every dock
                       // window already holds panes. Otherwise the viewer docks beside the largest
                       // pane, split along its longer side. An 800×300 pane gets the new viewer on
@@ -2022,7 +2027,7 @@ namespace Client
                         feature.AddExtraPersistData(persistFields[i]);
                     }
 
-                    if (!OpenDebugViewer(feature, fv, out strError))
+                    if (!OpenDebugViewer(feature, fv, out strError, false))
                     {
                         ThreadSafeReportError("Unable to load window of type '" + persistFields[0] + "': " + strError, String.Empty);
                         return null;
