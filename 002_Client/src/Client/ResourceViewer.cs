@@ -48,7 +48,8 @@ namespace Client
         private DataManager secondaryDM;
         private PolaroidControl.Polaroid selectedPolaroid;
         private StringCommand resourceListCommand;
-        private ResourceImageType currentResourceSelections;
+        // No selection is made yet, so the first BuildUpThumbnailCommands makes the list command even for none.
+        private ResourceImageType currentResourceSelections = (ResourceImageType)(-1);
         private ServerFeature selectedServerFeature;
 
         private List<ResourceViewerData> resourceFeatures = new List<ResourceViewerData>();
