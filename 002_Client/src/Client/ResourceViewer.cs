@@ -1019,7 +1019,7 @@ namespace Client
             this.showDescriptionsCheckBox.TabIndex = 1;
             this.showDescriptionsCheckBox.Text = "Show Descriptions";
             this.showDescriptionsCheckBox.UseVisualStyleBackColor = true;
-            this.showDescriptionsCheckBox.CheckStateChanged += new System.EventHandler(this.ShowDescriptionsCheckBox_CheckStateChanged);
+            this.showDescriptionsCheckBox.CheckedChanged += new System.EventHandler(this.ShowDescriptionsCheckBox_CheckStateChanged);
             // 
             // selectResourceButton
             // 
