@@ -51,7 +51,7 @@ namespace Client
                     return;
                 }
             }
-            BeginInvoke(new MethodInvoker(Close));
+            BeginInvoke(new MethodInvoker(End));
         }
 
         protected override void OnShown(EventArgs e)
@@ -66,7 +66,16 @@ namespace Client
                     return;
                 }
             }
-            BeginInvoke(new MethodInvoker(Close));
+            BeginInvoke(new MethodInvoker(End));
+        }
+
+        /// <summary>
+        /// Ends the modal loop through DialogResult: Mono ignores Close while another modal form (the
+        /// one whose closing shows this dialog, say) is the active form.
+        /// </summary>
+        private void End()
+        {
+            DialogResult = DialogResult.OK;
         }
 
         private void ShowStatus()
