@@ -383,7 +383,9 @@ namespace ScintillaNet
 
         /// <summary>
         /// Styles typed text: only the runs whose style differs from the last styling (the typed
-        /// characters among them) are coloured again, through the selection.
+        /// characters among them) are coloured again, through the selection. Line breaks are left
+        /// out: Mono selects nothing for the break of an empty line, and styling that empty
+        /// selection broke its caret, so the next typed character threw.
         /// </summary>
         private void RestyleEdit()
         {
@@ -407,7 +409,7 @@ namespace ScintillaNet
             int runStart = -1;
             for (int i = 0; i <= text.Length; i++)
             {
-                bool differs = i < text.Length && ((i >= prefix && i < text.Length - suffix) || styles[i] != this.styledStyles[i < prefix ? i : i - text.Length + old.Length]);
+                bool differs = i < text.Length && text[i] != '\n' && ((i >= prefix && i < text.Length - suffix) || styles[i] != this.styledStyles[i < prefix ? i : i - text.Length + old.Length]);
                 if (runStart >= 0 && (!differs || styles[i] != styles[runStart] || text[i - 1] == '\n'))
                 {
                     runs.Add(runStart);
