@@ -221,13 +221,19 @@ namespace Client.Tests
     public class FrameDebuggerSessionTests : IDisposable
     {
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+        /// <summary>Mono's record of an X window, which the tests read for what is on screen.</summary>
+        private static readonly Type Hwnd = typeof(Form).Assembly.GetType("System.Windows.Forms.Hwnd");
         private readonly List<string> messages = new List<string>();
         private StandInServer server;
         private MainForm mainForm;
         private FrameDebuggerForm fd;
         private string layoutDir;
 
-        public FrameDebuggerSessionTests() => UiThread.Run(() =>
+        public FrameDebuggerSessionTests() => UiThread.Run(() => Open("DX11"));
+
+        public void Dispose() => UiThread.Run(Shut);
+
+        private void Open(string api)
         {
             // Keep the tests' settings and layouts out of the user's folders.
             string folder = Path.Combine(Path.GetTempPath(), "FrameDebuggerTests");
@@ -242,7 +248,7 @@ namespace Client.Tests
             ((Dictionary<string, string>)Setting("DefaultLayoutNames")).Clear();
             ((Dictionary<string, List<string>>)Setting("UserLayoutNames")).Clear();
 
-            server = new StandInServer(0);
+            server = new StandInServer(0, api);
             server.Start();
             mainForm = new MainForm();
             mainForm.Show();
@@ -253,12 +259,12 @@ namespace Client.Tests
                 ConnectionManager.Instance.Connect();
                 TimeControlManager.Instance.Pause();
                 opened = (FrameDebuggerForm)mainForm.GetFeatureViewer(typeof(FrameDebuggerForm), false);
-                WaitFor(() => Get<DockPanel>(opened, "fdDockPanel").Contents.Count > 0);
+                WaitFor(() => Get<string>(opened, "lastLoadedStageLayout") != string.Empty);
             });
             fd = opened;
-        });
+        }
 
-        public void Dispose() => UiThread.Run(() =>
+        private void Shut()
         {
             WithDialogs(() =>
             {
@@ -272,7 +278,7 @@ namespace Client.Tests
                 }
             });
             server.Stop();
-        });
+        }
 
         [Fact]
         public void Job1_OpensOnThePausedFrameWithItsDrawCallsMarkersStagesAndDefaultLayout() => UiThread.Run(() =>
@@ -292,6 +298,8 @@ namespace Client.Tests
             Assert.Subset(new HashSet<string>(stages.EntityList.OfType<ButtonEntity>().Select(b => b.Text)), new HashSet<string>(server.Game.Stages));
             Assert.Equal("PS", stages.SelectedButton.Text);
             Assert.Equal(new[] { typeof(CodeViewer), typeof(ResourceViewer) }, Dock().Contents.Select(c => c.GetType()).Take(2));
+            // The layout shows the resources with their descriptions: the wide cards.
+            Assert.Equal(250, Get<ListView>(Dock().Contents.OfType<ResourceViewer>().Single(), "thumbnailView").TileSize.Width);
             Assert.Empty(messages);
         });
 
@@ -345,6 +353,13 @@ namespace Client.Tests
         [Fact]
         public void Job4_StageLayoutsSaveRevertDefaultCloneRenameExportImport() => UiThread.Run(() =>
         {
+            // Edit gives the panes the theme's tab strips and captions, with close buttons; Cancel locks them again.
+            WithDialogs(() => Call(fd, "EditMenuItem_Click", null, EventArgs.Empty));
+            Assert.All(Dock().Panes, p => Assert.NotEqual("FDLockedDockPaneStrip", p.TabStripControl.GetType().Name));
+            Assert.All(Dock().Contents, c => Assert.True(c.DockHandler.CloseButton));
+            WithDialogs(() => Call(fd, "CancelButton_Click", null, EventArgs.Empty));
+            Assert.All(Dock().Panes, p => Assert.Equal("FDLockedDockPaneStrip", p.TabStripControl.GetType().Name));
+
             ClickStage("VS");
             Assert.True(File.Exists(Path.Combine(layoutDir, "DX11_PS_layout.lay")), "PS layout saved");
             Assert.Contains("VS", Dock().Contents.OfType<CodeViewer>().Single().GetServerFeatureURL());
@@ -448,10 +463,16 @@ namespace Client.Tests
             Get<ToolStripButton>(code, "editShaderButton").PerformClick();
             Assert.False(editor.IsReadOnly);
             editor.Text += "\n// edited";
+            // Typed: a space at the start, then Enter over the last line's "// " leaves an empty line.
+            RichTextBox box = Get<RichTextBox>(editor, "textBox");
+            int lastLine = editor.Text.Length - "// edited".Length;
+            Type(box, 0, 0, " ");
+            Type(box, lastLine + 1, 3, "\r//");
+            Assert.EndsWith("\n\n//edited", editor.Text);
             WithDialogs(() => code.InsertShader_Click(null, EventArgs.Empty), dialog => ((Button)dialog.AcceptButton).PerformClick());
             Assert.Empty(messages);
 
-            Assert.Contains("// edited", server.Game.GetShader("ps_textured").Hlsl);
+            Assert.Contains("//edited", server.Game.GetShader("ps_textured").Hlsl);
 
             // The debugger opens modally and starts at once; the steps run once its registers are
             // shown, then closing it stops the session.
@@ -477,6 +498,10 @@ namespace Client.Tests
                     WaitFor(() => !debugger.IsBusy() && !Get<DataManager>(debugger, "maskImages").IsBusy());
                     registers = Get<DataGridView>(debugger, "RegisterTable").RowCount;
                     drawMask = Get<PictureData>(debugger, "drawMaskPicture").picture.Image != null;
+                    // Closed while it holds the input focus, as a window manager's close button leaves it.
+                    Type x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+                    object window = Hwnd.GetField("whole_window", Any).GetValue(Hwnd.GetMethod("ObjectFromHandle").Invoke(null, new object[] { debugger.Handle }));
+                    x11.GetMethod("XSetInputFocus", Any).Invoke(null, new[] { x11.GetField("DisplayHandle", Any).GetValue(null), window, Enum.ToObject(x11.Assembly.GetType("System.Windows.Forms.RevertTo"), 2), IntPtr.Zero });
                     debugger.Close();
                 }));
             });
@@ -495,6 +520,10 @@ namespace Client.Tests
             IndexAndVertexBufferWindow buffers = Dock().Contents.OfType<IndexAndVertexBufferWindow>().Single();
             WaitFor(() => Get<DataGridView>(buffers, "IndexBufferDataTable").RowCount > 0 && Get<DataGridView>(buffers, "VertexBufferDataTable").RowCount > 0);
             Assert.IsType<APIHighlightDX11>(Get<APIHighlight>(fd, "apiHighlight"));
+            // The layout's viewer has its windows once: none inside it is left over, of no control.
+            Func<object, Control> control = h => h == null ? null : Control.FromHandle((IntPtr)Hwnd.GetField("handle", Any).GetValue(h));
+            Assert.DoesNotContain(((System.Collections.Hashtable)Hwnd.GetField("windows", Any).GetValue(null)).Values.Cast<object>(),
+                h => control(h) == null && control(Hwnd.GetField("parent", Any).GetValue(h)) is Control parent && (parent == buffers || buffers.Contains(parent)));
 
             ServerFeature hud = Get<ServerFeature>(fd, "hudControlsServerFeature");
             WithDialogs(() => fd.ServerFeatureSelected(hud));
@@ -537,6 +566,29 @@ namespace Client.Tests
             Assert.True(server.Game.PausedWithFrameCapture);
             captureBox.Checked = false;
             Assert.False(server.Game.PausedWithFrameCapture);
+            Assert.Empty(messages);
+        });
+
+        [Fact]
+        public void Job9_DX12DrawCallRowsWithGPUTimesAndTheResourcesOfANewLayout() => UiThread.Run(() =>
+        {
+            Shut();
+            Open("DX12");
+            // The marker tree has a row and a GPU time for each draw call of the command list.
+            WithDialogs(() => Get<Button>(fd, "getGPUTimeButton").PerformClick());
+            List<PerfMarkerData> draws = Get<List<PerfMarkerData>>(fd, "perfMarkerDataList").Where(m => m.PerfMarkerType == PerfMarkerData.PerfMarkerDataType.DrawCall).ToList();
+            Assert.Equal(Enumerable.Range(1, server.Game.DrawCalls.Count), draws.Select(d => d.DrawCallStartIndex));
+            Assert.All(draws, d => Assert.True(d.GPUTime > 0));
+
+            // A new layout's resources panel shows nothing until resources are chosen.
+            ClickStage("User Layout 1");
+            WithDialogs(() =>
+            {
+                Call(fd, "EditMenuItem_Click", null, EventArgs.Empty);
+                fd.ServerFeatureSelected(Get<ServerFeature>(fd, "resourcesFeature"));
+            }, dialog => ((Button)dialog.AcceptButton).PerformClick());
+            WaitFor(() => !Get<DataManager>(Dock().Contents.OfType<ResourceViewer>().Single(), "m_DataManager").IsActive);
+            Assert.DoesNotContain("DataManagerCallback", mainForm.StatusBarText);
             Assert.Empty(messages);
         });
 
@@ -605,6 +657,19 @@ namespace Client.Tests
             WithDialogs(() => Call(fd, "GraphicalStageControl_StageButtonClicked", stages, new ButtonEntityClickedEventArgs(button, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0))));
         }
 
+        /// <summary>
+        /// Types the keys into the text box from the given selection, as WM_CHAR messages.
+        /// </summary>
+        private static void Type(RichTextBox box, int start, int length, string keys)
+        {
+            box.Select(start, length);
+            foreach (char key in keys)
+            {
+                typeof(Control).GetMethod("WndProc", Any).Invoke(box, new object[] { Message.Create(box.Handle, 0x102, (IntPtr)key, IntPtr.Zero) });
+                Application.DoEvents();
+            }
+        }
+
         private void Key(Keys keys)
         {
             Message message = Message.Create(fd.Handle, 256, IntPtr.Zero, IntPtr.Zero);
@@ -655,7 +720,7 @@ namespace Client.Tests
                 timer.Tick += delegate
                 {
                     Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
-                    if (top == null || top is ProgressDialog)
+                    if (top == null)
                     {
                         return;
                     }
@@ -663,13 +728,19 @@ namespace Client.Tests
                     {
                         seen[top] = DateTime.Now;
                     }
-                    if (act != null && !(top.GetType().FullName.StartsWith("System.Windows.Forms")) && DateTime.Now < seen[top].AddSeconds(20))
+                    bool late = DateTime.Now >= seen[top].AddSeconds(20);
+                    if (top is ProgressDialog && !late)
+                    {
+                        return;
+                    }
+                    if (act != null && !(top is ProgressDialog) && !(top.GetType().FullName.StartsWith("System.Windows.Forms")) && !late)
                     {
                         act(top);
                         return;
                     }
                     messages.Add(top.Text + ": " + (top.GetType().GetField("msgbox_text", Any)?.GetValue(top) ?? mainForm.StatusBarText));
-                    top.BeginInvoke(new MethodInvoker(top.Close));
+                    // A progress dialog that stays is ended as Close may not (Mono refuses it while another modal form is active).
+                    top.BeginInvoke(new MethodInvoker(() => top.DialogResult = DialogResult.Cancel));
                 };
                 timer.Start();
                 action();
