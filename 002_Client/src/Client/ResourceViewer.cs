@@ -918,7 +918,8 @@ namespace Client
                 }
                 if (!shownSomething)
                 {
-                    ShowSelectResourcesDialog(false);
+                    // Asked once this handler has made the picture viewer, which a resource list coming in during the dialog resets.
+                    BeginInvoke(new MethodInvoker(() => ShowSelectResourcesDialog(false)));
                 }
             }
 
