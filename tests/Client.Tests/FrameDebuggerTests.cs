@@ -202,7 +202,7 @@ namespace Client.Tests
         });
 
         [Fact]
-        public void APIHighlight_DX11DrawCallsAndColours() => UiThread.Run(() =>
+        public void APIHighlight_DX11AndDX12DrawCallsAndColours() => UiThread.Run(() =>
         {
             APIHighlight dx11 = new APIHighlightFactory().APIHighlight(APIType.DX11);
             Assert.Contains("DrawIndexed", dx11.GetDrawCalls());
@@ -212,6 +212,11 @@ namespace Client.Tests
             Assert.Equal(Color.FromArgb(255, 0x00, 0x80, 0xFF), dx11.GetColor("ID3D11DeviceContext_IASetIndexBuffer"));
             Assert.Equal(Color.Black, dx11.GetColor("DrawIndexed"));
             Assert.Null(new APIHighlightFactory().APIHighlight("DX9"));
+
+            // DX12 draw calls by their bare names, coloured by their Interface_Method names.
+            APIHighlight dx12 = new APIHighlightFactory().APIHighlight(APIType.DX12);
+            Assert.Contains("DrawInstanced", dx12.GetDrawCalls());
+            Assert.Equal(Color.FromArgb(255, 0xD8, 0x18, 0x1F), dx12.GetColor("ID3D12GraphicsCommandList_DrawInstanced"));
         });
     }
     /// <summary>
@@ -580,14 +585,18 @@ namespace Client.Tests
             Assert.Equal(Enumerable.Range(1, server.Game.DrawCalls.Count), draws.Select(d => d.DrawCallStartIndex));
             Assert.All(draws, d => Assert.True(d.GPUTime > 0));
 
-            // A new layout's resources panel shows nothing until resources are chosen.
+            // A new layout's resources panel asks which resources to show; its (empty) list comes in meanwhile.
+            // As in a client just started, no picture viewer is left from an earlier session.
+            typeof(AdvancedPictureViewerResourceClient).GetProperty("Instance").SetValue(null, null);
             ClickStage("User Layout 1");
+            Func<bool> listed = () => !Get<DataManager>(Dock().Contents.OfType<ResourceViewer>().Single(), "m_DataManager").IsActive;
+            bool asked = false;
             WithDialogs(() =>
             {
                 Call(fd, "EditMenuItem_Click", null, EventArgs.Empty);
                 fd.ServerFeatureSelected(Get<ServerFeature>(fd, "resourcesFeature"));
-            }, dialog => ((Button)dialog.AcceptButton).PerformClick());
-            WaitFor(() => !Get<DataManager>(Dock().Contents.OfType<ResourceViewer>().Single(), "m_DataManager").IsActive);
+                WaitFor(() => asked && listed());
+            }, dialog => { if (listed()) { asked = true; ((Button)dialog.AcceptButton).PerformClick(); } });
             Assert.DoesNotContain("DataManagerCallback", mainForm.StatusBarText);
             Assert.Empty(messages);
         });
