@@ -48,7 +48,8 @@ namespace Client
         private DataManager secondaryDM;
         private PolaroidControl.Polaroid selectedPolaroid;
         private StringCommand resourceListCommand;
-        private ResourceImageType currentResourceSelections;
+        // No selection is made yet, so the first BuildUpThumbnailCommands makes the list command even for none.
+        private ResourceImageType currentResourceSelections = (ResourceImageType)(-1);
         private ServerFeature selectedServerFeature;
 
         private List<ResourceViewerData> resourceFeatures = new List<ResourceViewerData>();
@@ -917,7 +918,8 @@ namespace Client
                 }
                 if (!shownSomething)
                 {
-                    ShowSelectResourcesDialog(false);
+                    // Asked once this handler has made the picture viewer, which a resource list coming in during the dialog resets.
+                    BeginInvoke(new MethodInvoker(() => ShowSelectResourcesDialog(false)));
                 }
             }
 
@@ -1018,7 +1020,7 @@ namespace Client
             this.showDescriptionsCheckBox.TabIndex = 1;
             this.showDescriptionsCheckBox.Text = "Show Descriptions";
             this.showDescriptionsCheckBox.UseVisualStyleBackColor = true;
-            this.showDescriptionsCheckBox.CheckStateChanged += new System.EventHandler(this.ShowDescriptionsCheckBox_CheckStateChanged);
+            this.showDescriptionsCheckBox.CheckedChanged += new System.EventHandler(this.ShowDescriptionsCheckBox_CheckStateChanged);
             // 
             // selectResourceButton
             // 
