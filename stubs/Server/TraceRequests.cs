@@ -1,7 +1,7 @@
 // Stand-in server, issue 7 (the traces): the API call log /LOG/Log.txt and its timing /LOG/TimingLog.txt (and the
 // captured frame's pair /FC/capturelog.txt, /FC/timinglog.txt), the GPU trace /LOG/GPUTrace.txt, the linked and
-// auto-captured traces /LOG/LinkedTrace.txt and /LOG/AutoTrace.txt, /LOG/NumSequentialPresents, the DX12 object
-// database /OD/Objects.xml and /OD/Object.xml, and the demo capture dialog's requests (frame info, frame-buffer
+// auto-captured traces /LOG/LinkedTrace.txt and /LOG/AutoTrace.txt, /LOG/NumSequentialPresents, the DX12 and Mantle
+// object database /OD/Objects.xml and /OD/Object.xml, and the demo capture dialog's requests (frame info, frame-buffer
 // image, session and project names, FrameCaptureWithSave). The calls are the made-up frame's, in the line format
 // of the API the stand-in runs as (DX11 plain, DX12, Mantle or Vulkan with times and sample ids, OpenGL plain).
 using System;
@@ -52,12 +52,12 @@ namespace StandIn
                 Game.SequentialPresents = presents;
                 return Reply.Text("OK");
             });
-            Route("/OD/Objects.xml", r => Game.Api == "DX12" ? Reply.Xml("<Objects>" + string.Concat(Game.Objects().Select(o => "<Object Handle=\"" + o.Key + "\" Type=\"" + o.Value[0]
+            Route("/OD/Objects.xml", r => Game.Objects() != null ? Reply.Xml("<Objects>" + string.Concat(Game.Objects().Select(o => "<Object Handle=\"" + o.Key + "\" Type=\"" + o.Value[0]
                 + "\" Destroyed=\"False\"/>")) + "</Objects>") : Reply.Error("no object database for " + Game.Api));
             Route("/OD/Object.xml", r =>
             {
                 string[] found;
-                if (Game.Api != "DX12" || !Game.Objects().TryGetValue(r.QueryValue("Handle", string.Empty), out found))
+                if (Game.Objects() == null || !Game.Objects().TryGetValue(r.QueryValue("Handle", string.Empty), out found))
                 {
                     return Reply.Error("no object " + r.QueryValue("Handle", string.Empty));
                 }
@@ -194,15 +194,16 @@ namespace StandIn
             return Reply.Text("OK");
         }
 
-        /// <summary>FrameCaptureWithSave?CaptureType=3&amp;CaptureCount=n (or .txt=3): captures the frame and tells where it is saved.</summary>
+        /// <summary>
+        /// FrameCaptureWithSave?CaptureType=3&amp;CaptureCount=n (or .txt=3): captures n frames and tells where they are
+        /// saved; a count below 1 captures no frame, and the reply has the same shape, with no calls.
+        /// </summary>
         private Reply CaptureWithSave(Request r)
         {
             int count;
-            if (!int.TryParse(r.QueryValue("CaptureCount", "1"), out count) || count < 1)
-            {
-                return Reply.Error("CaptureCount must be 1 or more");
-            }
-            Game.SequentialPresents = count;
+            int.TryParse(r.QueryValue("CaptureCount", "1"), out count);
+            count = Math.Max(count, 0);
+            Game.SequentialPresents = Math.Max(count, 1);
             Game.Capture();
             return Reply.Xml("<Capture><Location>" + SecurityElement.Escape(@"C:\StandIn\Captures\" + Game.ProjectName + @"\" + Game.SessionName + @"\Frame" + Game.Frame + ".cap")
                 + "</Location>" + FrameInfo() + "<APICallCount>" + Game.Calls(count).Count + "</APICallCount><DrawCallCount>" + Game.DrawCalls.Count * count + "</DrawCallCount></Capture>");
@@ -333,10 +334,21 @@ namespace StandIn
             return calls;
         }
 
-        /// <summary>The DX12 objects of the frame by handle: their type and create info (D3D12_* in the struct dialect).</summary>
+        /// <summary>
+        /// The DX12 or Mantle objects of the frame by handle: their type and create info (D3D12_* or GR_* in the
+        /// struct dialect); null for the APIs that have no object database.
+        /// </summary>
         public Dictionary<string, string[]> Objects()
         {
             Func<string, string, string> m = (name, value) => "<m name='" + name + "'>" + value + "</m>";
+            if (Api == "Mantle")
+            {
+                return MantleObjects(m);
+            }
+            if (Api != "DX12")
+            {
+                return null;
+            }
             Dictionary<string, string[]> objects = new Dictionary<string, string[]>
             {
                 { Handle("Queue"), new[] { "ID3D12CommandQueue", "<D3D12_COMMAND_QUEUE_DESC>" + m("Type", "D3D12_COMMAND_LIST_TYPE_DIRECT") + m("Priority", "0") + m("Flags", "D3D12_COMMAND_QUEUE_FLAG_NONE") + m("NodeMask", "0") + "</D3D12_COMMAND_QUEUE_DESC>" } },
@@ -362,6 +374,37 @@ namespace StandIn
                     + m("RTVFormats", d.RenderTarget == null ? "DXGI_FORMAT_UNKNOWN" : GetTexture(d.RenderTarget).FormatName) + m("DSVFormat", d.DepthTarget == null ? "DXGI_FORMAT_UNKNOWN" : GetTexture(d.DepthTarget).FormatName)
                     + "<m name='SampleDesc'>" + m("Count", "1") + m("Quality", "0") + "</m>" + m("NodeMask", "0") + "<m name='CachedPSO'/>" + m("Flags", "D3D12_PIPELINE_STATE_FLAG_NONE")
                     + "</D3D12_GRAPHICS_PIPELINE_STATE_DESC>" };
+            }
+            return objects;
+        }
+
+        /// <summary>The Mantle objects that the calls name: the command buffer, the images and the pipelines.</summary>
+        private Dictionary<string, string[]> MantleObjects(Func<string, string, string> m)
+        {
+            Func<int, string> format = f => "<m name='format'>" + m("channelFormat", f == 40 ? "GR_CH_FMT_R32" : f == 2 ? "GR_CH_FMT_R32G32B32A32" : "GR_CH_FMT_R8G8B8A8")
+                + m("numericFormat", f == 40 ? "GR_NUM_FMT_DS" : f == 2 ? "GR_NUM_FMT_FLOAT" : "GR_NUM_FMT_UNORM") + "</m>";
+            Dictionary<string, string[]> objects = new Dictionary<string, string[]>
+            {
+                { Handle("CommandList"), new[] { "GR_CMD_BUFFER", "<GR_CMD_BUFFER_CREATE_INFO>" + m("queueType", "GR_QUEUE_UNIVERSAL") + m("flags", "0") + "</GR_CMD_BUFFER_CREATE_INFO>" } },
+            };
+            foreach (Texture t in DrawCalls.SelectMany(d => d.Textures.Concat(new[] { d.RenderTarget, d.DepthTarget })).Where(n => n != null).Distinct().Select(GetTexture))
+            {
+                objects[Handle(t.Name)] = new[] { "GR_IMAGE", "<GR_IMAGE_CREATE_INFO>" + m("imageType", t.Type == "3D" ? "GR_IMAGE_3D" : "GR_IMAGE_2D") + format(t.Format)
+                    + "<m name='extent'>" + m("width", t.Width.ToString()) + m("height", t.Height.ToString()) + m("depth", t.Depth.ToString()) + "</m>" + m("mipLevels", t.MipLevels.ToString())
+                    + m("arraySize", t.Layers.ToString()) + m("samples", "1") + m("tiling", "GR_OPTIMAL_TILING")
+                    + m("usage", !t.IsTarget ? "GR_IMAGE_USAGE_SHADER_ACCESS_READ" : t.Format == 40 ? "GR_IMAGE_USAGE_DEPTH_STENCIL" : "GR_IMAGE_USAGE_COLOR_TARGET") + m("flags", "0") + "</GR_IMAGE_CREATE_INFO>" };
+            }
+            foreach (DrawCall d in DrawCalls)
+            {
+                Func<string, string, string> shader = (stage, name) => "<m name='" + stage + "'>" + m("shader", ShaderHandle(name)) + m("linkConstBufferCount", "0")
+                    + "<m name='dynamicMemoryViewMapping'>" + m("slotObjectType", "GR_SLOT_UNUSED") + m("shaderEntityIndex", "0") + "</m></m>";
+                objects[Handle(d.VertexShader + "+" + d.PixelShader)] = new[] { "GR_PIPELINE", "<GR_GRAPHICS_PIPELINE_CREATE_INFO>" + shader("vs", d.VertexShader)
+                    + shader("hs", null) + shader("ds", null) + shader("gs", null) + shader("ps", d.PixelShader) + "<m name='iaState'>" + m("topology", "GR_TOPOLOGY_TRIANGLE_LIST")
+                    + m("disableVertexReuse", "False") + "</m><m name='tessState'>" + m("patchControlPoints", "0") + m("optimalTessFactor", "0") + "</m><m name='rsState'>"
+                    + m("depthClipEnable", "True") + "</m><m name='cbState'>" + m("alphaToCoverageEnable", "False") + m("dualSourceBlendEnable", "False") + m("logicOp", "GR_LOGIC_OP_COPY")
+                    + (d.RenderTarget == null ? string.Empty : "<GR_PIPELINE_CB_TARGET_STATE>" + m("blendEnable", "False") + format(GetTexture(d.RenderTarget).Format)
+                    + m("channelWriteMask", "15") + "</GR_PIPELINE_CB_TARGET_STATE>")
+                    + "</m><m name='dbState'>" + (d.DepthTarget == null ? "<m name='format'/>" : format(GetTexture(d.DepthTarget).Format)) + "</m>" + m("flags", "0") + "</GR_GRAPHICS_PIPELINE_CREATE_INFO>" };
             }
             return objects;
         }

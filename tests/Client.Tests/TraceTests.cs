@@ -143,6 +143,10 @@ namespace Client.Tests
             Start("DX11");
             Open(eTraceType.API);
             TraceView traceView = Viewer<APITraceTimelineView>().GetTraceView();
+            // The next pause updates the view, which play has disabled, in place (the old tab
+            // stayed, and painting its grid threw InvalidCastException).
+            WithDialogs(() => { TimeControlManager.Instance.Play(); TimeControlManager.Instance.Pause(); });
+            Assert.Equal(new[] { "Thread 0" }, Tabs(traceView));
 
             // One row per call (an End closes its marker's group), with its time on the grid and
             // its item on the thread's timeline branch or on the sub-branch of its tree level.
@@ -251,6 +255,16 @@ namespace Client.Tests
             loaded[0].GetFileMenuEnables(out save, out export);
             Assert.False(save);
             Assert.True(export);
+            // The live views, which share their data with the loaded ones, can still be saved, and
+            // save their own calls, not the last file's.
+            Assert.Same(views[0], FileWindow(views[0]));
+            views[0].GetFileMenuEnables(out save, out export);
+            Assert.True(save);
+            File.WriteAllText(Path.Combine(folder, "Mantle.gtr"), "//API:Mantle\n" + MantleGpuTrace);
+            WithDialogs(() => mainForm.LoadFile(Path.Combine(folder, "Mantle.gtr")));
+            Assert.True(views[1].SaveData(Path.Combine(folder, "Live.gtr"), out error) && views[0].SaveData(Path.Combine(folder, "Live.ltr"), out error), error);
+            Assert.Equal(File.ReadAllText(Path.Combine(folder, "GPU.gtr")), File.ReadAllText(Path.Combine(folder, "Live.gtr")));
+            Assert.Equal(File.ReadAllText(Path.Combine(folder, "API.ltr")), File.ReadAllText(Path.Combine(folder, "Live.ltr")));
 
             // A linked file loads into the linked views that are open, and leaves File Save and
             // Export to the windows they were on.
@@ -260,12 +274,20 @@ namespace Client.Tests
             Assert.Empty(dialogs);
             Assert.Equal(rowCounts, views.Select(v => AllRows(v).Count));
             Assert.Same(loaded[1], FileWindow(loaded[1]));
+
+            // A GPU trace file without GPU calls is refused with a message (it loaded as an empty row).
+            File.WriteAllText(Path.Combine(folder, "Bad.gtr"), "//API:DX12\nnot a trace\n");
+            WithDialogs(() => mainForm.LoadFile(Path.Combine(folder, "Bad.gtr")));
+            Assert.Single(dialogs);
+            Assert.Equal(3, mainForm.Controls.OfType<DockPanel>().Single().Contents.OfType<GPUTraceView>().Count());
         });
 
-        [Fact]
-        public void ObjectInspectorShowsTheSelectedCallsObjectAsPropertyRows() => UiThread.Run(() =>
+        [Theory]
+        [InlineData("DX12")]
+        [InlineData("Mantle")]
+        public void ObjectInspectorShowsTheSelectedCallsObjectAsPropertyRows(string api) => UiThread.Run(() =>
         {
-            Start("DX12");
+            Start(api);
             Open(eTraceType.API);
             TraceView traceView = Viewer<APITraceTimelineView>().GetTraceView();
             ObjectInspectorViewer inspector = Viewer<ObjectInspectorViewer>();
@@ -317,6 +339,22 @@ namespace Client.Tests
             Assert.NotEmpty(AllRows(Viewer<GPUTraceView>()));
         });
 
+        // a capture of no frames had an error reply, which the dialog read as XML: the exception
+        // closed the main window
+        [Fact]
+        public void ACaptureOfNoFramesShowsInTheCaptureDialog() => UiThread.Run(() =>
+        {
+            Start("DX12");
+            using (CodeXLMockup dialog = new CodeXLMockup(TraceViewManager.Instance))
+            {
+                dialog.Show();
+                dialog.Controls.Find("CaptureCountTextBox", true).Single().Text = "0";
+                WithDialogs(() => ((Button)dialog.Controls.Find("btnCaptureFrame", true).Single()).PerformClick());
+                Assert.Equal("0", dialog.Controls.Find("CF_APICallCountTextBox", true).Single().Text);
+                Assert.True(dialog.Controls.Find("DebugFrameButton", true).Single().Enabled);
+            }
+        });
+
         // every Mantle row had index 0, so a click on the timeline selected the first row
         [Fact]
         public void MantleGpuRowsAreNumberedPerCommandBuffer() => UiThread.Run(() =>
@@ -350,6 +388,56 @@ namespace Client.Tests
             server.Stop();
             WithDialogs(() => TraceViewManager.Instance.OpenTraceView(eTraceType.AutoCapture, false, false));
             Assert.Empty(TraceViewManager.Instance.ActiveTraces);
+        });
+
+        // nothing opened the trace that the server keeps after an autocapture
+        [Fact]
+        public void AutoCapturedTraceOpensFromTheViewersMenu() => UiThread.Run(() =>
+        {
+            Start("DX12");
+            GlobalSettings.Instance.SetAnyData("AutocaptureEnabled", true);
+            WithDialogs(() =>
+            {
+                TimeControlManager.Instance.Play();
+                WaitFor(() => TimeControlManager.Instance.Paused);
+            });
+            GlobalSettings.Instance.SetAnyData("AutocaptureEnabled", false);
+            WithDialogs(() => mainForm.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Single(m => m.Text == "&Viewers").DropDownItems
+                .Cast<ToolStripItem>().Single(i => i.Text == "A&uto-captured Trace").PerformClick());
+            Assert.Empty(dialogs);
+            Assert.Equal(server.Game.Calls(1).Count(c => c.Function != "EndEvent"), AllRows(Viewer<APITraceTimelineView>()).Count);
+            Assert.Equal(server.Game.DrawCalls.Count, AllRows(Viewer<GPUTraceView>()).Count);
+        });
+
+        // the open views kept the first connection's API: raw text and no times in the API view,
+        // empty rows under a 0x0 queue in the GPU view
+        [Fact]
+        public void ASecondConnectionShowsItsServersCallsInTheOpenViews() => UiThread.Run(() =>
+        {
+            Start("DX12");
+            Open(eTraceType.Linked);
+            // The data that a file loads into goes back to the live API with the next frame.
+            string file = Path.Combine(Path.GetTempPath(), "DX12.gtr");
+            File.WriteAllText(file, "//API:DX12\n" + DX12GpuTrace);
+            WithDialogs(() => mainForm.LoadFile(file));
+            WithDialogs(() => ConnectionManager.Instance.Disconnect());
+            server.Stop();
+            server = new StandInServer(0, "Mantle");
+            server.Start();
+            RemoteSession(server);
+            WithDialogs(() =>
+            {
+                ConnectionManager.Instance.Connect();
+                TimeControlManager.Instance.Pause();
+            });
+
+            TraceView apiView = Viewer<APITraceTimelineView>().GetTraceView();
+            Assert.Equal(new[] { "Thread 4660" }, Tabs(apiView));
+            Assert.Equal(server.Game.Calls(1).Where(c => c.Function != "EndEvent").Select(c => c.Function), Rows(apiView, "Thread 4660").Select(r => r.Call));
+            Assert.All(Rows(apiView, "Thread 4660"), r => Assert.NotEqual(0, double.Parse(r.Duration)));
+            var gpuRows = AllRows(mainForm.Controls.OfType<DockPanel>().Single().Contents.OfType<GPUTraceView>().First());
+            Assert.Equal(server.Game.DrawCalls.Count, gpuRows.Count);
+            Assert.All(gpuRows, r => Assert.StartsWith("grCmdDraw", r.Call));
         });
 
         /// <summary>

@@ -44,10 +44,11 @@ namespace Client
 
         public void Clear()
         {
-            // Close the contents
+            // Dispose the contents: under Mono a form ignores Close while it is disabled, as a
+            // viewer is when it updates on pause, and the old tab stayed.
             foreach (APITraceTabInfo item in apiTraceTabInfo)
             {
-                item.Content.Close();
+                item.Content.Dispose();
             }
             apiTraceTabInfo.Clear();
             // The list is empty now, so no index is valid.

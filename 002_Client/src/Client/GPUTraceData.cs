@@ -129,6 +129,12 @@ namespace Client
                     outErrorMessage = string.Format("No GPU trace is available for {0}.", api);
                     return false;
                 }
+                // An entry parses nothing from a line that is not in its API's format.
+                if (entry.Call.Length == 0)
+                {
+                    outErrorMessage = string.Format("Unable to read a {0} GPU trace call from \"{1}\".", api, line);
+                    return false;
+                }
 
                 if (!calls.ContainsKey(entry.QueueHandle))
                 {

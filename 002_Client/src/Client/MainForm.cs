@@ -35,7 +35,8 @@ namespace Client
         private int selectedDrawCall;
         private bool preventDrawCallChange;
         private ServerLogForm serverLogForm;
-        // The windows that File Open, Save and Export work on, the last one of each type.
+        // The types of window that File Open, Save and Export work on, each with its last window
+        // (which File Open loads into); Save and Export work on any window of these types.
         private Dictionary<Type, ClientWindow> fileSavingWindows = new Dictionary<Type, ClientWindow>();
 
         private DockPanel dockPanel;
@@ -307,7 +308,7 @@ namespace Client
             // tab is chosen or a document is added to an open pane.
             DockPane pane = dockPanel.ActiveDocumentPane;
             ClientWindow window = (pane == null ? null : pane.ActiveContent) as ClientWindow;
-            return (window != null && fileSavingWindows.ContainsValue(window)) ? window : null;
+            return (window != null && fileSavingWindows.ContainsKey(window.GetType())) ? window : null;
         }
 
         private void FileMenu_DropDownOpening(object sender, EventArgs e)

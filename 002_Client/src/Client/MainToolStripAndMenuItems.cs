@@ -51,6 +51,7 @@ namespace Client
             viewerItems.AddRange(AddCommand(viewersMenu, "&GPU Trace", Properties.Resources.Database_blue_24, (sender, e) => owner.OpenTraceView(eTraceType.GPU, false)));
             viewerItems.AddRange(AddCommand(viewersMenu, "&Linked Trace", Properties.Resources.LinkedTrace_blue_24, (sender, e) => owner.OpenTraceView(eTraceType.Linked, false)));
             viewerItems.AddRange(AddCommand(viewersMenu, "Trace from &Server...", Properties.Resources.DocumentImport, (sender, e) => owner.OpenTraceView(eTraceType.Linked, true)));
+            viewerItems.Add(viewersMenu.DropDownItems.Add("A&uto-captured Trace", null, (sender, e) => owner.OpenTraceView(eTraceType.AutoCapture, false)));
             viewerItems.AddRange(AddCommand(viewersMenu, "T&hread Trace", Properties.Resources.Art_blue_24, (sender, e) => owner.OpenThreadVisualizationWindow()));
             // The shader analyzer compiles on this machine, and the comms list is the client's own.
             AddCommand(viewersMenu, "Shader A&nalyzer", Properties.Resources.ShaderAnalyzer, (sender, e) => owner.OpenShaderAnalyzerWindow());

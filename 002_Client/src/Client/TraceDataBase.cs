@@ -159,12 +159,12 @@ namespace Client
         public string MainContext { get; protected set; } = string.Empty;
 
         /// <summary>
-        /// The API of the data: the one read from the file or set by the trace manager, else the
-        /// connected process's.
+        /// The API of the data: the one read from the file, else the connected process's (a live
+        /// trace follows the connection).
         /// </summary>
         public string GetDataAPI()
         {
-            if (!string.IsNullOrEmpty(FileDataAPI))
+            if (DataLoadedFromFile && !string.IsNullOrEmpty(FileDataAPI))
             {
                 return FileDataAPI;
             }
@@ -184,10 +184,15 @@ namespace Client
             return api == APIType.Mantle || api == APIType.DX12 || api == APIType.Vulkan;
         }
 
+        /// <summary>
+        /// Drops the calls and their text, as the frame moves on: the next calls come from the
+        /// server.
+        /// </summary>
         public virtual void Reset()
         {
             calls.Clear();
             LogResponseText = string.Empty;
+            DataLoadedFromFile = false;
         }
 
         public abstract string WriteSaveData();

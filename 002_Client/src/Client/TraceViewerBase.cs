@@ -182,7 +182,7 @@ namespace Client
 
             // Data read from a file can never be saved again; only files whose name contains
             // ".atr" may be exported.
-            if (this.DatabaseInstance.DataLoadedFromFile)
+            if (this.ViewDataLoadedFromFile)
             {
                 bEnableSave = false;
                 // The test is "greater than 0", so a name that begins with ".atr" is treated as
@@ -233,6 +233,13 @@ namespace Client
             {
                 // Call the derived trace view class to update its view
                 bSuccessfulUpdate = this.UpdateUIFromServer(out errorMessage);
+                // The data objects are shared by the live and the loaded views, and hold the text
+                // read last: each view notes where the calls it shows came from, and their text.
+                if (bSuccessfulUpdate)
+                {
+                    this.ViewDataLoadedFromFile = this.DatabaseInstance.DataLoadedFromFile;
+                    this.mSaveData = this.DatabaseInstance.WriteSaveData();
+                }
                 // The object inspector is opened only for live Mantle or DX12 traces, when it is
                 // not open; it is kept in a static shared by all trace viewers.
                 if (!this.DatabaseInstance.DataLoadedFromFile)
@@ -317,17 +324,17 @@ namespace Client
                         if (fileFormat.EndsWith(".ltr"))
                         {
                             // Write all the API trace data first, then write the GPU trace data with a new line in between
-                            writer.Write(APITraceData.Instance.WriteSaveData());
+                            writer.Write(GetViewSaveData(typeof(APITraceTimelineView), APITraceData.Instance));
                             // In a linked save the API data comes first and the GPU data second,
                             // each starting with its own section header, which is how
                             // ParseTraceResponse splits them on load.
                             writer.WriteLine(string.Empty);
-                            writer.Write(GPUTraceData.Instance.WriteSaveData());
+                            writer.Write(GetViewSaveData(typeof(GPUTraceView), GPUTraceData.Instance));
                         }
                         else
                         {
                             // Just save the current trace data
-                            string saveData = this.DatabaseInstance.WriteSaveData();
+                            string saveData = this.mSaveData;
                             writer.Write(saveData);
                         }
                     }
@@ -345,6 +352,15 @@ namespace Client
             // An extension that matches none of the branches returns false with an empty error
             // message.
             return bSaveSuccessful;
+        }
+
+        /// <summary>
+        /// The text of the calls that the open viewer of the type shows, or the data's if none is open.
+        /// </summary>
+        private static string GetViewSaveData(Type viewerType, TraceDataBase data)
+        {
+            FeatureViewer viewer;
+            return sTraceWindowManager.ClientWindowManager.FindFeatureViewer(viewerType, out viewer) ? ((TraceViewerBase)viewer).mSaveData : data.WriteSaveData();
         }
 
         public override bool LoadData(string filename, out string errorMessage)
@@ -741,6 +757,11 @@ namespace Client
         /// Holds the handlers for all of the trace API syntax highlighting.
         /// </summary>
         protected APIHighlight apiHighlight;
+
+        /// <summary>
+        /// The text of the calls the view shows, as SaveData writes it.
+        /// </summary>
+        private string mSaveData = string.Empty;
 
         /// <summary>
         /// Name of the file the trace data was loaded from.
