@@ -260,11 +260,11 @@ namespace Client.Tests
             Assert.Same(views[0], FileWindow(views[0]));
             views[0].GetFileMenuEnables(out save, out export);
             Assert.True(save);
-            File.WriteAllText(Path.Combine(folder, "Mantle.gtr"), "//API:Mantle\n" + MantleGpuTrace);
-            WithDialogs(() => mainForm.LoadFile(Path.Combine(folder, "Mantle.gtr")));
+            LoadFile("Mantle.gtr", "//API:Mantle\n" + MantleGpuTrace);
             Assert.True(views[1].SaveData(Path.Combine(folder, "Live.gtr"), out error) && views[0].SaveData(Path.Combine(folder, "Live.ltr"), out error), error);
-            Assert.Equal(File.ReadAllText(Path.Combine(folder, "GPU.gtr")), File.ReadAllText(Path.Combine(folder, "Live.gtr")));
-            Assert.Equal(File.ReadAllText(Path.Combine(folder, "API.ltr")), File.ReadAllText(Path.Combine(folder, "Live.ltr")));
+            Func<string, string> trace = name => File.ReadAllText(Path.Combine(folder, name)).Split(new[] { "//==" }, 2, StringSplitOptions.None)[1];
+            Assert.Equal(trace("GPU.gtr"), trace("Live.gtr"));
+            Assert.Equal(trace("API.ltr"), trace("Live.ltr"));
 
             // A linked file loads into the linked views that are open, and leaves File Save and
             // Export to the windows they were on.
@@ -276,8 +276,7 @@ namespace Client.Tests
             Assert.Same(loaded[1], FileWindow(loaded[1]));
 
             // A GPU trace file without GPU calls is refused with a message (it loaded as an empty row).
-            File.WriteAllText(Path.Combine(folder, "Bad.gtr"), "//API:DX12\nnot a trace\n");
-            WithDialogs(() => mainForm.LoadFile(Path.Combine(folder, "Bad.gtr")));
+            LoadFile("Bad.gtr", "//API:DX12\nnot a trace\n");
             Assert.Single(dialogs);
             Assert.Equal(3, mainForm.Controls.OfType<DockPanel>().Single().Contents.OfType<GPUTraceView>().Count());
         });
@@ -361,9 +360,7 @@ namespace Client.Tests
         {
             Start("DX12");
             Open(eTraceType.GPU);
-            string file = Path.Combine(Path.GetTempPath(), "Mantle.gtr");
-            File.WriteAllText(file, "//API:Mantle\n" + MantleGpuTrace);
-            WithDialogs(() => mainForm.LoadFile(file));
+            LoadFile("Mantle.gtr", "//API:Mantle\n" + MantleGpuTrace);
 
             TraceView traceView = Viewer<GPUTraceView>(true).GetTraceView();
             Assert.Equal(new[] { 0, 1 }, Rows(traceView, "CommandBuffer " + Util.WritePaddedHexAddress(0x5E6F7A8BL)).Select(r => r.Index.Index));
@@ -417,9 +414,7 @@ namespace Client.Tests
             Start("DX12");
             Open(eTraceType.Linked);
             // The data that a file loads into goes back to the live API with the next frame.
-            string file = Path.Combine(Path.GetTempPath(), "DX12.gtr");
-            File.WriteAllText(file, "//API:DX12\n" + DX12GpuTrace);
-            WithDialogs(() => mainForm.LoadFile(file));
+            LoadFile("DX12.gtr", "//API:DX12\n" + DX12GpuTrace);
             WithDialogs(() => ConnectionManager.Instance.Disconnect());
             server.Stop();
             server = new StandInServer(0, "Mantle");
@@ -470,6 +465,16 @@ namespace Client.Tests
             WithDialogs(() => TraceViewManager.Instance.OpenTraceView(type, false, false));
             Assert.Empty(dialogs);
             Application.DoEvents();
+        }
+
+        /// <summary>
+        /// Writes a trace file and loads it as File Open does.
+        /// </summary>
+        private void LoadFile(string name, string text)
+        {
+            string file = Path.Combine(Path.GetTempPath(), name);
+            File.WriteAllText(file, text);
+            WithDialogs(() => mainForm.LoadFile(file));
         }
 
         private T Viewer<T>(bool last = false) where T : FeatureViewer

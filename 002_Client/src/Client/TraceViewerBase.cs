@@ -360,7 +360,8 @@ namespace Client
         private static string GetViewSaveData(Type viewerType, TraceDataBase data)
         {
             FeatureViewer viewer;
-            return sTraceWindowManager.ClientWindowManager.FindFeatureViewer(viewerType, out viewer) ? ((TraceViewerBase)viewer).mSaveData : data.WriteSaveData();
+            return sTraceWindowManager.ClientWindowManager.FindFeatureViewer(viewerType, out viewer)
+                ? ((TraceViewerBase)viewer).mSaveData : data.WriteSaveData();
         }
 
         public override bool LoadData(string filename, out string errorMessage)
