@@ -14,6 +14,7 @@ using System.Windows.Forms;
 using Client.UI;
 using LANLETRA.GDTControls.Timeline;
 using LANLETRA.GDTControls.TraceView;
+using Client.Controls;
 using StandIn;
 using WeifenLuo.WinFormsUI.Docking;
 
@@ -300,9 +301,10 @@ namespace Client.Tests
             var properties = inspector.Controls.Find("propertyGrid", true).OfType<PropertyGrid>().Single().SelectedObject;
             Assert.NotEmpty(System.ComponentModel.TypeDescriptor.GetProperties(Assert.IsAssignableFrom<XMLParse>(properties)));
 
-            // A closed inspector is opened again by the next update.
+            // A closed inspector is opened again by the next pause (as the viewers updated, it
+            // changed their list: InvalidOperationException).
             inspector.Close();
-            Viewer<APITraceTimelineView>().UpdateView(out string error);
+            WithDialogs(() => { TimeControlManager.Instance.Play(); TimeControlManager.Instance.Pause(); });
             Assert.False(Viewer<ObjectInspectorViewer>().IsDisposed);
         });
 
@@ -344,14 +346,14 @@ namespace Client.Tests
         public void ACaptureOfNoFramesShowsInTheCaptureDialog() => UiThread.Run(() =>
         {
             Start("DX12");
-            using (CodeXLMockup dialog = new CodeXLMockup(TraceViewManager.Instance))
-            {
-                dialog.Show();
-                dialog.Controls.Find("CaptureCountTextBox", true).Single().Text = "0";
-                WithDialogs(() => ((Button)dialog.Controls.Find("btnCaptureFrame", true).Single()).PerformClick());
-                Assert.Equal("0", dialog.Controls.Find("CF_APICallCountTextBox", true).Single().Text);
-                Assert.True(dialog.Controls.Find("DebugFrameButton", true).Single().Enabled);
-            }
+            CodeXLMockup dialog = new CodeXLMockup(TraceViewManager.Instance);
+            dialog.Show();
+            dialog.Controls.Find("CaptureCountTextBox", true).Single().Text = "0";
+            WithDialogs(() => ((Button)dialog.Controls.Find("btnCaptureFrame", true).Single()).PerformClick());
+            Assert.Equal("0", dialog.Controls.Find("CF_APICallCountTextBox", true).Single().Text);
+            Assert.True(dialog.Controls.Find("DebugFrameButton", true).Single().Enabled);
+            // Cancel stops the dialog's refresh timer, which its Dispose leaves running.
+            ((Button)dialog.Controls.Find("button2", true).Single()).PerformClick();
         });
 
         // every Mantle row had index 0, so a click on the timeline selected the first row
@@ -415,16 +417,7 @@ namespace Client.Tests
             Open(eTraceType.Linked);
             // The data that a file loads into goes back to the live API with the next frame.
             LoadFile("DX12.gtr", "//API:DX12\n" + DX12GpuTrace);
-            WithDialogs(() => ConnectionManager.Instance.Disconnect());
-            server.Stop();
-            server = new StandInServer(0, "Mantle");
-            server.Start();
-            RemoteSession(server);
-            WithDialogs(() =>
-            {
-                ConnectionManager.Instance.Connect();
-                TimeControlManager.Instance.Pause();
-            });
+            Reconnect("Mantle");
 
             TraceView apiView = Viewer<APITraceTimelineView>().GetTraceView();
             Assert.Equal(new[] { "Thread 4660" }, Tabs(apiView));
@@ -433,6 +426,25 @@ namespace Client.Tests
             var gpuRows = AllRows(mainForm.Controls.OfType<DockPanel>().Single().Contents.OfType<GPUTraceView>().First());
             Assert.Equal(server.Game.DrawCalls.Count, gpuRows.Count);
             Assert.All(gpuRows, r => Assert.StartsWith("grCmdDraw", r.Call));
+        });
+
+        // with the frame debugger open, a connection to a server of another API hung the program:
+        // the frame debugger updated while still disabled, and under Mono its viewers never closed
+        [Fact]
+        public void TheFrameDebuggerFollowsASecondConnection() => UiThread.Run(() =>
+        {
+            Start("DX11");
+            FrameDebuggerForm fd = null;
+            WithDialogs(() =>
+            {
+                fd = (FrameDebuggerForm)TraceViewManager.Instance.ClientWindowManager.OpenFeatureViewer(typeof(FrameDebuggerForm));
+                WaitFor(() => ((DockPanel)fd.Controls.Find("fdDockPanel", true).Single()).Contents.Count > 0);
+            });
+            Reconnect("Mantle");
+            // Its draw calls are the new API's, once its timer has chosen the stage to show.
+            WithDialogs(() => WaitFor(() => ((GraphicalStageControl)fd.Controls.Find("graphicalStageControl", true).Single()).SelectedButton != null));
+            var drawCalls = (List<PerfMarkerData>)typeof(FrameDebuggerForm).GetField("perfMarkerDataList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(fd);
+            Assert.Contains(drawCalls, d => d.Text == "grCmdDraw");
         });
 
         /// <summary>
@@ -465,6 +477,23 @@ namespace Client.Tests
             WithDialogs(() => TraceViewManager.Instance.OpenTraceView(type, false, false));
             Assert.Empty(dialogs);
             Application.DoEvents();
+        }
+
+        /// <summary>
+        /// Disconnects, and connects to a new stand-in server for the API, paused.
+        /// </summary>
+        private void Reconnect(string api)
+        {
+            WithDialogs(() => ConnectionManager.Instance.Disconnect());
+            server.Stop();
+            server = new StandInServer(0, api);
+            server.Start();
+            RemoteSession(server);
+            WithDialogs(() =>
+            {
+                ConnectionManager.Instance.Connect();
+                TimeControlManager.Instance.Pause();
+            });
         }
 
         /// <summary>

@@ -85,7 +85,9 @@ namespace Client
         {
             if (e.NewState != TimeControlStateValue.Detached)
             {
-                foreach (var viewer in this.featureViewers)
+                // A copy: a viewer may open another as it updates (a live Mantle or DX12 trace
+                // opens the object inspector).
+                foreach (var viewer in this.featureViewers.ToArray())
                 {
                     viewer.GPS2OnPause(e);
                 }

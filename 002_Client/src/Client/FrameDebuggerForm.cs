@@ -1170,14 +1170,15 @@ namespace Client
             }
 
             string errorMessage;
-            // Paused means a frame has been captured: the view is refreshed, the form enabled and
+            // Paused means a frame has been captured: the form is enabled, the view refreshed and
             // the HUD settings sent again. Any other new state pops the layer and disables the
             // form.
             if (e.NewState == TimeControlStateValue.Paused)
             {
-                // We are capturing
-                UpdateView(out errorMessage);
+                // We are capturing. Enabled first: under Mono a disabled form ignores Close, and
+                // after a new connection the update closes the viewers of the old API.
                 GPS2Enabled(true);
+                UpdateView(out errorMessage);
                 SyncServerHUDSettings();
             }
             else
