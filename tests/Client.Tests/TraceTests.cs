@@ -14,6 +14,7 @@ using System.Windows.Forms;
 using Client.UI;
 using LANLETRA.GDTControls.Timeline;
 using LANLETRA.GDTControls.TraceView;
+using Client.Controls;
 using StandIn;
 using WeifenLuo.WinFormsUI.Docking;
 
@@ -143,6 +144,10 @@ namespace Client.Tests
             Start("DX11");
             Open(eTraceType.API);
             TraceView traceView = Viewer<APITraceTimelineView>().GetTraceView();
+            // The next pause updates the view, which play has disabled, in place (the old tab
+            // stayed, and painting its grid threw InvalidCastException).
+            WithDialogs(() => { TimeControlManager.Instance.Play(); TimeControlManager.Instance.Pause(); });
+            Assert.Equal(new[] { "Thread 0" }, Tabs(traceView));
 
             // One row per call (an End closes its marker's group), with its time on the grid and
             // its item on the thread's timeline branch or on the sub-branch of its tree level.
@@ -251,6 +256,16 @@ namespace Client.Tests
             loaded[0].GetFileMenuEnables(out save, out export);
             Assert.False(save);
             Assert.True(export);
+            // The live views, which share their data with the loaded ones, can still be saved, and
+            // save their own calls, not the last file's.
+            Assert.Same(views[0], FileWindow(views[0]));
+            views[0].GetFileMenuEnables(out save, out export);
+            Assert.True(save);
+            LoadFile("Mantle.gtr", "//API:Mantle\n" + MantleGpuTrace);
+            Assert.True(views[1].SaveData(Path.Combine(folder, "Live.gtr"), out error) && views[0].SaveData(Path.Combine(folder, "Live.ltr"), out error), error);
+            Func<string, string> trace = name => File.ReadAllText(Path.Combine(folder, name)).Split(new[] { "//==" }, 2, StringSplitOptions.None)[1];
+            Assert.Equal(trace("GPU.gtr"), trace("Live.gtr"));
+            Assert.Equal(trace("API.ltr"), trace("Live.ltr"));
 
             // A linked file loads into the linked views that are open, and leaves File Save and
             // Export to the windows they were on.
@@ -260,12 +275,19 @@ namespace Client.Tests
             Assert.Empty(dialogs);
             Assert.Equal(rowCounts, views.Select(v => AllRows(v).Count));
             Assert.Same(loaded[1], FileWindow(loaded[1]));
+
+            // A GPU trace file without GPU calls is refused with a message (it loaded as an empty row).
+            LoadFile("Bad.gtr", "//API:DX12\nnot a trace\n");
+            Assert.Single(dialogs);
+            Assert.Equal(3, mainForm.Controls.OfType<DockPanel>().Single().Contents.OfType<GPUTraceView>().Count());
         });
 
-        [Fact]
-        public void ObjectInspectorShowsTheSelectedCallsObjectAsPropertyRows() => UiThread.Run(() =>
+        [Theory]
+        [InlineData("DX12")]
+        [InlineData("Mantle")]
+        public void ObjectInspectorShowsTheSelectedCallsObjectAsPropertyRows(string api) => UiThread.Run(() =>
         {
-            Start("DX12");
+            Start(api);
             Open(eTraceType.API);
             TraceView traceView = Viewer<APITraceTimelineView>().GetTraceView();
             ObjectInspectorViewer inspector = Viewer<ObjectInspectorViewer>();
@@ -279,9 +301,10 @@ namespace Client.Tests
             var properties = inspector.Controls.Find("propertyGrid", true).OfType<PropertyGrid>().Single().SelectedObject;
             Assert.NotEmpty(System.ComponentModel.TypeDescriptor.GetProperties(Assert.IsAssignableFrom<XMLParse>(properties)));
 
-            // A closed inspector is opened again by the next update.
+            // A closed inspector is opened again by the next pause (as the viewers updated, it
+            // changed their list: InvalidOperationException).
             inspector.Close();
-            Viewer<APITraceTimelineView>().UpdateView(out string error);
+            WithDialogs(() => { TimeControlManager.Instance.Play(); TimeControlManager.Instance.Pause(); });
             Assert.False(Viewer<ObjectInspectorViewer>().IsDisposed);
         });
 
@@ -317,15 +340,29 @@ namespace Client.Tests
             Assert.NotEmpty(AllRows(Viewer<GPUTraceView>()));
         });
 
+        // a capture of no frames had an error reply, which the dialog read as XML: the exception
+        // closed the main window
+        [Fact]
+        public void ACaptureOfNoFramesShowsInTheCaptureDialog() => UiThread.Run(() =>
+        {
+            Start("DX12");
+            CodeXLMockup dialog = new CodeXLMockup(TraceViewManager.Instance);
+            dialog.Show();
+            dialog.Controls.Find("CaptureCountTextBox", true).Single().Text = "0";
+            WithDialogs(() => ((Button)dialog.Controls.Find("btnCaptureFrame", true).Single()).PerformClick());
+            Assert.Equal("0", dialog.Controls.Find("CF_APICallCountTextBox", true).Single().Text);
+            Assert.True(dialog.Controls.Find("DebugFrameButton", true).Single().Enabled);
+            // Cancel stops the dialog's refresh timer, which its Dispose leaves running.
+            ((Button)dialog.Controls.Find("button2", true).Single()).PerformClick();
+        });
+
         // every Mantle row had index 0, so a click on the timeline selected the first row
         [Fact]
         public void MantleGpuRowsAreNumberedPerCommandBuffer() => UiThread.Run(() =>
         {
             Start("DX12");
             Open(eTraceType.GPU);
-            string file = Path.Combine(Path.GetTempPath(), "Mantle.gtr");
-            File.WriteAllText(file, "//API:Mantle\n" + MantleGpuTrace);
-            WithDialogs(() => mainForm.LoadFile(file));
+            LoadFile("Mantle.gtr", "//API:Mantle\n" + MantleGpuTrace);
 
             TraceView traceView = Viewer<GPUTraceView>(true).GetTraceView();
             Assert.Equal(new[] { 0, 1 }, Rows(traceView, "CommandBuffer " + Util.WritePaddedHexAddress(0x5E6F7A8BL)).Select(r => r.Index.Index));
@@ -342,6 +379,64 @@ namespace Client.Tests
             WithDialogs(() => TraceViewManager.Instance.OpenTraceView(eTraceType.API, false, false));
             WithDialogs(() => TraceViewManager.Instance.OpenTraceView(eTraceType.AutoCapture, false, false));
             Assert.Empty(TraceViewManager.Instance.ActiveTraces);
+        });
+
+        // nothing opened the trace that the server keeps after an autocapture
+        [Fact]
+        public void AutoCapturedTraceOpensFromTheViewersMenu() => UiThread.Run(() =>
+        {
+            Start("DX12");
+            GlobalSettings.Instance.SetAnyData("AutocaptureEnabled", true);
+            WithDialogs(() =>
+            {
+                TimeControlManager.Instance.Play();
+                WaitFor(() => TimeControlManager.Instance.Paused);
+            });
+            GlobalSettings.Instance.SetAnyData("AutocaptureEnabled", false);
+            WithDialogs(() => mainForm.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Single(m => m.Text == "&Viewers").DropDownItems
+                .Cast<ToolStripItem>().Single(i => i.Text == "A&uto-captured Trace").PerformClick());
+            Assert.Empty(dialogs);
+            Assert.Equal(server.Game.Calls(1).Count(c => c.Function != "EndEvent"), AllRows(Viewer<APITraceTimelineView>()).Count);
+            Assert.Equal(server.Game.DrawCalls.Count, AllRows(Viewer<GPUTraceView>()).Count);
+        });
+
+        // the open views kept the first connection's API: raw text and no times in the API view,
+        // empty rows under a 0x0 queue in the GPU view
+        [Fact]
+        public void ASecondConnectionShowsItsServersCallsInTheOpenViews() => UiThread.Run(() =>
+        {
+            Start("DX12");
+            Open(eTraceType.Linked);
+            // The data that a file loads into goes back to the live API with the next frame.
+            LoadFile("DX12.gtr", "//API:DX12\n" + DX12GpuTrace);
+            Reconnect("Mantle");
+
+            TraceView apiView = Viewer<APITraceTimelineView>().GetTraceView();
+            Assert.Equal(new[] { "Thread 4660" }, Tabs(apiView));
+            Assert.Equal(server.Game.Calls(1).Where(c => c.Function != "EndEvent").Select(c => c.Function), Rows(apiView, "Thread 4660").Select(r => r.Call));
+            Assert.All(Rows(apiView, "Thread 4660"), r => Assert.NotEqual(0, double.Parse(r.Duration)));
+            var gpuRows = AllRows(mainForm.Controls.OfType<DockPanel>().Single().Contents.OfType<GPUTraceView>().First());
+            Assert.Equal(server.Game.DrawCalls.Count, gpuRows.Count);
+            Assert.All(gpuRows, r => Assert.StartsWith("grCmdDraw", r.Call));
+        });
+
+        // with the frame debugger open, a connection to a server of another API hung the program:
+        // the frame debugger updated while still disabled, and under Mono its viewers never closed
+        [Fact]
+        public void TheFrameDebuggerFollowsASecondConnection() => UiThread.Run(() =>
+        {
+            Start("DX11");
+            FrameDebuggerForm fd = null;
+            WithDialogs(() =>
+            {
+                fd = (FrameDebuggerForm)TraceViewManager.Instance.ClientWindowManager.OpenFeatureViewer(typeof(FrameDebuggerForm));
+                WaitFor(() => ((DockPanel)fd.Controls.Find("fdDockPanel", true).Single()).Contents.Count > 0);
+            });
+            Reconnect("Mantle");
+            // Its draw calls are the new API's, once its timer has chosen the stage to show.
+            WithDialogs(() => WaitFor(() => ((GraphicalStageControl)fd.Controls.Find("graphicalStageControl", true).Single()).SelectedButton != null));
+            var drawCalls = (List<PerfMarkerData>)typeof(FrameDebuggerForm).GetField("perfMarkerDataList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(fd);
+            Assert.Contains(drawCalls, d => d.Text == "grCmdDraw");
         });
 
         /// <summary>
@@ -374,6 +469,33 @@ namespace Client.Tests
             WithDialogs(() => TraceViewManager.Instance.OpenTraceView(type, false, false));
             Assert.Empty(dialogs);
             Application.DoEvents();
+        }
+
+        /// <summary>
+        /// Disconnects, and connects to a new stand-in server for the API, paused.
+        /// </summary>
+        private void Reconnect(string api)
+        {
+            WithDialogs(() => ConnectionManager.Instance.Disconnect());
+            server.Stop();
+            server = new StandInServer(0, api);
+            server.Start();
+            RemoteSession(server);
+            WithDialogs(() =>
+            {
+                ConnectionManager.Instance.Connect();
+                TimeControlManager.Instance.Pause();
+            });
+        }
+
+        /// <summary>
+        /// Writes a trace file and loads it as File Open does.
+        /// </summary>
+        private void LoadFile(string name, string text)
+        {
+            string file = Path.Combine(Path.GetTempPath(), name);
+            File.WriteAllText(file, text);
+            WithDialogs(() => mainForm.LoadFile(file));
         }
 
         private T Viewer<T>(bool last = false) where T : FeatureViewer
