@@ -392,8 +392,6 @@ namespace Client.Tests
             return timeControl.Speed;
         }
 
-
-
         private static bool CanConnect(int port)
         {
             try

@@ -453,11 +453,7 @@ namespace Client.Tests
             mainForm.Show();
             if (api != null)
             {
-                server = new StandInServer(0, api);
-                server.Start();
-                RemoteSession(server);
-                ConnectionManager.Instance.Connect();
-                WithDialogs(() => TimeControlManager.Instance.Pause());
+                Connect(api);
             }
         }
 
@@ -478,6 +474,14 @@ namespace Client.Tests
         {
             WithDialogs(() => ConnectionManager.Instance.Disconnect());
             server.Stop();
+            Connect(api);
+        }
+
+        /// <summary>
+        /// Connects to a new stand-in server for the API, paused.
+        /// </summary>
+        private void Connect(string api)
+        {
             server = new StandInServer(0, api);
             server.Start();
             RemoteSession(server);

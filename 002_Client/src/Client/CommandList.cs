@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Threading;
+using System.Windows.Forms;
 
 namespace Client
 {
@@ -14,8 +15,6 @@ namespace Client
         private int timeout;
         private string prefix = string.Empty;
         private List<KeyValuePair<string, ProgressDelegate>> commands = new List<KeyValuePair<string, ProgressDelegate>>();
-        // The thread that runs Execute, the UI thread, which hears of a failed request.
-        private SynchronizationContext caller;
 
         /// <param name="timeout">The time in ms that a request may wait for more data.</param>
         public CommandList(int timeout)
@@ -41,7 +40,6 @@ namespace Client
         /// <param name="onDone">Called with the last request's state when all are done; may be null.</param>
         public void Execute(ProgressDelegate onDone)
         {
-            caller = SynchronizationContext.Current;
             Thread thread = new Thread(delegate ()
             {
                 DownloadState last = null;
@@ -61,11 +59,11 @@ namespace Client
             ManualResetEvent done = new ManualResetEvent(false);
             downloader.Download(url, delegate (DownloadState state)
             {
-                // The client drops the lost server and says so before the callback reads the
-                // failed request.
+                // The client drops the lost server and says so, on the UI thread, before the
+                // callback reads the failed request.
                 if (state.status == DownloadState.STATUS.exception && ConnectionManager.Instance.Connected)
                 {
-                    caller.Send(delegate { MainForm.Instance.OnServerDied(state.GetDownloadedString()); }, null);
+                    MainForm.Instance.Invoke(new MethodInvoker(() => MainForm.Instance.OnServerDied(state.GetDownloadedString())));
                 }
                 callback?.Invoke(state);
                 if (state.status == DownloadState.STATUS.finished || state.status == DownloadState.STATUS.exception)
