@@ -304,6 +304,18 @@ namespace Client.Tests
             CodeViewer code = Dock().Contents.OfType<CodeViewer>().Single();
             WaitFor(() => Get<DataManager>(code, "m_DataManager").CurrentDrawCall == 4);
             Assert.Equal(4, fd.GetActiveDrawCall());
+
+            // A click on a PerfMarker tree row, then an arrow key, moves to that row's first draw call.
+            TreeDataGridView markers = Get<TreeDataGridView>(fd, "perfMarkerTree");
+            Rectangle post = markers.GetCellDisplayRectangle(1, Enumerable.Range(0, markers.RowCount).Single(i => ((PerfMarkerData)markers[0, i].Value).Text == "Post"), false);
+            WithDialogs(() =>
+            {
+                Send(markers, 0x201, (post.Y + 2) << 16 | (post.X + 2), 1);
+                Send(markers, 0x202, (post.Y + 2) << 16 | (post.X + 2), 0);
+                At(6);
+                Send(markers, 0x100, 0, (int)Keys.Up);
+                At(5);
+            });
             Assert.Empty(messages);
         });
 
@@ -321,10 +333,19 @@ namespace Client.Tests
             Assert.Equal(new[] { 1, 2 }, server.Game.SelectedCounters);
             Assert.Equal(3, markers.ColumnCount);
 
-            // The slider's menu profiles the draw call the slider is on.
+            // The slider's menu profiles the draw call the slider is on; its time goes to its own
+            // tree entry while the markers before it are collapsed.
+            WithDialogs(() =>
+            {
+                mainForm.SelectedDrawCall = 4;
+                At(4);
+            });
+            Call(fd, "CollapseAllPerfMarkersToolStripMenuItem_Click", null, EventArgs.Empty);
             int drawCall = fd.GetActiveDrawCall();
             WithDialogs(() => Call(fd, "ProfileDrawCall", drawCall, true), NameTheProfile("Mine"));
             Assert.Equal("Mine", DrawCallList.Instance.ProfileDataList[drawCall - 1].Current.ProfileName);
+            List<PerfMarkerData> entries = Get<List<PerfMarkerData>>(fd, "perfMarkerDataList");
+            Assert.Equal(DrawCallList.Instance.ProfileDataList[drawCall - 1].Current.GpuTimeValue, entries.Single(d => d.Text == "DrawIndexed" && d.DrawCallStartIndex == drawCall).GPUTime);
             WithDialogs(() => Call(fd, "ProfileDrawCalls", shadowPass.ProfileList, "Shadow pass", true, shadowPass), NameTheProfile("Marker"));
             Assert.Equal("Marker", shadowPass.ProfileList.Current.ProfileName);
             Assert.Empty(messages);
@@ -442,13 +463,30 @@ namespace Client.Tests
             WaitFor(() => editor.Text.Contains("main"));
             Get<ToolStripButton>(code, "editShaderButton").PerformClick();
             Assert.False(editor.IsReadOnly);
+            // Keys on lines that wrapped while the shader was read-only.
+            RichTextBox box = Get<RichTextBox>(editor, "textBox");
+            string shown = editor.Text;
+            box.Select(shown.IndexOf("{\n") + 1, 0);
+            Send(box, 0x100, 0, (int)Keys.Up, (int)Keys.Up);
+            Send(box, 0x102, 0, '4', ';', ';');
+            Send(box, 0x100, 0, (int)Keys.Delete, (int)Keys.Right, (int)Keys.Down);
+            Send(box, 0x102, 0, '\r');
+            editor.Text = shown;
             editor.Text += "\n// edited";
             // Typed: a space at the start, then Enter over the last line's "// " leaves an empty line.
-            RichTextBox box = Get<RichTextBox>(editor, "textBox");
             int lastLine = editor.Text.Length - "// edited".Length;
             Type(box, 0, 0, " ");
             Type(box, lastLine + 1, 3, "\r//");
             Assert.EndsWith("\n\n//edited", editor.Text);
+            // On a new line, key by key; then a double-click on a word and a letter typed over it.
+            Type(box, editor.Text.IndexOf("{\n") + 1, 0, "\rfloat4 k = 1;\r\rx\b\b");
+            Send(box, 0x100, 0, (int)Keys.Home);
+            Type(box, box.SelectionStart, 0, "//");
+            Point k = box.GetPositionFromCharIndex(editor.Text.IndexOf("k = 1") + 1);
+            Call(box, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, k.X, k.Y + 2, 0));
+            Call(box, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 2, k.X, k.Y + 2, 0));
+            Type(box, box.SelectionStart, box.SelectionLength, "q");
+            Assert.Contains("{\nfloat4 q = 1;\n//\n", editor.Text);
             WithDialogs(() => code.InsertShader_Click(null, EventArgs.Empty), dialog => ((Button)dialog.AcceptButton).PerformClick());
             Assert.Empty(messages);
 
@@ -650,9 +688,18 @@ namespace Client.Tests
         private static void Type(RichTextBox box, int start, int length, string keys)
         {
             box.Select(start, length);
-            foreach (char key in keys)
+            Send(box, 0x102, 0, keys.Select(key => (int)key).ToArray());
+        }
+
+        /// <summary>
+        /// Sends each key to the control as a message (WM_CHAR 0x102, WM_KEYDOWN 0x100, or a mouse
+        /// message with its point in lParam), as the system does.
+        /// </summary>
+        private static void Send(Control control, int message, int lParam, params int[] keys)
+        {
+            foreach (int key in keys)
             {
-                typeof(Control).GetMethod("WndProc", Any).Invoke(box, new object[] { Message.Create(box.Handle, 0x102, (IntPtr)key, IntPtr.Zero) });
+                typeof(Control).GetMethod("WndProc", Any).Invoke(control, new object[] { Message.Create(control.Handle, message, (IntPtr)key, (IntPtr)lParam) });
                 Application.DoEvents();
             }
         }

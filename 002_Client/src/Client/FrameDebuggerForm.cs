@@ -2885,8 +2885,7 @@ namespace Client
                                 // Associate the GPU time of the draw call we profiled to the
                                 // right PerfMarker cell in case this profile is used to later
                                 // get the modified PerfMarker GPU time.
-                                int rowIndex = MapDrawCallIndexToRowIndex(drawCallSlider.Value);
-                                int dataIndex = MapRowIndexToDataIndex(rowIndex);
+                                int dataIndex = MapDrawCallIndexToRowIndex(drawCallSlider.Value);
                                 if (dataIndex != -1)
                                 {
                                     if (dataIndex < perfMarkerDataList.Count)
@@ -3010,8 +3009,7 @@ namespace Client
                     
                     // Associate the GPU time of the draw call with the right PerfMarker cell so 
                     // if that PerfMarker gets profiled later, then we have the right GPU time.
-                    int rowIndex = MapDrawCallIndexToRowIndex(drawCallSlider.Value);
-                    int dataIndex = MapRowIndexToDataIndex(rowIndex);
+                    int dataIndex = MapDrawCallIndexToRowIndex(drawCallSlider.Value);
                     {
                         if (dataIndex != -1)
                         {
@@ -4037,10 +4035,13 @@ namespace Client
         {
             TreeDataGridView treeView = (TreeDataGridView)sender;
 
+            // Mono makes a clicked or keyed row current before it selects it, and makes the first
+            // row current by itself when rows are added or the tree is shown: the current row is
+            // read, while the tree has the mouse or the keys.
             int selectedRowIndex = -1;
-            if (treeView.SelectedRows.Count > 0)
+            if ((treeView.Capture || treeView.Focused) && treeView.CurrentCell != null)
             {
-                selectedRowIndex = treeView.SelectedRows[0].Index;
+                selectedRowIndex = treeView.CurrentCell.RowIndex;
             }
 
             // Set draw call selection through slider if row index selection was valid.

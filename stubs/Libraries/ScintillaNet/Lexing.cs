@@ -43,7 +43,7 @@ namespace ScintillaNet
             set
             {
                 this.lexer = value;
-                this.owner.RequestRestyle(true);
+                this.owner.RequestRestyle();
             }
         }
 
@@ -53,7 +53,7 @@ namespace ScintillaNet
         public void SetKeywords(int keywordSet, string list)
         {
             this.keywordSets[keywordSet] = new HashSet<string>((list ?? string.Empty).Split(new[] { ' ', '\t', '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries));
-            this.owner.RequestRestyle(true);
+            this.owner.RequestRestyle();
         }
 
         internal byte[] Lex(string text)

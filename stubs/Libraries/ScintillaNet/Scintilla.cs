@@ -23,11 +23,8 @@ namespace ScintillaNet
         private readonly Timer dwellTimer;
         private readonly Dictionary<int, int> lineMarkers = new Dictionary<int, int>();
         private List<int> lineStarts = new List<int> { 0 };
-        private string styledText = string.Empty;
-        private byte[] styledStyles = new byte[0];
         private bool initializing;
-        private bool restyleAll;
-        private bool restyleEdit;
+        private bool restyle;
         private bool restyleQueued;
         private bool styling;
         private bool mouseInside;
@@ -61,6 +58,7 @@ namespace ScintillaNet
             this.textBox.HScroll += this.TextBox_Scrolled;
             this.textBox.Resize += this.TextBox_Scrolled;
             this.textBox.KeyDown += this.TextBox_KeyDown;
+            this.textBox.MouseDown += this.TextBox_MouseDown;
             this.textBox.MouseMove += this.TextBox_MouseMove;
             this.textBox.MouseEnter += this.Child_MouseEnter;
             this.textBox.MouseLeave += this.Child_MouseLeave;
@@ -94,10 +92,19 @@ namespace ScintillaNet
         public CaretInfo Caret { get; private set; }
         public Configuration.ConfigurationManager ConfigurationManager { get; private set; }
 
+        /// <summary>
+        /// Whether the text can be typed into. Mono's RichTextBox breaks its layout of wrapped lines
+        /// as they are typed into (it then throws in Line.InsertString and Document.AlignCaret), so
+        /// the LineWrap mode wraps the text only while it is read-only.
+        /// </summary>
         public bool IsReadOnly
         {
             get { return this.textBox.ReadOnly; }
-            set { this.textBox.ReadOnly = value; }
+            set
+            {
+                this.textBox.ReadOnly = value;
+                this.textBox.WordWrap = value && this.LineWrap.Mode == WrapMode.Word;
+            }
         }
 
         /// <summary>
@@ -217,7 +224,7 @@ namespace ScintillaNet
         {
             this.marginArea.Invalidate();
             // Background markers colour their lines' text.
-            this.RequestRestyle(true);
+            this.RequestRestyle();
         }
 
         internal void GotoLine(int line)
@@ -252,13 +259,12 @@ namespace ScintillaNet
         }
 
         /// <summary>
-        /// Style, lexer and marker changes (all: the whole text) and typed text are styled once,
-        /// after the current message (or at Refresh, EndInit or handle creation).
+        /// Style, lexer and marker changes and typed text restyle the whole text once, after the
+        /// current message (or at Refresh, EndInit or handle creation).
         /// </summary>
-        internal void RequestRestyle(bool all)
+        internal void RequestRestyle()
         {
-            this.restyleAll |= all;
-            this.restyleEdit |= !all;
+            this.restyle = true;
             if (this.initializing || this.restyleQueued || !this.IsHandleCreated)
             {
                 return;
@@ -276,17 +282,9 @@ namespace ScintillaNet
 
         private void RestylePending()
         {
-            if (this.initializing)
-            {
-                return;
-            }
-            if (this.restyleAll)
+            if (!this.initializing && this.restyle)
             {
                 this.Restyle(this.textBox.Text);
-            }
-            else if (this.restyleEdit)
-            {
-                this.RestyleEdit();
             }
         }
 
@@ -297,8 +295,7 @@ namespace ScintillaNet
         /// </summary>
         private void Restyle(string text)
         {
-            this.restyleAll = false;
-            this.restyleEdit = false;
+            this.restyle = false;
             byte[] styles = this.Lexing.Lex(text);
             List<string> fonts = new List<string> { this.textBox.Font.Name };
             List<Color> colors = new List<Color>();
@@ -376,76 +373,7 @@ namespace ScintillaNet
                 this.textBox.Select(0, 0);
             }
             this.styling = false;
-            this.styledText = text;
-            this.styledStyles = styles;
             this.marginArea.Invalidate();
-        }
-
-        /// <summary>
-        /// Styles typed text: only the runs whose style differs from the last styling (the typed
-        /// characters among them) are coloured again, through the selection. Line breaks are left
-        /// out: Mono selects nothing for the break of an empty line, and styling that empty
-        /// selection broke its caret, so the next typed character threw.
-        /// </summary>
-        private void RestyleEdit()
-        {
-            this.restyleEdit = false;
-            string text = this.textBox.Text;
-            string old = this.styledText;
-            byte[] styles = this.Lexing.Lex(text);
-            int shortest = Math.Min(text.Length, old.Length);
-            int prefix = 0;
-            while (prefix < shortest && text[prefix] == old[prefix])
-            {
-                prefix++;
-            }
-            int suffix = 0;
-            while (suffix < shortest - prefix && text[text.Length - 1 - suffix] == old[old.Length - 1 - suffix])
-            {
-                suffix++;
-            }
-
-            List<int> runs = new List<int>();
-            int runStart = -1;
-            for (int i = 0; i <= text.Length; i++)
-            {
-                bool differs = i < text.Length && text[i] != '\n' && ((i >= prefix && i < text.Length - suffix) || styles[i] != this.styledStyles[i < prefix ? i : i - text.Length + old.Length]);
-                if (runStart >= 0 && (!differs || styles[i] != styles[runStart] || text[i - 1] == '\n'))
-                {
-                    runs.Add(runStart);
-                    runs.Add(i);
-                    runStart = -1;
-                }
-                if (differs && runStart < 0)
-                {
-                    runStart = i;
-                }
-            }
-            if (runs.Count > 200)
-            {
-                this.Restyle(text);
-                return;
-            }
-
-            int selectionStart = this.textBox.SelectionStart;
-            int selectionLength = this.textBox.SelectionLength;
-            this.styling = true;
-            for (int i = 0; i < runs.Count; i += 2)
-            {
-                Style style = this.Styles[styles[runs[i]]];
-                this.textBox.Select(runs[i], runs[i + 1] - runs[i]);
-                Font font = style.Font ?? this.textBox.Font;
-                if (!font.Equals(this.textBox.SelectionFont))
-                {
-                    this.textBox.SelectionFont = font;
-                }
-                this.textBox.SelectionColor = style.ForeColor;
-                this.textBox.SelectionBackColor = this.CharBackColor(style, this.LineFromPosition(runs[i]));
-            }
-            this.textBox.Select(selectionStart, selectionLength);
-            this.styling = false;
-            this.styledText = text;
-            this.styledStyles = styles;
         }
 
         private Color CharBackColor(Style style, int line)
@@ -497,7 +425,7 @@ namespace ScintillaNet
                 return;
             }
             this.TextReplaced();
-            this.RequestRestyle(false);
+            this.RequestRestyle();
         }
 
         /// <summary>
@@ -535,6 +463,25 @@ namespace ScintillaNet
         private void TextBox_Scrolled(object sender, EventArgs e)
         {
             this.marginArea.Invalidate();
+        }
+
+        /// <summary>
+        /// A double-click selects the word under the mouse. Mono's own word selection runs past the
+        /// end of a line into its line break, and text typed over that selection broke its lines.
+        /// </summary>
+        private void TextBox_MouseDown(object sender, MouseEventArgs e)
+        {
+            if (e.Button == MouseButtons.Left && e.Clicks == 2)
+            {
+                string text = this.textBox.Text;
+                int position = this.textBox.GetCharIndexFromPosition(e.Location);
+                int start = position;
+                while (start > 0 && IsWordChar(text[start - 1]))
+                {
+                    start--;
+                }
+                this.textBox.Select(start, this.GetWordFromPosition(position).Length);
+            }
         }
 
         private void TextBox_KeyDown(object sender, KeyEventArgs e)

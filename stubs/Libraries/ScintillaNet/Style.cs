@@ -72,7 +72,7 @@ namespace ScintillaNet
                 {
                     this.owner.TextBox.Font = value;
                 }
-                this.owner.RequestRestyle(true);
+                this.owner.RequestRestyle();
             }
         }
 
@@ -89,7 +89,7 @@ namespace ScintillaNet
                 {
                     this.owner.TextBox.ForeColor = value;
                 }
-                this.owner.RequestRestyle(true);
+                this.owner.RequestRestyle();
             }
         }
 
@@ -109,7 +109,7 @@ namespace ScintillaNet
                 {
                     this.owner.TextBox.BackColor = value;
                 }
-                this.owner.RequestRestyle(true);
+                this.owner.RequestRestyle();
             }
         }
 
