@@ -308,10 +308,11 @@ namespace Client.Tests
             // A click on a PerfMarker tree row, then an arrow key, moves to that row's first draw call.
             TreeDataGridView markers = Get<TreeDataGridView>(fd, "perfMarkerTree");
             Rectangle post = markers.GetCellDisplayRectangle(1, Enumerable.Range(0, markers.RowCount).Single(i => ((PerfMarkerData)markers[0, i].Value).Text == "Post"), false);
+            int point = (post.Y + 2) << 16 | (post.X + 2);
             WithDialogs(() =>
             {
-                Send(markers, 0x201, (post.Y + 2) << 16 | (post.X + 2), 1);
-                Send(markers, 0x202, (post.Y + 2) << 16 | (post.X + 2), 0);
+                Send(markers, 0x201, point, 1);
+                Send(markers, 0x202, point, 0);
                 At(6);
                 Send(markers, 0x100, 0, (int)Keys.Up);
                 At(5);

@@ -111,7 +111,7 @@ namespace ScintillaNet
             set
             {
                 this.mode = value;
-                this.owner.TextBox.WordWrap = value == WrapMode.Word && this.owner.IsReadOnly;
+                this.owner.WrapLines();
             }
         }
     }

@@ -92,18 +92,13 @@ namespace ScintillaNet
         public CaretInfo Caret { get; private set; }
         public Configuration.ConfigurationManager ConfigurationManager { get; private set; }
 
-        /// <summary>
-        /// Whether the text can be typed into. Mono's RichTextBox breaks its layout of wrapped lines
-        /// as they are typed into (it then throws in Line.InsertString and Document.AlignCaret), so
-        /// the LineWrap mode wraps the text only while it is read-only.
-        /// </summary>
         public bool IsReadOnly
         {
             get { return this.textBox.ReadOnly; }
             set
             {
                 this.textBox.ReadOnly = value;
-                this.textBox.WordWrap = value && this.LineWrap.Mode == WrapMode.Word;
+                this.WrapLines();
             }
         }
 
@@ -154,17 +149,23 @@ namespace ScintillaNet
             {
                 return string.Empty;
             }
-            int start = position;
-            while (start > 0 && IsWordChar(text[start - 1]))
-            {
-                start--;
-            }
+            int start = WordStart(text, position);
             int end = position;
             while (end < text.Length && IsWordChar(text[end]))
             {
                 end++;
             }
             return text.Substring(start, end - start);
+        }
+
+        /// <summary>
+        /// Mono's RichTextBox breaks its layout of wrapped lines as they are typed into (it then
+        /// throws in Line.InsertString and Document.AlignCaret), so the LineWrap mode wraps the text
+        /// only while it is read-only.
+        /// </summary>
+        internal void WrapLines()
+        {
+            this.textBox.WordWrap = this.IsReadOnly && this.LineWrap.Mode == WrapMode.Word;
         }
 
         public override void Refresh()
@@ -409,6 +410,15 @@ namespace ScintillaNet
             return index;
         }
 
+        private static int WordStart(string text, int position)
+        {
+            while (position > 0 && IsWordChar(text[position - 1]))
+            {
+                position--;
+            }
+            return position;
+        }
+
         private static bool IsWordChar(char c)
         {
             return char.IsLetterOrDigit(c) || c == '_';
@@ -473,14 +483,8 @@ namespace ScintillaNet
         {
             if (e.Button == MouseButtons.Left && e.Clicks == 2)
             {
-                string text = this.textBox.Text;
                 int position = this.textBox.GetCharIndexFromPosition(e.Location);
-                int start = position;
-                while (start > 0 && IsWordChar(text[start - 1]))
-                {
-                    start--;
-                }
-                this.textBox.Select(start, this.GetWordFromPosition(position).Length);
+                this.textBox.Select(WordStart(this.textBox.Text, position), this.GetWordFromPosition(position).Length);
             }
         }
 
