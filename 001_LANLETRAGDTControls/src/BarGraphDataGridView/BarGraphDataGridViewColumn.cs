@@ -18,6 +18,12 @@ namespace LANLETRA.GDTControls.BarGraphDataGridView {
             MinValue = 0;
         }
 
+        /// <summary>
+        /// Used when the column is cloned; Clone then copies the original's brushes.
+        /// </summary>
+        public BarGraphDataGridViewColumn() : this(Color.Empty, Color.Empty) {
+        }
+
         public double MaxValue {
             get;
             set;
@@ -47,6 +53,7 @@ namespace LANLETRA.GDTControls.BarGraphDataGridView {
             result.MaxValue = MaxValue;
             result.MinValue = MinValue;
             result.BarBrush = (SolidBrush)BarBrush.Clone();
+            result.SelectedBarBrush = SelectedBarBrush;
             return result;
         }
     }
