@@ -1934,15 +1934,19 @@ namespace LANLETRA.GDTControls.TraceView
             public DataGridViewColumn dataGridViewColumn;
 
             /// <summary>
-            /// Sorts by ascending columnIndex. Equal indices are never reported as equal; the order
+            /// Sorts by ascending columnIndex. Equal indices are reported as equal; the order
             /// of ties is decided by the sort.
             /// </summary>
             public int CompareTo(object obj)
             {
                 ColumnInfo otherColumnInfo = obj as ColumnInfo;
-                if (otherColumnInfo.columnIndex >= columnIndex)
+                if (otherColumnInfo.columnIndex > columnIndex)
                 {
                     return -1;
+                }
+                else if (otherColumnInfo.columnIndex == columnIndex)
+                {
+                    return 0;
                 }
                 else
                 {
