@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace Client.API.DX12
@@ -42,8 +43,8 @@ namespace Client.API.DX12
                         result = matches.Groups["ReturnString"].Value;
 
                         // parse timestamp of APIEntry
-                        startTime = (long)(Double.Parse(matches.Groups["BeginCycle"].Value) * 1000000);
-                        endTime = (long)(Double.Parse(matches.Groups["EndCycle"].Value) * 1000000);
+                        startTime = (long)(Double.Parse(matches.Groups["BeginCycle"].Value, CultureInfo.InvariantCulture) * 1000000);
+                        endTime = (long)(Double.Parse(matches.Groups["EndCycle"].Value, CultureInfo.InvariantCulture) * 1000000);
 
                         // An empty optional SampleId group makes UInt64.Parse throw, and that
                         // exception is caught below.
