@@ -75,7 +75,7 @@ namespace Client.API.DX12
         /// Field order is queue handle, list type, list handle, Interface_Function(args) = result,
         /// begin cycle, end cycle, sample id.
         /// </summary>
-        public static Regex GPUResponseMatcherRegexDX12 = new Regex("(?'CommandQueue'[0-9A-F]*) (?'CommandListType'[0-9]*) (?'CommandList'[0-9a-fA-f]*) (?'InterfaceName'ID3D12[a-zA-Z]*)_(?'FuncName'[a-zA-Z]*)(?'Args'\\(.*\\)) = (?'ReturnString'[a-zA-Z_0-9]*) (?'BeginCycle'[0-9]*.?[0-9]*) (?'EndCycle'[0-9]*.?[0-9]*) (?'SampleId'[0-9]*)");
+        public static Regex GPUResponseMatcherRegexDX12 = new Regex("(?'CommandQueue'[0-9a-fA-F]*) (?'CommandListType'[0-9]*) (?'CommandList'[0-9a-fA-f]*) (?'InterfaceName'ID3D12[a-zA-Z]*)_(?'FuncName'[a-zA-Z]*)(?'Args'\\(.*\\)) = (?'ReturnString'[a-zA-Z_0-9]*) (?'BeginCycle'[0-9]*.?[0-9]*) (?'EndCycle'[0-9]*.?[0-9]*) (?'SampleId'[0-9]*)");
 
         /// <summary>
         /// Parses the raw call data and populates all the fields unique to DX12 GPU calls.
