@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace Client.API.Mantle
@@ -19,13 +20,12 @@ namespace Client.API.Mantle
         // use nullable for non-GPU calls
         private System.Nullable<UInt64> mCmdBufId;
         /// <summary>
-        /// Reading this while no value has been set throws InvalidOperationException from
-        /// Nullable.Value, because the getter does not check HasValue.
+        /// Reading this while no value has been set returns null.
         /// </summary>
         public new System.Nullable<UInt64> CmdBufId
         {
             set { mCmdBufId = value; }
-            get { return (new System.Nullable<UInt64>(mCmdBufId.Value)); }
+            get { return mCmdBufId; }
         }
 
         #endregion
@@ -52,8 +52,8 @@ namespace Client.API.Mantle
                     {
                         // Times in the line are read as seconds with a fraction and scaled to
                         // microseconds. For example, 1.5 becomes 1500000.
-                        StartTime = (long)(double.Parse(matches.Groups["StartTime"].Value) * 1000000);
-                        EndTime = (long)(double.Parse(matches.Groups["EndTime"].Value) * 1000000);
+                        StartTime = (long)(double.Parse(matches.Groups["StartTime"].Value, CultureInfo.InvariantCulture) * 1000000);
+                        EndTime = (long)(double.Parse(matches.Groups["EndTime"].Value, CultureInfo.InvariantCulture) * 1000000);
 
                         Group sampleIdMatches = matches.Groups["SampleId"];
                         if (sampleIdMatches.Success)
