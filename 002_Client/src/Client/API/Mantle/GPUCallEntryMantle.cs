@@ -79,9 +79,9 @@ namespace Client.API.Mantle
 
                     // PreBeginCycle, BeginCycle and EndCycle are in seconds. Each is scaled by
                     // 1000000, so 0.25 becomes 250000.
-                    preBeginTime = (long)(Double.Parse(matches.Groups["PreBeginCycle"].Value) * 1000000);
-                    startTime = (long)(Double.Parse(matches.Groups["BeginCycle"].Value) * 1000000);
-                    endTime = (long)(Double.Parse(matches.Groups["EndCycle"].Value) * 1000000);
+                    preBeginTime = (long)(Double.Parse(matches.Groups["PreBeginCycle"].Value, CultureInfo.InvariantCulture) * 1000000);
+                    startTime = (long)(Double.Parse(matches.Groups["BeginCycle"].Value, CultureInfo.InvariantCulture) * 1000000);
+                    endTime = (long)(Double.Parse(matches.Groups["EndCycle"].Value, CultureInfo.InvariantCulture) * 1000000);
 
                     interfaceName = "Mantle";
                     parameters = matches.Groups["Args"].Value.Replace("(", string.Empty).Replace(")", string.Empty);
