@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace Client.API.Mantle
@@ -60,7 +61,7 @@ namespace Client.API.Mantle
             {
 
                 Match m = mantleApiCallRegEx.Match(RawCall);
-                if (m.Groups.Count > 4)
+                if (m.Success)
                 {
                     interfaceName = m.Groups[1].ToString();
                     call = m.Groups[2].ToString();
@@ -72,10 +73,10 @@ namespace Client.API.Mantle
                     // StartTime and EndTime untouched.
                     if (false == mbIsGPUEntry)
                     {
-                        StartTime = (long)Double.Parse(m.Groups["StartTime"].Value);
-                        EndTime = (long)Double.Parse(m.Groups["EndTime"].Value);
+                        StartTime = (long)Double.Parse(m.Groups["StartTime"].Value, CultureInfo.InvariantCulture);
+                        EndTime = (long)Double.Parse(m.Groups["EndTime"].Value, CultureInfo.InvariantCulture);
                         Group sampleIdGrp = m.Groups["SampleId"];
-                        if (sampleIdGrp.Success)
+                        if (sampleIdGrp.Success && sampleIdGrp.Value.Length > 0)
                         {
                             ulong id = ulong.Parse(sampleIdGrp.Value);
                             // A sample id of 0 is ignored, and mSampleId keeps its previous value.
