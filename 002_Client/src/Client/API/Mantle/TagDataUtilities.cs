@@ -64,6 +64,11 @@ namespace Client.API.Mantle
                                 // a="1">red</color> the start is 13 and the content is "red".
                                 int contentStartIndex = markupString.IndexOf(">", 0) + 1;
                                 int contentEndIndex = markupString.IndexOf("<", contentStartIndex);
+                                // An opening tag without its own ">" is copied as plain text.
+                                if (contentEndIndex == -1)
+                                {
+                                    continue;
+                                }
                                 int contentLength = contentEndIndex - contentStartIndex;
                                 string content = inTagDataString.Substring(i + contentStartIndex, contentLength);
 
