@@ -799,9 +799,9 @@ namespace Client
                 bStatus = PopulateCallsFromText(LogResponseText, out errorMessage);
             }
 
-            // A timing failure returns false even if the call log succeeded. Otherwise the status
-            // is forced back to true, which hides a failure from PopulateCallsFromText.
-            if (timingUrl != string.Empty)
+            // A timing failure returns false even if the call log succeeded. The timing log is
+            // only fetched when the call log step did not fail.
+            if (bStatus && timingUrl != string.Empty)
             {
                 if (!GetTimingInfo(timingUrl, out errorMessage))
                 {
