@@ -72,7 +72,7 @@ namespace Client
                 // The entry is added only after Show, so an ActiveContentChanged raised during
                 // Show cannot match the new tab.
                 apiTraceTabInfo.Add(new APITraceTabInfo(content, tabContents, tabText));
-                curIndex++;
+                curIndex = apiTraceTabInfo.Count - 1;
             }
         }
 
