@@ -114,15 +114,15 @@ namespace Client
         }
 
         /// <summary>
-        /// Closes from the front until the list is empty; each Close raises FormClosed, whose
-        /// handler removes the viewer from the list, so the loop relies on that removal to make
-        /// progress.
+        /// Closes each viewer registered at the start once; a Close that raises FormClosed lets
+        /// its handler remove the viewer from the list, and a viewer whose close does not happen
+        /// stays registered.
         /// </summary>
         public void CloseAllFeatureViewers()
         {
-            while (this.featureViewers.Count > 0)
+            foreach (var viewer in this.featureViewers.ToArray())
             {
-                this.featureViewers[0].Close();
+                viewer.Close();
             }
         }
 
