@@ -539,6 +539,7 @@ namespace Client
                     // value that does not parse is ignored.
                     if (this.ExtraPersistData[i].Contains("Splitter1Dist=") && int.TryParse(this.ExtraPersistData[i].Replace("Splitter1Dist=", ""), out dist))
                     {
+                        splitContainer1.Layout -= new LayoutEventHandler(CodeViewer_Layout);
                         this.splitContainer1.SplitterDistance = dist;
                     }
                 }
