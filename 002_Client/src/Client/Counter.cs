@@ -139,7 +139,7 @@ namespace Client
             // before the first '#', tokens[1] becomes the category and tokens[2] the description.
             // Example: "#Memory#Bytes used" gives category "Memory" and description "Bytes used".
             // Text after a third '#' is dropped.
-            if (description.StartsWith("#"))
+            if (description.StartsWith("#") && description.IndexOf('#', 1) >= 0)
             {
                 string[] tokens = description.Split('#');
                 category = tokens[1];
