@@ -553,10 +553,10 @@ namespace Client {
                         description += "D: " + f.ToString() + " ";
                         vals.Add(f.ToString());
 
-                        // As above, only the low byte is refreshed, so the upper three bytes left
-                        // over from the depth float are part of this UInt32.
+                        // Only the low byte is refreshed, so only that byte is read as the
+                        // stencil.
                         rawIndex = Consume(returnBytes, 1, data, rawIndex);
-                        uint val = System.BitConverter.ToUInt32(returnBytes, 0);
+                        uint val = returnBytes[0];
                         description += "S: " + val.ToString() + " ";
                         vals.Add(val.ToString());
 
@@ -1677,7 +1677,7 @@ namespace Client {
                             depth = depth > 255.0f ? 255.0f : depth;
 
                             srcDataIndex = Consume(bytes, 1, data, srcDataIndex);
-                            float stencil = System.BitConverter.ToUInt32(bytes, 0);
+                            float stencil = bytes[0];
                             stencil += maskScale;
                             stencil *= scale;
                             stencil = stencil < 0 ? 0 : stencil;
@@ -1811,24 +1811,24 @@ namespace Client {
                         int srcIndex = 0;
 
                         for (int i = 0; i < pixelCount; ++i) {
-                            // Adding 127 in sbyte wraps around. For example, 0 gives 127, but 1
-                            // wraps to -128, which clamps to 0.
-                            float val = ((float)((sbyte)((sbyte)data[srcIndex + 2] + sbyte.MaxValue)) + bias) * scale;
+                            // Adding 127 in int shifts the signed byte up. For example, 0 gives
+                            // 127 and 1 gives 128.
+                            float val = ((float)((sbyte)data[srcIndex + 2] + sbyte.MaxValue) + bias) * scale;
                             val = val < 0 ? 0 : val;
                             val = val > 255.0f ? 255.0f : val;
                             byteData[byteDataIndex++] = (byte)val;
 
-                            val = ((float)((sbyte)((sbyte)data[srcIndex + 1] + sbyte.MaxValue)) + bias) * scale;
+                            val = ((float)((sbyte)data[srcIndex + 1] + sbyte.MaxValue) + bias) * scale;
                             val = val < 0 ? 0 : val;
                             val = val > 255.0f ? 255.0f : val;
                             byteData[byteDataIndex++] = (byte)val;
 
-                            val = ((float)((sbyte)((sbyte)data[srcIndex + 0] + sbyte.MaxValue)) + bias) * scale;
+                            val = ((float)((sbyte)data[srcIndex + 0] + sbyte.MaxValue) + bias) * scale;
                             val = val < 0 ? 0 : val;
                             val = val > 255.0f ? 255.0f : val;
                             byteData[byteDataIndex++] = (byte)val;
 
-                            val = ((float)((sbyte)((sbyte)data[srcIndex + 3] + sbyte.MaxValue)) + bias) * scale;
+                            val = ((float)((sbyte)data[srcIndex + 3] + sbyte.MaxValue) + bias) * scale;
                             val = val < 0 ? 0 : val;
                             val = val > 255.0f ? 255.0f : val;
                             byteData[byteDataIndex++] = (byte)val;
@@ -2427,10 +2427,10 @@ namespace Client {
 
                             srcIndex = Consume(bytes, 2, data, srcIndex);
                             Half half = Half.ToHalf(bytes, 0);
-                            // The half is multiplied by 255 before the bias, so the bias here is
-                            // in byte units, unlike the other float paths.
+                            // The half is multiplied by 255 before the bias, so the bias is
+                            // converted to byte units as well.
                             float val = (float)half * 255.0f;
-                            val += bias;
+                            val += bias * 255.0f;
                             val *= scale;
                             val = val < 0 ? 0 : val;
                             val = val > 255.0f ? 255.0f : val;
