@@ -163,10 +163,10 @@ namespace Client
                 dataStartIndex = mip.Set(rawData, dataStartIndex, width, height, bytesPerPixel);
                 mips.Add(mip);
 
-                // Unlike the volume path, sizes are not clamped to 1, so a non-square image can
-                // reach a size of 0 in a long mip chain.
-                width /= 2;
-                height /= 2;
+                // As in the volume path, sizes are clamped to 1, so a non-square image never
+                // reaches a size of 0 in a long mip chain.
+                width = Math.Max(1, width / 2);
+                height = Math.Max(1, height / 2);
             }
 
             return dataStartIndex;
