@@ -126,8 +126,8 @@ namespace Client
         }
 
         /// <summary>
-        /// -1 is rejected here, so the side-by-side branches after a CheckIndex call are not
-        /// reached with -1.
+        /// -1 is rejected here, so callers with side-by-side branches let -1 through before
+        /// calling CheckIndex.
         /// </summary>
         public bool CheckIndex(int arrayIndex)
         {
@@ -150,7 +150,7 @@ namespace Client
 
         public override bool GetBitmapBytes(DDSHeader ddsHeader, int mipLevel, int arrayIndex, float scale, float bias, out string strError, byte[] bitMapBytes, bool autoRange, bool flipY)
         {
-            if (!CheckIndex(arrayIndex))
+            if (arrayIndex != -1 && !CheckIndex(arrayIndex))
             {
                 strError = "Index out of range.";
                 return false;
@@ -205,7 +205,7 @@ namespace Client
 
         public override long GetBitmapDataLength(int mipLevel, int arrayIndex)
         {
-            if (!CheckIndex(arrayIndex))
+            if (arrayIndex != -1 && !CheckIndex(arrayIndex))
             {
                 return 0;
             }
@@ -219,7 +219,7 @@ namespace Client
 
         public override int GetRenderWidth(int mipLevel, int arrayIndex)
         {
-            if (!CheckIndex(arrayIndex))
+            if (arrayIndex != -1 && !CheckIndex(arrayIndex))
             {
                 return 0;
             }
@@ -233,7 +233,7 @@ namespace Client
 
         public override int GetRenderHeight(int mipLevel, int arrayIndex)
         {
-            if (!CheckIndex(arrayIndex))
+            if (arrayIndex != -1 && !CheckIndex(arrayIndex))
             {
                 return 0;
             }
