@@ -81,8 +81,10 @@ namespace Client
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                args.ErrorString = "Error: " + ex.Message;
+                args.TheDDS = null;
             }
 
             // pass the args back to the completeion work
