@@ -202,13 +202,25 @@ namespace Client
                                             {
                                                 tcpClient.EndConnect( cnt );
                                                 stm = tcpClient.GetStream();
-                                                byte[] bin = ASCIIEncoding.UTF8.GetBytes( "GET " + this.url.PathAndQuery + " HTTP/1.1\r\nHost: haha\r\n\r\n" );
+                                                byte[] bin = ASCIIEncoding.UTF8.GetBytes( "GET " + this.url.PathAndQuery + " HTTP/1.1\r\nHost: " + this.url.Authority + "\r\n\r\n" );
                                                 stm.BeginWrite( bin, 0, bin.Length,
                                                                 delegate( IAsyncResult res )
                                                                     {
-                                                                        stm.EndWrite( res );
-                                                                        status = STATUS.heading;
-                                                                        stm.BeginRead( downloadBuffer, downloadedBytes, downloadBuffer.Length, rb, this );
+                                                                        try
+                                                                        {
+                                                                            stm.EndWrite( res );
+                                                                            status = STATUS.heading;
+                                                                            stm.BeginRead( downloadBuffer, downloadedBytes, downloadBuffer.Length, rb, this );
+                                                                        }
+                                                                        catch( Exception wrEx )
+                                                                        {
+                                                                            exception = wrEx;
+                                                                            status = STATUS.exception;
+                                                                            if( progCB != null )
+                                                                            {
+                                                                                progCB( this );
+                                                                            }
+                                                                        }
                                                                     }, this );
                                             }
                                             catch( Exception tcpC )
