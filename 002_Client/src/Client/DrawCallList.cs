@@ -51,11 +51,12 @@ namespace Client
             {
                 includeGPUTime = value;
                 
-                // FrameChangeReset sets includeGPUTime back to true, so the assigned value holds
-                // only when the list was not yet valid.
+                // FrameChangeReset sets includeGPUTime back to true, so the assigned value is
+                // applied again after it.
                 if (drawCallListValid)
                 {
                     FrameChangeReset();
+                    includeGPUTime = value;
                 }
             }
         }
