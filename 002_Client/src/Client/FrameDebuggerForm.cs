@@ -1845,7 +1845,7 @@ namespace Client
 
                 // Example: "Drawcall 12 / 340 (GPUTime: 0.0421 ms): Shadow pass - DrawIndexed (36,
                 // 0, 0)". The marker part is left out when the call has no PerfMarker hash.
-                drawCallLabel.Text = String.Format("Drawcall {0} / {1} (GPUTime: {2} ms): " + perfMarkerText + "{3} ({4})", drawCallSlider.Value, drawCallSlider.Maximum, drawCallSlider.SelectedBarValue.ToString("N4"), dcInfo.Call, dcInfo.Parameters);
+                drawCallLabel.Text = String.Format("Drawcall {0} / {1} (GPUTime: {2} ms): {5}{3} ({4})", drawCallSlider.Value, drawCallSlider.Maximum, drawCallSlider.SelectedBarValue.ToString("N4"), dcInfo.Call, dcInfo.Parameters, perfMarkerText);
             }
             else
             {
@@ -2461,7 +2461,10 @@ namespace Client
 
         public void FrameDebuggerForm_FormClosing(Object sender, FormClosingEventArgs e)
         {
-            SaveStageLayout(graphicalStageControl.SelectedButton.Text);
+            if (graphicalStageControl.SelectedButton != null)
+            {
+                SaveStageLayout(graphicalStageControl.SelectedButton.Text);
+            }
         }
 
         private void StageContextMenuStrip_Opening(object sender, CancelEventArgs e)
@@ -3623,7 +3626,7 @@ namespace Client
                 // append NoHashData at end.
                 strCmd += strNoHash;
                 List<List<double>> result = DoGPUTimeProfileRange(strCmd, out errorMessage, null);
-                if (result != null)
+                if (result != null && result.Count > 0)
                 {
                     for (int i = 0; i < perfMarkerStartEndList.Count; ++i)
                     {
