@@ -495,9 +495,10 @@ namespace Client
             {
                 outChunkColors = null;
 
+                var middleTime = Math.Min(MiddleTime, EndTime);
                 var totalWidth = EndTime - StartTime;
-                var topBarWidth = MiddleTime - StartTime;
-                var botBarWidth = EndTime - MiddleTime;
+                var topBarWidth = middleTime - StartTime;
+                var botBarWidth = EndTime - middleTime;
                 var topBarPercentage = (float)topBarWidth / (float)totalWidth;
                 var botBarPercentage = (float)botBarWidth / (float)totalWidth;
 
@@ -568,9 +569,10 @@ namespace Client
             {
                 outChunkColors = null;
 
+                var middleTime = Math.Min(MiddleTime, EndTime);
                 var totalWidth = EndTime - StartTime;
-                var topBarWidth = MiddleTime - StartTime;
-                var botBarWidth = EndTime - MiddleTime;
+                var topBarWidth = middleTime - StartTime;
+                var botBarWidth = EndTime - middleTime;
                 var topBarPercentage = (float)topBarWidth / (float)totalWidth;
                 var botBarPercentage = (float)botBarWidth / (float)totalWidth;
 
