@@ -222,10 +222,11 @@ namespace Client
             XmlNode dataRow = profileDataNode[0];
 
             profileDataRow.Clear();
+            profilerDataHeaders.Clear();
 
             // valid stays false for the whole loop, so a header is added for every child node on
-            // each call. profilerDataHeaders is not cleared beforehand, so a second load on the
-            // same object fails the count check below unless Clear was called first.
+            // each call. profilerDataHeaders is cleared beforehand, so each load rebuilds the
+            // headers from its own first row.
             foreach (XmlNode dataNode in dataRow.ChildNodes)
             {
                 //Set headers based on XML Tags, for first frame only
