@@ -14,16 +14,18 @@ namespace Client
 
         public ServerFeature PlaceholderClientViewerFeature { get; private set; }
 
-        private bool mIsPictureFeature;
+        private readonly System.Collections.Generic.List<ServerFeature> mPictureFeatures = new System.Collections.Generic.List<ServerFeature>();
 
         /// <summary>
-        /// A single flag is shared by every child: each call overwrites it, so the last isPicture
-        /// passed decides the answer for all features.
+        /// Each feature added as a picture is recorded, so the answer depends on the feature asked about.
         /// </summary>
         public void AddFeature(ServerFeature feature, bool isPicture)
         {
             this.ChildFeatures.Add(feature);
-            this.mIsPictureFeature = isPicture;
+            if (isPicture)
+            {
+                this.mPictureFeatures.Add(feature);
+            }
         }
 
         /// <summary>
@@ -36,7 +38,7 @@ namespace Client
 
         public bool IsPictureFeature(ServerFeature feature)
         {
-            return this.mIsPictureFeature;
+            return this.mPictureFeatures.Contains(feature);
         }
 
         /// <summary>
@@ -45,6 +47,7 @@ namespace Client
         public void Clear()
         {
             this.ChildFeatures.Clear();
+            this.mPictureFeatures.Clear();
         }
 
         private void AddPlaceholderClientViewerServerFeature()
