@@ -128,6 +128,7 @@ namespace Client
         {
             Nodes.Clear();
             treeNodeMap.Clear();
+            NumSelected = 0;
         }
 
         private void PropagateDown(TreeNode node, int checkStateImageIndex)
