@@ -41,14 +41,14 @@ namespace Client
             if (Title.Contains("Active Textures"))
             {
                 // Later matches overwrite earlier ones, so check order matters: a title naming
-                // several stages ends up with the last stage that matches, and "CS" wins over all
-                // others.
+                // several stages ends up with the last stage that matches, and "CS" (outside of
+                // "TCS") wins over all others.
                 if (Title.Contains("VS")) ritType = ResourceImageType.VS_Active;
                 if (Title.Contains("HS") || Title.Contains("TCS")) ritType = ResourceImageType.HS_Active;
                 if (Title.Contains("DS") || Title.Contains("TES")) ritType = ResourceImageType.DS_Active;
                 if (Title.Contains("GS")) ritType = ResourceImageType.GS_Active;
                 if (Title.Contains("PS") || Title.Contains("FS")) ritType = ResourceImageType.PS_Active;
-                if (Title.Contains("CS")) ritType = ResourceImageType.CS_Active;
+                if (Title.Contains("CS") && !Title.Contains("TCS")) ritType = ResourceImageType.CS_Active;
                 // If no stage token matches, ritType keeps whatever value it held from an earlier
                 // call rather than being reset to RIT_None.
                 return ritType;
