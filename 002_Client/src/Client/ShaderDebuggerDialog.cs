@@ -2151,13 +2151,21 @@ namespace Client
         //! This function turns off arrow key captures in the main window when the mouse enters main form
         private void CodeBrowser_MouseEnter(object sender, EventArgs e)
         {
-            (ParentWindow as FrameDebuggerForm).CaptureArrowKeys = false;
+            FrameDebuggerForm form = ParentWindow as FrameDebuggerForm;
+            if (form != null)
+            {
+                form.CaptureArrowKeys = false;
+            }
         }
 
         //! This function turns on arrow key captures in the main window when the mouse exits main form
         private void CodeBrowser_MouseLeave(object sender, EventArgs e)
         {
-            (ParentWindow as FrameDebuggerForm).CaptureArrowKeys = true;
+            FrameDebuggerForm form = ParentWindow as FrameDebuggerForm;
+            if (form != null)
+            {
+                form.CaptureArrowKeys = true;
+            }
         }
 
         //! This function triggers the client to display the compiler option dialog.
