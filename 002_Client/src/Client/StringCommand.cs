@@ -63,6 +63,7 @@ namespace Client
             catch (Exception except)
             {
                 string s = except.Message;
+                return false;
             }
             return true;
         }
@@ -115,6 +116,8 @@ namespace Client
 			        {
 			
 			            MessageBox.Show( null, we.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand );
+			            Result = false;
+			            return Result;
 			        }
                     return true;
                 }
