@@ -123,6 +123,23 @@ namespace Client
         /// </summary>
         private bool BeginVisualization(byte[] traceData)
         {
+            // A new trace replaces the previous controls and the views recorded for them.
+            if (visualizer != null)
+            {
+                this.visualizer.StatusChanged -= new ThreadTraceVisualizer.StatusChangedHandler(Visualizer_StatusChanged);
+                this.visualizer.DisplayOptionsChanged -= new ThreadTraceVisualizer.OnDisplayOptionsChanged(visualizer_DisplayOptionsChanged);
+                this.visualizer.TimelineItemDoubleClicked -= new ThreadTraceVisualizer.OnTimelineItemDoubleClicked(Visualizer_TimelineItemDoubleClicked);
+                this.Controls.Remove(this.visualizer);
+                this.visualizer.Dispose();
+            }
+            if (backButton != null)
+            {
+                this.backButton.Click -= new System.EventHandler(this.BackButton_Click);
+                this.Controls.Remove(this.backButton);
+                this.backButton.Dispose();
+            }
+            visualizationStack.Clear();
+
             visualizerBuilder = new TTVBuilder(traceData, 3);
             visualizer = visualizerBuilder.Visualizer;
 
