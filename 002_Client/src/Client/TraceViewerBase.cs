@@ -448,14 +448,14 @@ namespace Client
                 }
 
                 // Remove the comment sign in the first line
-                firstLine = firstLine.Replace("//API:", string.Empty);
+                firstLine = (firstLine ?? string.Empty).Replace("//API:", string.Empty);
             }
             catch (IOException e)
             {
                 errorMessage = string.Format("Failed to load trace file '{0}': {1}", filename, e.Message);
-                // After an I/O failure the method goes on, so the file type is still checked and
-                // an empty trace text may be loaded.
+                // After an I/O failure the method stops here and keeps the I/O error message.
                 bLoadSuccesful = false;
+                return bLoadSuccesful;
             }
 
             // If fileInfo.Name was not found (GRD v1.3 files), try to guess it from the filename
