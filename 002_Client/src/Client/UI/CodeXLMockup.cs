@@ -68,6 +68,7 @@ namespace Client.UI
             localTimer.Interval = 1000;
             localTimer.Tick += new System.EventHandler(this.TimerPing);
             localTimer.Start();
+            this.FormClosed += (s, e) => localTimer.Stop();
 
             // Overrides the designer value of true for both previews.
             FrameBufferImage.PictureInPicture = false;
@@ -358,6 +359,10 @@ namespace Client.UI
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && (localTimer != null))
+            {
+                localTimer.Dispose();
             }
             base.Dispose(disposing);
         }
