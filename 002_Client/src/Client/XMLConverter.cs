@@ -734,9 +734,12 @@ namespace Client
                 {
                     data = data + GenerateSpaces(i) + cnode.Name;
 
-                    foreach (XmlAttribute attr in cnode.Attributes)
+                    if (cnode.Attributes != null)
                     {
-                        data = data + " " + attr.Name + ": " + attr.Value;
+                        foreach (XmlAttribute attr in cnode.Attributes)
+                        {
+                            data = data + " " + attr.Name + ": " + attr.Value;
+                        }
                     }
 
                     data = data + "\n";
@@ -789,9 +792,12 @@ namespace Client
                 {
                     data = data + GenerateSpaces(i) + cnode.Name;
 
-                    foreach (XmlAttribute attr in cnode.Attributes)
+                    if (cnode.Attributes != null)
                     {
-                        data = data + " " + attr.Name + ": " + attr.Value;
+                        foreach (XmlAttribute attr in cnode.Attributes)
+                        {
+                            data = data + " " + attr.Name + ": " + attr.Value;
+                        }
                     }
 
                     data = data + "\n";
