@@ -762,13 +762,8 @@ namespace TimeLineControlSpace
                     while (true)
                     {
                         i++;
-                        if (i >= level.Count)
-                        {
-                            // done
-                            return;
-                        }
-
-                        float x2 = (float)MapF(r.X, r.X + r.Width, t1, t2, level[i].StartTime);
+                        // Past the end of the level the run is drawn as one that ends before a gap.
+                        float x2 = (i < level.Count) ? (float)MapF(r.X, r.X + r.Width, t1, t2, level[i].StartTime) : float.MaxValue;
                         // see if they are "collidng"
                         if (((x2 - x1) > 1) ||
                             ((level[i].children != null && level[i].children.Count > 0)))
