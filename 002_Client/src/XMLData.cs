@@ -247,9 +247,9 @@ public class XMLParse
         XmlNode thisNode = parentNode.SelectSingleNode(name);
         if (thisNode != null)
         {
-            // Parsing uses the current culture, so a decimal point in the XML may be misread on
+            // Parsing uses the invariant culture, so a decimal point in the XML is read the same on
             // systems that use a comma.
-            return (Convert.ToSingle(thisNode.InnerText));
+            return (Convert.ToSingle(thisNode.InnerText, System.Globalization.CultureInfo.InvariantCulture));
         }
         return (0);
     }
@@ -259,7 +259,7 @@ public class XMLParse
         XmlNode thisNode = parentNode.SelectSingleNode(name);
         if (thisNode != null)
         {
-            return (Convert.ToDouble(thisNode.InnerText));
+            return (Convert.ToDouble(thisNode.InnerText, System.Globalization.CultureInfo.InvariantCulture));
         }
         return (0);
     }
