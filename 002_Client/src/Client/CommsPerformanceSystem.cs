@@ -141,7 +141,7 @@ namespace Client
                 {
                     String strUrl = urlNode.InnerText;
                     XmlNode roundTripNode = node.SelectSingleNode("ServerRoundTripTime");
-                    CommandTiming foundTiming = SetServerRoundTrip(strUrl, Convert.ToDouble(roundTripNode.InnerText));
+                    CommandTiming foundTiming = SetServerRoundTrip(strUrl, Convert.ToDouble(roundTripNode.InnerText, System.Globalization.CultureInfo.InvariantCulture));
 
                     // If we have a timing for this url
                     if (foundTiming != null)
@@ -161,7 +161,7 @@ namespace Client
                         XmlNode sharedTransferNode = node.SelectSingleNode("SharedMemoryTransferTime");
                         if (sharedTransferNode != null)
                         {
-                            foundTiming.m_fSharedMemoryTransferTime = Convert.ToDouble(sharedTransferNode.InnerText);
+                            foundTiming.m_fSharedMemoryTransferTime = Convert.ToDouble(sharedTransferNode.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                         }
 
                         //Get and set the response size.

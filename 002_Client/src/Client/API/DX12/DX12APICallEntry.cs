@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace Client.API.DX12
@@ -33,8 +34,8 @@ namespace Client.API.DX12
                         result = m.Groups["ReturnString"].Value;
                         // Cycle values may carry a fraction and are truncated toward zero, so
                         // "1234.9" becomes 1234.
-                        startTime = (long)Double.Parse(m.Groups["BeginCycle"].Value);
-                        endTime = (long)Double.Parse(m.Groups["EndCycle"].Value);
+                        startTime = (long)Double.Parse(m.Groups["BeginCycle"].Value, CultureInfo.InvariantCulture);
+                        endTime = (long)Double.Parse(m.Groups["EndCycle"].Value, CultureInfo.InvariantCulture);
                         SampleId = ulong.Parse(m.Groups["SampleId"].Value);
                     }
                     catch (Exception ex)
