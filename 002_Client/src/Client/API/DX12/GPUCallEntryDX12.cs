@@ -28,7 +28,7 @@ namespace Client.API.DX12
         /// The APIGroup and FunctionID groups are matched but never read. BeginCycle and EndCycle
         /// are not read either, so the times come only from the constructor.
         /// </summary>
-        public static Regex GPUResponseMatcherRegexDX12 = new Regex(@"(?'CommandQueue'0x[0-9A-F]*) (?'CommandListType'[0-9]*) (?'CommandList'0x[0-9a-fA-f]*) (?'APIGroup'[0-9]*) (?'FunctionID'[0-9]*) (?'InterfaceName'ID3D12[a-zA-Z]*)_(?'FuncName'[a-zA-Z]*)(?'Args'\(.*\)) = (?'ReturnString'[a-zA-Z_0-9]*) (?'BeginCycle'[0-9]*.?[0-9]*) (?'EndCycle'[0-9]*.?[0-9]*) (?'SampleId'[0-9]*)");
+        public static Regex GPUResponseMatcherRegexDX12 = new Regex(@"(?'CommandQueue'0x[0-9a-fA-F]*) (?'CommandListType'[0-9]*) (?'CommandList'0x[0-9a-fA-f]*) (?'APIGroup'[0-9]*) (?'FunctionID'[0-9]*) (?'InterfaceName'ID3D12[a-zA-Z]*)_(?'FuncName'[a-zA-Z]*)(?'Args'\(.*\)) = (?'ReturnString'[a-zA-Z_0-9]*) (?'BeginCycle'[0-9]*.?[0-9]*) (?'EndCycle'[0-9]*.?[0-9]*) (?'SampleId'[0-9]*)");
 
         private long mCommandListHandle;
         private DX12CommandListType mCommandListType;
