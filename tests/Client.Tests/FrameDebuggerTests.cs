@@ -100,6 +100,11 @@ namespace Client.Tests
             DDS array = Read(MakeDds(2, 2, 0, 2, 3, false));
             Assert.Equal(new[] { "2", "1", "7", "255" }, Value(array, 0, 0, 1, 2));
             Assert.Equal(Color.FromArgb(255, 1, 0, 7), array.GetBitmap(1, 0, 1, 0, string.Empty, false, false).GetPixel(1, 1));
+            // Slices of 4x1 with mips 4x1, 2x1 and 1x1: no mip is empty, so each slice starts after the last.
+            Assert.Equal(new[] { "2", "2", "7", "255" }, Value(Read(MakeDds(4, 1, 0, 3, 3, false)), 0, 0, 2, 2));
+
+            // Signed bytes are drawn shifted up by 127: blue 7 becomes 134, alpha -1 becomes 126.
+            Assert.Equal(Color.FromArgb(126, 127, 127, 134), Read(MakeDds(1, 1, 0, 1, 1, false, 31)).GetBitmap(0, 0, 1, 0, string.Empty, false, false).GetPixel(0, 0));
 
             // Volume 2x2x2: mip 0 has two depth layers, mip 1 one.
             DDS volume = Read(MakeDds(2, 2, 2, 2, 1, false));

@@ -83,10 +83,20 @@ namespace Client.Tests
         [Fact]
         public void ApiLogParsesEachApisLinesAndSavedTimingLog() => UiThread.Run(() =>
         {
-            // DX12: header mode, the thread from the header, times in ms kept as ns, the sample id.
-            var draw = Calls(APITraceData.Instance, "DX12", DX12ApiLog)[4660][1];
-            Assert.Equal(new object[] { "ID3D12GraphicsCommandList", "DrawInstanced", "3, 1, 0, 0", 27000L, 27400L, (ulong?)3 },
-                         new object[] { draw.InterfaceName, draw.Call, draw.Parameters, draw.StartTime, draw.EndTime, ((APITraceData.APICallEntry)draw).SampleId });
+            // DX12: header mode, the thread from the header, times in ms kept as ns, the sample id;
+            // the dotted times read the same on a machine whose decimal separator is a comma.
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var draw = Calls(APITraceData.Instance, "DX12", DX12ApiLog)[4660][1];
+                Assert.Equal(new object[] { "ID3D12GraphicsCommandList", "DrawInstanced", "3, 1, 0, 0", 27000L, 27400L, (ulong?)3 },
+                             new object[] { draw.InterfaceName, draw.Call, draw.Parameters, draw.StartTime, draw.EndTime, ((APITraceData.APICallEntry)draw).SampleId });
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
 
             // DX11: a thread id on each line, the times from the timing log that a saved trace
             // keeps after //TimingInfo; a file without it is refused.
