@@ -1,4 +1,4 @@
-// Stand-in server, issue 5 (the frame debugger): breakpoint, stats, draw-call lists, the pipeline features of
+// Stand-in server, the frame debugger: breakpoint, stats, draw-call lists, the pipeline features of
 // the feature tree (index and vertex buffers, shader text and constants, shader insert/restore, bytecode, render
 // states, samplers, shader linkage, textures and render targets as DDS and PNG with their descriptions), the resource
 // image list, the shader debugger (start, step, registers, state, buffers, stop), the HUD switches and the texture

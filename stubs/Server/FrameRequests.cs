@@ -1,4 +1,4 @@
-// Stand-in server, issue 4 (the program's frame): the process list, the server log, shutdown, time control
+// Stand-in server, the program's frame: the process list, the server log, shutdown, time control
 // (/TC, /TC/Settings.xml, /StepFrame), frame capture (/FC..., the streamed FC/Capture?Stream=0) and the feature
 // tree /CommandTree.xml, all answered from the made-up Game.
 using System;

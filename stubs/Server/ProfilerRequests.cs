@@ -1,4 +1,4 @@
-// Stand-in server, issue 6 (the profiler): /FP/CounterInfo.xml, CounterSelect.txt, Profiler.xml (also streamed),
+// Stand-in server, the profiler: /FP/CounterInfo.xml, CounterSelect.txt, Profiler.xml (also streamed),
 // DrawcallProfiler.xml, ProfileRange.xml, Incremental.xml, Monitor.xml, DrawFilter.xml and TT/ThreadTrace.pef.
 // The counters are computed from the made-up frame's draw calls (vertices, pixels covered and drawn, shader
 // instructions, texture samples) with a little run-to-run noise; counter 0 is GPUTime.

@@ -1,4 +1,4 @@
-// Stand-in server, issue 7 (the traces): the API call log /LOG/Log.txt and its timing /LOG/TimingLog.txt (and the
+// Stand-in server, the traces: the API call log /LOG/Log.txt and its timing /LOG/TimingLog.txt (and the
 // captured frame's pair /FC/capturelog.txt, /FC/timinglog.txt), the GPU trace /LOG/GPUTrace.txt, the linked and
 // auto-captured traces /LOG/LinkedTrace.txt and /LOG/AutoTrace.txt, /LOG/NumSequentialPresents, the DX12 and Mantle
 // object database /OD/Objects.xml and /OD/Object.xml, and the demo capture dialog's requests (frame info, frame-buffer
