@@ -261,7 +261,7 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void Job1_OpensOnThePausedFrameWithItsDrawCallsMarkersStagesAndDefaultLayout() => UiThread.Run(() =>
+        public void OpensOnThePausedFrameWithItsDrawCallsMarkersStagesAndDefaultLayout() => UiThread.Run(() =>
         {
             Assert.Equal(server.Game.DrawCalls.Count, fd.DrawCallCount());
             SliderBarGraph slider = Get<SliderBarGraph>(fd, "drawCallSlider");
@@ -284,7 +284,7 @@ namespace Client.Tests
         });
 
         [Fact]
-        public void Job2_SliderArrowKeysAndJogWheelStepTheDrawCallsAndTheViewersFollow() => UiThread.Run(() =>
+        public void SliderArrowKeysAndJogWheelStepTheDrawCallsAndTheViewersFollow() => UiThread.Run(() =>
         {
             // The code viewer takes the arrow keys while the mouse is over it.
             Cursor.Position = Get<SliderBarGraph>(fd, "drawCallSlider").PointToScreen(Point.Empty);
@@ -326,7 +326,7 @@ namespace Client.Tests
         });
 
         [Fact]
-        public void Job3_PerfMarkerGPUTimesAndNamedProfilesOfADrawCallAndAMarker() => UiThread.Run(() =>
+        public void PerfMarkerGPUTimesAndNamedProfilesOfADrawCallAndAMarker() => UiThread.Run(() =>
         {
             // The GPU times leave the profiler's counter selection as it was.
             string error;
@@ -358,7 +358,7 @@ namespace Client.Tests
         });
 
         [Fact]
-        public void Job4_StageLayoutsSaveRevertDefaultCloneRenameExportImport() => UiThread.Run(() =>
+        public void StageLayoutsSaveRevertDefaultCloneRenameExportImport() => UiThread.Run(() =>
         {
             // Edit gives the panes the theme's tab strips and captions, with close buttons; Cancel locks them again.
             WithDialogs(() => Call(fd, "EditMenuItem_Click", null, EventArgs.Empty));
@@ -413,7 +413,7 @@ namespace Client.Tests
         });
 
         [Fact]
-        public void Job5_ViewersFromThePipelineTreeResourceThumbnailsAndADdsTexture() => UiThread.Run(() =>
+        public void ViewersFromThePipelineTreeResourceThumbnailsAndADdsTexture() => UiThread.Run(() =>
         {
             List<ServerFeature> features = new List<ServerFeature>();
             Action<TreeNodeCollection> walk = null;
@@ -456,7 +456,7 @@ namespace Client.Tests
         });
 
         [Fact]
-        public void Job6_ShaderCodeEditRecompileAndTheShaderDebugger() => UiThread.Run(() =>
+        public void ShaderCodeEditRecompileAndTheShaderDebugger() => UiThread.Run(() =>
         {
             // Draw call 3 runs a pixel shader.
             WithDialogs(() =>
@@ -538,7 +538,7 @@ namespace Client.Tests
         });
 
         [Fact]
-        public void Job7_IndexAndVertexBuffersApiHighlightingAndHudSwitches() => UiThread.Run(() =>
+        public void IndexAndVertexBuffersApiHighlightingAndHudSwitches() => UiThread.Run(() =>
         {
             ClickStage("IA");
             IndexAndVertexBufferWindow buffers = Dock().Contents.OfType<IndexAndVertexBufferWindow>().Single();
@@ -560,7 +560,7 @@ namespace Client.Tests
         });
 
         [Fact]
-        public void Job8_FrameCaptureOptionsCaptureReleaseAndTheCommsPerformanceList() => UiThread.Run(() =>
+        public void FrameCaptureOptionsCaptureReleaseAndTheCommsPerformanceList() => UiThread.Run(() =>
         {
             // The index and vertex buffer window times its request; the comms window lists it, and
             // once each the other requests, such as the shader viewer's background fetch.
@@ -597,7 +597,7 @@ namespace Client.Tests
         });
 
         [Fact]
-        public void Job9_DX12DrawCallRowsWithGPUTimesAndTheResourcesOfANewLayout() => UiThread.Run(() =>
+        public void DX12DrawCallRowsWithGPUTimesAndTheResourcesOfANewLayout() => UiThread.Run(() =>
         {
             Shut();
             Open("DX12");
