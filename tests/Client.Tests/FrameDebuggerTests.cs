@@ -100,6 +100,11 @@ namespace Client.Tests
             DDS array = Read(MakeDds(2, 2, 0, 2, 3, false));
             Assert.Equal(new[] { "2", "1", "7", "255" }, Value(array, 0, 0, 1, 2));
             Assert.Equal(Color.FromArgb(255, 1, 0, 7), array.GetBitmap(1, 0, 1, 0, string.Empty, false, false).GetPixel(1, 1));
+            // Slices of 4x1 with mips 4x1, 2x1 and 1x1: no mip is empty, so each slice starts after the last.
+            Assert.Equal(new[] { "2", "2", "7", "255" }, Value(Read(MakeDds(4, 1, 0, 3, 3, false)), 0, 0, 2, 2));
+
+            // Signed bytes are drawn shifted up by 127: blue 7 becomes 134, alpha -1 becomes 126.
+            Assert.Equal(Color.FromArgb(126, 127, 127, 134), Read(MakeDds(1, 1, 0, 1, 1, false, 31)).GetBitmap(0, 0, 1, 0, string.Empty, false, false).GetPixel(0, 0));
 
             // Volume 2x2x2: mip 0 has two depth layers, mip 1 one.
             DDS volume = Read(MakeDds(2, 2, 2, 2, 1, false));
@@ -256,7 +261,7 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void Job1_OpensOnThePausedFrameWithItsDrawCallsMarkersStagesAndDefaultLayout() => UiThread.Run(() =>
+        public void OpensOnThePausedFrameWithItsDrawCallsMarkersStagesAndDefaultLayout() => UiThread.Run(() =>
         {
             Assert.Equal(server.Game.DrawCalls.Count, fd.DrawCallCount());
             SliderBarGraph slider = Get<SliderBarGraph>(fd, "drawCallSlider");
@@ -279,7 +284,7 @@ namespace Client.Tests
         });
 
         [Fact]
-        public void Job2_SliderArrowKeysAndJogWheelStepTheDrawCallsAndTheViewersFollow() => UiThread.Run(() =>
+        public void SliderArrowKeysAndJogWheelStepTheDrawCallsAndTheViewersFollow() => UiThread.Run(() =>
         {
             // The code viewer takes the arrow keys while the mouse is over it.
             Cursor.Position = Get<SliderBarGraph>(fd, "drawCallSlider").PointToScreen(Point.Empty);
@@ -321,7 +326,7 @@ namespace Client.Tests
         });
 
         [Fact]
-        public void Job3_PerfMarkerGPUTimesAndNamedProfilesOfADrawCallAndAMarker() => UiThread.Run(() =>
+        public void PerfMarkerGPUTimesAndNamedProfilesOfADrawCallAndAMarker() => UiThread.Run(() =>
         {
             // The GPU times leave the profiler's counter selection as it was.
             string error;
@@ -353,7 +358,7 @@ namespace Client.Tests
         });
 
         [Fact]
-        public void Job4_StageLayoutsSaveRevertDefaultCloneRenameExportImport() => UiThread.Run(() =>
+        public void StageLayoutsSaveRevertDefaultCloneRenameExportImport() => UiThread.Run(() =>
         {
             // Edit gives the panes the theme's tab strips and captions, with close buttons; Cancel locks them again.
             WithDialogs(() => Call(fd, "EditMenuItem_Click", null, EventArgs.Empty));
@@ -408,7 +413,7 @@ namespace Client.Tests
         });
 
         [Fact]
-        public void Job5_ViewersFromThePipelineTreeResourceThumbnailsAndADdsTexture() => UiThread.Run(() =>
+        public void ViewersFromThePipelineTreeResourceThumbnailsAndADdsTexture() => UiThread.Run(() =>
         {
             List<ServerFeature> features = new List<ServerFeature>();
             Action<TreeNodeCollection> walk = null;
@@ -451,7 +456,7 @@ namespace Client.Tests
         });
 
         [Fact]
-        public void Job6_ShaderCodeEditRecompileAndTheShaderDebugger() => UiThread.Run(() =>
+        public void ShaderCodeEditRecompileAndTheShaderDebugger() => UiThread.Run(() =>
         {
             // Draw call 3 runs a pixel shader.
             WithDialogs(() =>
@@ -533,7 +538,7 @@ namespace Client.Tests
         });
 
         [Fact]
-        public void Job7_IndexAndVertexBuffersApiHighlightingAndHudSwitches() => UiThread.Run(() =>
+        public void IndexAndVertexBuffersApiHighlightingAndHudSwitches() => UiThread.Run(() =>
         {
             ClickStage("IA");
             IndexAndVertexBufferWindow buffers = Dock().Contents.OfType<IndexAndVertexBufferWindow>().Single();
@@ -555,7 +560,7 @@ namespace Client.Tests
         });
 
         [Fact]
-        public void Job8_FrameCaptureOptionsCaptureReleaseAndTheCommsPerformanceList() => UiThread.Run(() =>
+        public void FrameCaptureOptionsCaptureReleaseAndTheCommsPerformanceList() => UiThread.Run(() =>
         {
             // The index and vertex buffer window times its request; the comms window lists it, and
             // once each the other requests, such as the shader viewer's background fetch.
@@ -592,7 +597,7 @@ namespace Client.Tests
         });
 
         [Fact]
-        public void Job9_DX12DrawCallRowsWithGPUTimesAndTheResourcesOfANewLayout() => UiThread.Run(() =>
+        public void DX12DrawCallRowsWithGPUTimesAndTheResourcesOfANewLayout() => UiThread.Run(() =>
         {
             Shut();
             Open("DX12");
