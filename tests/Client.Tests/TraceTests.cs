@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Client.API.DX12;
 using Client.API.Mantle;
@@ -85,8 +86,8 @@ namespace Client.Tests
         {
             // DX12: header mode, the thread from the header, times in ms kept as ns, the sample id;
             // the dotted times read the same on a machine whose decimal separator is a comma.
-            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             try
             {
                 var draw = Calls(APITraceData.Instance, "DX12", DX12ApiLog)[4660][1];
@@ -95,7 +96,7 @@ namespace Client.Tests
             }
             finally
             {
-                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                CultureInfo.CurrentCulture = culture;
             }
 
             // DX11: a thread id on each line, the times from the timing log that a saved trace

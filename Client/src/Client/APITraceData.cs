@@ -807,7 +807,6 @@ namespace Client
                 {
                     return false;
                 }
-                bStatus = true;
             }
             MainForm.Instance.BringToForeground();
             return bStatus;

@@ -1,5 +1,7 @@
 namespace Client
 {
+    using System.Collections.Generic;
+
     public class PropertiesServerFeature : ServerFeature
     {
         public const string PROPERTIESCLIENTNOURL = "properties_view_client_NO_URL";
@@ -14,7 +16,7 @@ namespace Client
 
         public ServerFeature PlaceholderClientViewerFeature { get; private set; }
 
-        private readonly System.Collections.Generic.List<ServerFeature> mPictureFeatures = new System.Collections.Generic.List<ServerFeature>();
+        private readonly List<ServerFeature> mPictureFeatures = new List<ServerFeature>();
 
         /// <summary>
         /// Each feature added as a picture is recorded, so the answer depends on the feature asked about.

@@ -123,20 +123,12 @@ namespace Client
         /// </summary>
         private bool BeginVisualization(byte[] traceData)
         {
-            // A new trace replaces the previous controls and the views recorded for them.
+            // A new trace replaces the previous controls (disposing one takes it out of the
+            // window) and the views recorded for them.
             if (visualizer != null)
             {
-                this.visualizer.StatusChanged -= new ThreadTraceVisualizer.StatusChangedHandler(Visualizer_StatusChanged);
-                this.visualizer.DisplayOptionsChanged -= new ThreadTraceVisualizer.OnDisplayOptionsChanged(visualizer_DisplayOptionsChanged);
-                this.visualizer.TimelineItemDoubleClicked -= new ThreadTraceVisualizer.OnTimelineItemDoubleClicked(Visualizer_TimelineItemDoubleClicked);
-                this.Controls.Remove(this.visualizer);
-                this.visualizer.Dispose();
-            }
-            if (backButton != null)
-            {
-                this.backButton.Click -= new System.EventHandler(this.BackButton_Click);
-                this.Controls.Remove(this.backButton);
-                this.backButton.Dispose();
+                visualizer.Dispose();
+                backButton.Dispose();
             }
             visualizationStack.Clear();
 

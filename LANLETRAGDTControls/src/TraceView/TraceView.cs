@@ -1940,18 +1940,7 @@ namespace LANLETRA.GDTControls.TraceView
             public int CompareTo(object obj)
             {
                 ColumnInfo otherColumnInfo = obj as ColumnInfo;
-                if (otherColumnInfo.columnIndex > columnIndex)
-                {
-                    return -1;
-                }
-                else if (otherColumnInfo.columnIndex == columnIndex)
-                {
-                    return 0;
-                }
-                else
-                {
-                    return 1;
-                }
+                return columnIndex.CompareTo(otherColumnInfo.columnIndex);
             }
         }
 
