@@ -177,6 +177,8 @@ namespace Client
             
             //Column and dialog UI Restoration
             splitContainer1.Layout += new LayoutEventHandler(CodeViewer_Layout);            
+            // Once the user drags the splitter, the distance the user chose stays.
+            splitContainer1.SplitterMoving += (sender, e) => splitContainer1.Layout -= new LayoutEventHandler(CodeViewer_Layout);
         }
 
         #endregion
@@ -539,7 +541,6 @@ namespace Client
                     // value that does not parse is ignored.
                     if (this.ExtraPersistData[i].Contains("Splitter1Dist=") && int.TryParse(this.ExtraPersistData[i].Replace("Splitter1Dist=", ""), out dist))
                     {
-                        splitContainer1.Layout -= new LayoutEventHandler(CodeViewer_Layout);
                         this.splitContainer1.SplitterDistance = dist;
                     }
                 }
