@@ -565,13 +565,13 @@ namespace Client.Controls
                     }
 
                     // Markers are matched in list order against the bar index, with each marker
-                    // holding index + 1. The list therefore has to be ascending, and markerPos
-                    // advances only on a match.
+                    // holding index + 1. The list therefore has to be ascending. A marker on a bar
+                    // absorbed into a merge is drawn on the merged bar.
                     if (BarGraphMarkers != null && markerPos < BarGraphMarkers.Count)
                     {
-                        if (BarGraphMarkers[markerPos] - 1 == i)
+                        while (markerPos < BarGraphMarkers.Count && BarGraphMarkers[markerPos] - 1 <= i)
                         {
-                            float xPos = (left + width) / 2;
+                            float xPos = left + width / 2;
                             float yPos = barGraphRectangle.Bottom;
                             e.Graphics.DrawLine(Pens.Red, xPos, yPos - 10, xPos, yPos + 10);
                             markerPos++;
@@ -708,7 +708,10 @@ namespace Client.Controls
             {
                 if (thumbClicked == true)
                 {
-                    MouseRightClicked(this, System.EventArgs.Empty);
+                    if (MouseRightClicked != null)
+                    {
+                        MouseRightClicked(this, System.EventArgs.Empty);
+                    }
                     return;
                 }
             }
@@ -739,7 +742,10 @@ namespace Client.Controls
 
             if (e.Button == MouseButtons.Right)
             {
-                MouseRightClicked(this, System.EventArgs.Empty);
+                if (MouseRightClicked != null)
+                {
+                    MouseRightClicked(this, System.EventArgs.Empty);
+                }
             }
         }
 
@@ -1183,10 +1189,10 @@ namespace Client.Controls
             // This works during selectedRegion plotting 
             if (showSelectedRegion)
             {
-                // Region positions are clamped only when they are set, so they must still index
-                // into the current bar list when data shrinks.
-                startSelectedRegion = barGraphInfoList[selectedRegionStartPosition].Rect.Left;
-                endSelectedRegion = barGraphInfoList[selectedRegionEndPosition].Rect.Right;
+                // Region positions are clamped only when they are set, so they are clipped here to
+                // the current bar list when data shrinks.
+                startSelectedRegion = barGraphInfoList[Math.Min(selectedRegionStartPosition, barGraphInfoList.Count - 1)].Rect.Left;
+                endSelectedRegion = barGraphInfoList[Math.Min(selectedRegionEndPosition, barGraphInfoList.Count - 1)].Rect.Right;
             }
         }
 
