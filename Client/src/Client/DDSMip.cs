@@ -529,17 +529,13 @@ namespace Client {
                         description += "R: " + f.ToString() + " ";
                         vals.Add(f.ToString());
 
-                        // Only byte 0 is overwritten here. Bytes 1 to 3 still hold the upper bytes
-                        // of the float just read, so the printed value mixes both.
                         rawIndex = Consume(returnBytes, 1, data, rawIndex);
-                        uint val = System.BitConverter.ToUInt32(returnBytes, 0);
+                        uint val = returnBytes[0];
                         description += "X: " + val.ToString() + " ";
                         vals.Add(val.ToString());
 
-                        // The 3-byte read overwrites bytes 0 to 2. Byte 3 still holds the float's
-                        // top byte.
                         rawIndex = Consume(returnBytes, 3, data, rawIndex);
-                        val = System.BitConverter.ToUInt32(returnBytes, 0);
+                        val = System.BitConverter.ToUInt32(returnBytes, 0) & 0xFFFFFF;
                         description += "X: " + val.ToString() + " ";
                         vals.Add(val.ToString());
 
@@ -561,7 +557,7 @@ namespace Client {
                         vals.Add(val.ToString());
 
                         rawIndex = Consume(returnBytes, 3, data, rawIndex);
-                        val = System.BitConverter.ToUInt32(returnBytes, 0);
+                        val = System.BitConverter.ToUInt32(returnBytes, 0) & 0xFFFFFF;
                         description += "X: " + val.ToString() + " ";
                         vals.Add(val.ToString());
 
@@ -1617,17 +1613,15 @@ namespace Client {
                             depth = depth < 0 ? 0 : depth;
                             depth = depth > 255.0f ? 255.0f : depth;
 
-                            // Only byte 0 of the buffer is refreshed. The UInt32 also picks up
-                            // bytes 1 to 3 left over from the depth float.
                             srcDataIndex = Consume(bytes, 1, data, srcDataIndex);
-                            float stencil = System.BitConverter.ToUInt32(bytes, 0);
+                            float stencil = bytes[0];
                             stencil += maskScale;
                             stencil *= scale;
                             stencil = stencil < 0 ? 0 : stencil;
                             stencil = stencil > 255.0f ? 255.0f : stencil;
 
                             srcDataIndex = Consume(bytes, 3, data, srcDataIndex);
-                            float xVal = (float)System.BitConverter.ToUInt32(bytes, 0) / (float)0xFFFFFF * 255.0f;
+                            float xVal = (float)(System.BitConverter.ToUInt32(bytes, 0) & 0xFFFFFF) / (float)0xFFFFFF * 255.0f;
                             xVal += bias;
                             xVal *= scale;
                             xVal = xVal < 0 ? 0 : xVal;
@@ -1684,7 +1678,7 @@ namespace Client {
                             stencil = stencil > 255.0f ? 255.0f : stencil;
 
                             srcDataIndex = Consume(bytes, 3, data, srcDataIndex);
-                            float xVal = (float)System.BitConverter.ToUInt32(bytes, 0) / (float)0xFFFFFF * 255.0f;
+                            float xVal = (float)(System.BitConverter.ToUInt32(bytes, 0) & 0xFFFFFF) / (float)0xFFFFFF * 255.0f;
                             xVal += bias;
                             xVal *= scale;
                             xVal = xVal < 0 ? 0 : xVal;
