@@ -225,6 +225,31 @@ namespace Client.Tests
             Assert.Contains("<Speed>2</Speed>", replies[0]);
             Assert.Contains("<Speed>3</Speed>", replies[1]);
             Assert.Equal(1, done);
+
+            // A reply without a Content-Length is read until the server closes the connection
+            // (its first body byte threw).
+            TcpListener plain = new TcpListener(IPAddress.Loopback, 0);
+            plain.Start();
+            System.Threading.Tasks.Task.Run(() =>
+            {
+                using (TcpClient client = plain.AcceptTcpClient())
+                {
+                    client.GetStream().Read(new byte[1000], 0, 1000);
+                    byte[] reply = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nConnection: close\r\n\r\nno length");
+                    client.GetStream().Write(reply, 0, reply.Length);
+                }
+            });
+            replies.Clear();
+            commands = new CommandList(5000);
+            commands.SetPrefix("http://localhost:" + ((IPEndPoint)plain.LocalEndpoint).Port + "/");
+            commands.Add("Log.txt", record);
+            WithDialogs(() =>
+            {
+                commands.Execute(state => done++);
+                WaitFor(() => done > 1);
+            });
+            plain.Stop();
+            Assert.Equal(new[] { "no length" }, replies);
         });
 
         [Fact]

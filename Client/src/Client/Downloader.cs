@@ -74,6 +74,7 @@ namespace Client
             byte[] downloadBuffer = new byte[1000]; // download 1000 byte at a time.            
             int downloadedBytes = 0;
             string headerVarTmp="";
+            bool untilClose = false; // no Content-Length: the body runs until the server closes the connection
 
             AsyncCallback rb = null;
             rb = delegate( IAsyncResult readBody )
@@ -104,6 +105,7 @@ namespace Client
                                                          continue;
                                                      }
                                                      int len = GetContentLength();
+                                                     untilClose = len <= 0;
                                                      if( len > 0 )
                                                      {
                                                          BufferRead = new byte[len];
@@ -134,8 +136,12 @@ namespace Client
                                          if( status == STATUS.bodying )
                                          {
 
+                                             if( untilClose && ( BufferRead == null || bytesRead == BufferRead.Length ) )
+                                             {
+                                                 Array.Resize( ref BufferRead, bytesRead + position - i );
+                                             }
                                              BufferRead[bytesRead++] = (byte) charValue;
-                                             if( bytesRead == BufferRead.Length )
+                                             if( bytesRead == BufferRead.Length && !untilClose )
                                              {
                                                  if( multiPart )
                                                  {
