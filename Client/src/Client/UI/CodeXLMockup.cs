@@ -95,6 +95,12 @@ namespace Client.UI
         {
             StringCommand strCommand;
 
+            // The refresh's /FD requests run on the frame debugger layer, pushed here when it is
+            // not on the stack and popped again below.
+            string layerError = String.Empty;
+            bool layerPushed = !ServerStack.Instance.Contains(LayerEnum.FrameDebugger);
+            ServerStack.Instance.PushLayerIfNotFound(LayerEnum.FrameDebugger, ref layerError);
+
             // Get the current frame info
             strCommand = new StringCommand("/FD/GetCurrentFrameInfo.xml", ServerCommand.CommType.SYNCH, "CodeXLMockup");
             // If the command fails, the boxes keep their previous values. A missing tag leaves its
@@ -139,7 +145,10 @@ namespace Client.UI
             }
             // Runs on every refresh, including the first one from the constructor, whether or not
             // the commands above succeeded.
-            ServerStack.Instance.PopLayer();
+            if (layerPushed)
+            {
+                ServerStack.Instance.PopLayer();
+            }
         }
 
         /// <summary>
