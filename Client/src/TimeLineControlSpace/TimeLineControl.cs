@@ -335,8 +335,11 @@ namespace TimeLineControlSpace
         {
             UpdateTotalTime(call);
             // The end call is placed at the parent's level, as a sibling of the section it closes.
-            // An unmatched end leaves topBase null and the next add throws.
-            topBase = topBase.Parent;
+            // An unmatched end stays at the root level.
+            if (topBase.Parent != null)
+            {
+                topBase = topBase.Parent;
+            }
             topBase.AddChild(call);
         }
         public bool InitData(string key, List<CallEntry> lines)
