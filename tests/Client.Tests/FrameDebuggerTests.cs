@@ -106,6 +106,12 @@ namespace Client.Tests
             // Signed bytes are drawn shifted up by 127: blue 7 becomes 134, alpha -1 becomes 126.
             Assert.Equal(Color.FromArgb(126, 127, 127, 134), Read(MakeDds(1, 1, 0, 1, 1, false, 31)).GetBitmap(0, 0, 1, 0, string.Empty, false, false).GetPixel(0, 0));
 
+            // A 32-bit float depth 0.5 with stencil 3 and a zero 24-bit field: the upper bytes of the
+            // depth float were read into the stencil and the field.
+            byte[] depthStencil = BitConverter.GetBytes(0.5f).Concat(new byte[] { 3, 0, 0, 0 }).ToArray();
+            Assert.Equal(Color.FromArgb(255, 127, 3, 0), Read(MakeDds(1, 1, 0, 1, 1, false, 21).Take(148).Concat(depthStencil).ToArray()).GetBitmap(0, 0, 1, 0, string.Empty, false, false).GetPixel(0, 0));
+            Assert.Equal(new[] { "3", "0" }, Value(Read(MakeDds(1, 1, 0, 1, 1, false, 20).Take(148).Concat(depthStencil).ToArray()), 0, 0, 0, 0).Skip(1));
+
             // Volume 2x2x2: mip 0 has two depth layers, mip 1 one.
             DDS volume = Read(MakeDds(2, 2, 2, 2, 1, false));
             Assert.Equal(new[] { "1", "0", "7", "255" }, Value(volume, 1, 1, 0, 1));
@@ -281,6 +287,33 @@ namespace Client.Tests
             // The layout shows the resources with their descriptions: the wide cards.
             Assert.Equal(250, Get<ListView>(Dock().Contents.OfType<ResourceViewer>().Single(), "thumbnailView").TileSize.Width);
             Assert.Empty(messages);
+        });
+
+        // A marker's region outlived data with fewer draw calls: an error box on every paint. Markers
+        // were drawn left of their bars, and one on a narrow bar merged into the next hid itself and
+        // all later ones. A right click threw where nothing handled it.
+        [Fact]
+        public void SliderRegionOnFewerDrawCallsMarkersAtTheirBarsAndAnUnhandledRightClick() => UiThread.Run(() =>
+        {
+            SliderBarGraph slider = Get<SliderBarGraph>(fd, "drawCallSlider");
+            Func<int, List<bool>> none = count => Enumerable.Repeat(false, count).ToList();
+            Bitmap drawn = new Bitmap(slider.Width, slider.Height);
+            WithDialogs(() =>
+            {
+                slider.SelectedRegionEndValue = 6;
+                slider.ShowSelectedRegion = true;
+                slider.SetBarGraphDataAndRefresh(none(2), none(2), 2, new List<double> { 1, 2 });
+                slider.DrawToBitmap(drawn, slider.ClientRectangle);
+
+                slider.BarGraphMarkers = new List<int> { 100, 101, 102, 1500 };
+                slider.SetBarGraphDataAndRefresh(none(2000), none(2000), 2000, Enumerable.Repeat(1.0, 2000).ToList());
+                slider.DrawToBitmap(drawn, slider.ClientRectangle);
+                Call(new SliderBarGraph(), "OnMouseClick", new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0));
+            });
+            Assert.Empty(messages);
+            List<int> red = Enumerable.Range(0, drawn.Width).Where(x => Enumerable.Range(0, drawn.Height).Any(y => drawn.GetPixel(x, y).ToArgb() == Color.Red.ToArgb())).ToList();
+            Assert.Contains(red, x => x < drawn.Width / 2);
+            Assert.Contains(red, x => x > drawn.Width * 6 / 10);
         });
 
         [Fact]

@@ -149,6 +149,17 @@ namespace Client.Tests
             Assert.Equal(new[] { 0x1A2B3C4DL }, calls.Keys);
         });
 
+        // An end event without its begin at the root level threw, and the time line got no levels.
+        [Fact]
+        public void TimeLineKeepsAnEndEventWithoutItsBeginAtTheRootLevel() => UiThread.Run(() =>
+        {
+            Assert.True(new TimeLineControlSpace.TimeLineDatabaseDoc().InitData("Thread 0", new List<TimeLineControlSpace.CallEntry>
+            {
+                new TimeLineControlSpace.CallEntry(0, 1, "EndEvent()"),
+                new TimeLineControlSpace.CallEntry(1, 2, "Draw")
+            }));
+        });
+
         [Fact]
         public void ApiTraceOfThePausedFrameShowsCallsTimesSearchAndTimeline() => UiThread.Run(() =>
         {
@@ -357,7 +368,10 @@ namespace Client.Tests
         public void ACaptureOfNoFramesShowsInTheCaptureDialog() => UiThread.Run(() =>
         {
             Start("DX12");
+            // Its refresh popped a server layer that it had not pushed.
+            int layers = ServerStack.Instance.Count;
             CodeXLMockup dialog = new CodeXLMockup(TraceViewManager.Instance);
+            Assert.Equal(layers, ServerStack.Instance.Count);
             dialog.Show();
             dialog.Controls.Find("CaptureCountTextBox", true).Single().Text = "0";
             WithDialogs(() => ((Button)dialog.Controls.Find("btnCaptureFrame", true).Single()).PerformClick());
