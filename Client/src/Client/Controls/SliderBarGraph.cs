@@ -708,10 +708,7 @@ namespace Client.Controls
             {
                 if (thumbClicked == true)
                 {
-                    if (MouseRightClicked != null)
-                    {
-                        MouseRightClicked(this, System.EventArgs.Empty);
-                    }
+                    MouseRightClicked?.Invoke(this, System.EventArgs.Empty);
                     return;
                 }
             }
@@ -742,10 +739,7 @@ namespace Client.Controls
 
             if (e.Button == MouseButtons.Right)
             {
-                if (MouseRightClicked != null)
-                {
-                    MouseRightClicked(this, System.EventArgs.Empty);
-                }
+                MouseRightClicked?.Invoke(this, System.EventArgs.Empty);
             }
         }
 
